@@ -1,0 +1,10 @@
+namespace BRASATEC.Application.Licensing
+{
+	public class LicenseManagerSingleton : ILicenseManager
+	{
+		public override void DisplayManager()
+		{
+			LicenseManagerApp.DisplayLicenseManagerForm(null);
+		}
+	}
+}

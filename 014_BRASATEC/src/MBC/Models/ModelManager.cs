@@ -1,0 +1,234 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BRASATEC.Data.MBC;
+using System.Xml.Serialization;
+using BRASATEC.Data;
+using BRASATEC.Application;
+
+namespace BRASATEC.MBC.Models
+{
+    /// <summary>
+    /// Keeps one Model per dependent variable and turns any model's change into a dirty state on
+    /// this manager.
+    /// </summary>
+    public class ModelManager : IModelManager, ISupportDirtyEvents, ISupportErrorQueries
+    {
+        /// <summary>
+        /// stores the mapping between the target dv and the corresponding model
+        /// </summary>
+        Dictionary<int, Model> dicModels = new Dictionary<int, Model>();
+
+        /// <summary>
+        /// gets or sets the list of models
+        /// </summary>
+        /// <remarks>this property is used for serialization/deserialization</remarks>
+        [XmlArray(ElementName = "Models")]
+        public Model[] XmlModels
+        {
+            get
+            {
+                // Returns a new array each time, in dictionary enumeration order.
+                return dicModels.Values.ToArray();
+            }
+            // Replaces every model and hooks its dirty event. A null array leaves the manager
+            // empty. A repeated DependentVariable makes Add throw, and the models added before it
+            // stay mapped.
+            set
+            {
+                // reset the data structure
+                dicModels.Clear();
+
+                // make sure the array is not null
+                if (value != null)
+                {
+                    // use each model in the array for the data structure
+                    foreach (Model newModel in value)
+                    {
+                        // catch changes in the model
+                        newModel.DirtyChanged += (sender, e) => { if (e.IsDirty) { SetDirty(); } };
+                        
+                        // map the dv with the model
+                        dicModels.Add(newModel.DependentVariable, newModel);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// determines if the model is valid
+        /// </summary>
+        /// <param name="iVariable">the dependent variable</param>
+        /// <param name="varinfo">the variable info</param>
+        /// <param name="astrErrors">the resulting errors of all queries</param>
+        /// <returns>true if the model is valid</returns>
+        public bool IsModelValid(int iVariable, IVariableInfo varinfo, ref string[] astrErrors)
+        {
+            astrErrors = null;
+            bool bIsValid = true;
+
+            // A missing model, a model with no specs, or a single spec with variable -1 and no
+            // categories all count as "nothing specified". That case returns only this message and
+            // never queries the model.
+            if (!dicModels.ContainsKey(iVariable) ||
+                dicModels[iVariable].NumVariableSpecs == 0 ||
+                (dicModels[iVariable].NumVariableSpecs == 1 &&
+                    dicModels[iVariable].GetVariableSpecVariable(0) == -1 &&
+                        dicModels[iVariable].GetVariableSpecCategories(0).Length == 0))
+            {
+                astrErrors = new string[] { "No independent variables have been specified in the model for this dependent variable.  Please specify a model on the Specify Models tab." };
+                bIsValid = false;
+            }
+            else
+            {
+                ErrorQueryList errorQueries = new ErrorQueryList(dicModels[iVariable].QueryErrors(varinfo));
+
+                // When the model reports no errors, astrErrors is an empty array, not null.
+                astrErrors = errorQueries.Select(e => e.Text).ToArray();
+
+                if (errorQueries.Count > 0)
+                {
+                    bIsValid = false;
+                }
+            }
+
+            return bIsValid;
+        }
+
+        /// <summary>
+        /// get the model for a dependent variable
+        /// </summary>
+        /// <param name="iVariable">the dependent variable</param>
+        /// <param name="bReadOnly">true to get a readonly copy</param>
+        public IModel GetModel(int iVariable, IVariableInfo varinfo, bool bReadOnly)
+        {
+            // check if a copy is requested
+            if (!bReadOnly)
+            {   
+                // The writable path returns the stored instance, so edits go straight into this
+                // manager.
+                Model model = null;
+
+                if (dicModels.ContainsKey(iVariable))
+                {
+                    model = dicModels[iVariable];
+                }
+                else
+                {
+                    // Creating a missing model counts as an unsaved change.
+                    model = new Model();
+                    model.DependentVariable = iVariable;
+                    dicModels[iVariable] = model;
+
+                    SetDirty();
+                }
+
+                // These handlers are added on every call, not only when the model is created.
+                model.DirtyChanged += (sender, e) => { if (e.IsDirty) { SetDirty(); } };
+                model.HBSettings.DirtyChanged += (sender, e) => { if (e.IsDirty) { SetDirty(); } };
+                model.LogitSettings.DirtyChanged += (sender, e) => { if (e.IsDirty) { SetDirty(); } };
+
+                // Offstate and type changes in the variable info are routed to this model.
+                varinfo.VariableOffstateChanged += model.VariableOffstateChanged;
+                varinfo.VariableTypeChanged += model.VariableTypeChanged;
+
+                return model;
+            }
+            else
+            {
+                if (!dicModels.ContainsKey(iVariable))
+                {
+                    // Unlike the writable path, a missing model is never created here.
+                    throw new Exception("The model could not be found.");
+                }
+
+                // The returned model is rebuilt from serialized text, not the stored instance, and
+                // has no handlers attached, so editing it never marks the manager dirty.
+                return XmlSerializer<Model>.ReadFromString(XmlSerializer<Model>.WriteToString(dicModels[iVariable], ""), "");
+            }
+        }
+
+        #region ISupportDirtyEvents Members
+
+        /// <summary>
+        /// occurs when the state/status of a manager, class or module is set to dirty 
+        /// (Something has happend that requires saving).
+        /// </summary>
+        public event DirtyEventHandler DirtyChanged;
+
+        /// <summary>
+        /// stores a flag that indicates if the object is dirty.
+        /// </summary>
+        bool bIsDirty = false;
+
+        /// <summary>
+        /// gets a value indicating whether the object has changes which 
+        /// need to be saved.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public bool IsDirty
+        {
+            get
+            {
+                return bIsDirty;
+            }
+        }
+
+        /// <summary>
+        /// sets the object status to IsDirty = true.
+        /// </summary>
+        public void SetDirty()
+        {
+            bool isDirty = true;
+            // The flag only ever moves to true here, and the event is raised on every call, even
+            // if the manager was already dirty.
+            bIsDirty = bIsDirty || isDirty;
+
+            // send event to anyone who is waiting
+            if (DirtyChanged != null)
+            {
+                DirtyChanged(this, bIsDirty ? DirtyEventArgs.Dirty : DirtyEventArgs.NotDirty);
+            }
+        }
+
+        /// <summary>
+        /// clears the dirty flag.
+        /// </summary>
+        public void ClearDirty()
+        {
+            // Raises NotDirty on every call, even if the manager was already clean.
+            bIsDirty = false;
+
+            // send event to anyone who is waiting
+            if (DirtyChanged != null)
+            {
+                DirtyChanged(this, bIsDirty ? DirtyEventArgs.Dirty : DirtyEventArgs.NotDirty);
+            }
+        }
+
+        #endregion
+
+        #region ISupportErrorQueries Members
+
+        /// <summary>
+        /// obj is expected to be an IVariableInfo.
+        /// </summary>
+        public IEnumerable<ErrorQueryInfo> QueryErrors(object obj = null)
+        {
+            IVariableInfo varinfo = obj as IVariableInfo;
+            ErrorQueryList errorList = new ErrorQueryList();
+
+            foreach (int nDV in varinfo.DependentVariables)
+            {
+                // Dependent variables without a model are skipped, not reported.
+                if (!dicModels.ContainsKey(nDV)) { continue; }
+
+                errorList.AddRange(dicModels[nDV].QueryErrors(varinfo));
+            }
+
+            return errorList;
+        }
+
+        #endregion
+    }
+}
