@@ -3,20 +3,6 @@ using System.Collections.Generic;
 
 namespace BRASATEC.Data.MBC
 {
-	public interface ITaskListInfo
-	{
-		int GetTaskCount();
-		int GetIncludedTaskCount();
-		string GetTaskLabel(int iTask);
-		bool SetTaskLabel(int iTask, string strLabel);
-		bool GetIncludeTask(int iTask);
-		bool SetIncludeTask(int iTask, bool bInclude);
-		bool BuildTaskList();
-		bool AddTask(string strLabel, bool bInclude);
-		bool RemoveTask(int iTask);
-		string GetSummary(bool bIncludeHeader);
-	}
-
 	public class VariableCategory
 	{
 		public string Label { get; set; }
