@@ -8,7 +8,6 @@ using System.Text;
 
 using BRASATEC.Analysis;
 using BRASATEC.Data;
-using BRASATEC.Data.Algorithms;
 using BRASATEC.Data.Conjoint;
 #endregion
 
@@ -26,7 +25,7 @@ namespace BRASATEC.Analysis.ACBC
         private              int                           iSummedAttribute    = -1;
         private              List<OmittedLevelOption>      lstOmissions        = new List<OmittedLevelOption>();
         private              double                        dBYOLevelTaskWeight = 1.0;
-        private              VariableCodingMethod          enumCoding          = VariableCodingMethod.MEAN_CENTERED_EFFECTS;
+        private              VariableCodingMethod          enumCoding          = VariableCodingMethod.Effects;
         private              List<int>                     lstBYOExcludedAtts;
         private              List<uint>                    lstRespondentOffsets = new List<uint>();
         private              List<string>                  lstRespondentIDs     = new List<string>();
@@ -296,12 +295,12 @@ namespace BRASATEC.Analysis.ACBC
             // no-respondents message is shown.
             if (iRespondentsWritten > 0 && iExpandedTasksWritten > 0)
             {
-                reportgrid.Write(String.Format("Build includes {0} respondents.", iRespondentsWritten), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldBlackLeftThinBottomLine);
+                reportgrid.Write(String.Format("Build includes {0} respondents.", iRespondentsWritten), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BottomBorder);
                 reportgrid.LineFeed(2);
 
                 if (bDeficient)
                 {
-                    reportgrid.Write("**Warning: The design is deficient and will not converge.  Please check the model before continuing.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldBlackLeftThinBottomLine);
+                    reportgrid.Write("**Warning: The design is deficient and will not converge.  Please check the model before continuing.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BottomBorder);
                     reportgrid.LineFeed(2);
                 }
 
@@ -312,20 +311,20 @@ namespace BRASATEC.Analysis.ACBC
                     // over 40 respondents reports 7.5.
                     dMeanTasksPerRespondent = (double)iExpandedTasksWritten / iRespondentsWritten;
                 }
-                reportgrid.Write(String.Format("There are {0} expanded tasks in total, or an average of {1:F1} tasks per respondent.", iExpandedTasksWritten, dMeanTasksPerRespondent), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldBlackLeftThinBottomLine);
+                reportgrid.Write(String.Format("There are {0} expanded tasks in total, or an average of {1:F1} tasks per respondent.", iExpandedTasksWritten, dMeanTasksPerRespondent), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BottomBorder);
                 reportgrid.LineFeed(1);
 
-                reportgrid.Write(String.Format("The build file '{0}' was built successfully.", strFileName), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldBlackLeftThinBottomLine);
+                reportgrid.Write(String.Format("The build file '{0}' was built successfully.", strFileName), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BottomBorder);
                 reportgrid.LineFeed(1);
             }
             else if (iRespondentsWritten == 0)
             {
-                reportgrid.Write("There were no qualified respondents.  The data file may be corrupt, or all respondents were disqualified using respondent filters.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldBlackLeftThinBottomLine);
+                reportgrid.Write("There were no qualified respondents.  The data file may be corrupt, or all respondents were disqualified using respondent filters.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BottomBorder);
                 reportgrid.LineFeed(1);
             }
             else if (iExpandedTasksWritten == 0)
             {
-                reportgrid.Write("There were no tasks written for any of the respondents.  The data file may be corrupt, or all tasks were excluded using task filters.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldBlackLeftThinBottomLine);
+                reportgrid.Write("There were no tasks written for any of the respondents.  The data file may be corrupt, or all tasks were excluded using task filters.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BottomBorder);
                 reportgrid.LineFeed(1);
             }
         }
@@ -478,7 +477,7 @@ namespace BRASATEC.Analysis.ACBC
             for (int i=0; i<AttributeInfo.InteractionCount; i++)
             {
                 int iAtt1=0; int iAtt2=0;
-                AttributeInfo.GetInteraction(i, out iAtt1, out iAtt2);
+                AttributeInfo.GetInteraction(i, ref iAtt1, ref iAtt2);
                 writer.Write(Convert.ToInt16(iAtt1));
                 writer.Write(Convert.ToInt16(iAtt2));
             }

@@ -20,7 +20,7 @@ namespace BRASATEC.Analysis.ACBC
         /// </summary>
         private static IAttributeInfo AttributeInfo = null;
         private static List<OmittedLevelOption> lstOmissions = new List<OmittedLevelOption>();
-        private static VariableCodingMethod enumVarCoding = VariableCodingMethod.Dummy;
+        private static VariableCodingMethod enumVarCoding = VariableCodingMethod.DummyHead;
         private static int iSummedAttribute = -1;
         private static List<int> lstBYOExcludedAttributes = new List<int>();
         private static double dBYOExcludedLevelTaskWeight = 1.0;
@@ -666,7 +666,7 @@ namespace BRASATEC.Analysis.ACBC
             for (int i = 0; i < AttributeInfo.InteractionCount; i++)
             {
                 int firstatt = 0, secondatt = 0;
-                AttributeInfo.GetInteraction(i, out firstatt, out secondatt);
+                AttributeInfo.GetInteraction(i, ref firstatt, ref secondatt);
 
                 // Attributes are ordered so interaction columns always follow the lower index
                 // first, whichever order the pair was defined in.
@@ -925,7 +925,7 @@ namespace BRASATEC.Analysis.ACBC
                 for (int k = 0; k < AttributeInfo.InteractionCount; k++)
                 {
                     int firstatt = 0, secondatt = 0;
-                    AttributeInfo.GetInteraction(k, out firstatt, out secondatt);
+                    AttributeInfo.GetInteraction(k, ref firstatt, ref secondatt);
 
                     if (firstatt > secondatt)
                     {
@@ -1078,7 +1078,7 @@ namespace BRASATEC.Analysis.ACBC
                 for (int j = 0; j < AttributeInfo.InteractionCount; j++)
                 {
                     int firstatt = 0, secondatt = 0;
-                    AttributeInfo.GetInteraction(j, out firstatt, out secondatt);
+                    AttributeInfo.GetInteraction(j, ref firstatt, ref secondatt);
 
                     if (firstatt > secondatt)
                     {

@@ -178,7 +178,7 @@ namespace BRASATEC.Analysis.MaxDiff
 		{
 			grid.AddTab( "Build Report" );
 
-			grid.Write( "** Data Summary **", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.ShadeCell | ReportGridCellStyles.BorderStyle );
+			grid.Write( "** Data Summary **", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BottomBorder );
 			grid.LineFeed();
 
 			grid.Write( "Total respondents" );
@@ -217,7 +217,7 @@ namespace BRASATEC.Analysis.MaxDiff
 			int nPositionCount = Math.Max( dicBestByPosition.Keys.Max(), dicWorstByPosition.Keys.Max() ) + 1;
 			if( this.Responses != MaxDiffIncludedResponses.Worst && dicBestByPosition.Values.Sum() > 0 )
 			{
-				grid.Write( "'Best' responses by position", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.ShadeCell | ReportGridCellStyles.BorderStyle );
+				grid.Write( "'Best' responses by position", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BottomBorder );
 				grid.LineFeed();
 
 				//* Show the 'best' results by position
@@ -239,7 +239,7 @@ namespace BRASATEC.Analysis.MaxDiff
 
 			if( this.Responses != MaxDiffIncludedResponses.Best && dicWorstByPosition.Values.Sum() > 0 )
 			{
-				grid.Write( "'Worst' responses by position", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.ShadeCell | ReportGridCellStyles.BorderStyle );
+				grid.Write( "'Worst' responses by position", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BottomBorder );
 				grid.LineFeed();
 
 				//* Show the 'worst' results by position
@@ -259,7 +259,7 @@ namespace BRASATEC.Analysis.MaxDiff
 
 			if( this.AnchorMethod == MaxDiff.AnchorMethod.DualResponse || this.AnchorMethod == MaxDiff.AnchorMethod.Both )
 			{
-				grid.Write( "Anchored Scaling (Dual-Response Indirect Method) Responses", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.ShadeCell | ReportGridCellStyles.BorderStyle );
+				grid.Write( "Anchored Scaling (Dual-Response Indirect Method) Responses", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BottomBorder );
 				grid.LineFeed();
 
 				string dicKeyText;
@@ -292,7 +292,7 @@ namespace BRASATEC.Analysis.MaxDiff
 
 			if( this.AnchorMethod == MaxDiff.AnchorMethod.DirectBinary || this.AnchorMethod == MaxDiff.AnchorMethod.Both )
 			{
-				grid.Write( "Anchored Scaling (Direct Binary Approach) Responses (percent greater than anchor)", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.ShadeCell | ReportGridCellStyles.BorderStyle );
+				grid.Write( "Anchored Scaling (Direct Binary Approach) Responses (percent greater than anchor)", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BottomBorder );
 				grid.LineFeed();
 
 				for( int item = 0; item < this.ItemCount; item++ )

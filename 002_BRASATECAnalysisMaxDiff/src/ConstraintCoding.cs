@@ -23,9 +23,9 @@ namespace BRASATEC.Analysis.MaxDiff
 
 			foreach (var r in constraints)
 			{
-				if (anchor == AnchorMethod.ZeroedLast)
+				if (anchor == AnchorMethod.None)
 				{
-					// With ZeroedLast the reference item is itemcount - 1. A constraint on it
+					// With no anchor the reference item is itemcount - 1. A constraint on it
 					// becomes a one-sided bound on the other item: MinValue when the reference is
 					// ItemA, MaxValue when it is ItemB.
 					if (r.ItemA == itemcount - 1)

@@ -314,7 +314,7 @@ namespace BRASATEC.Analysis.MaxDiff
                             // Report update progress and check for cancel
                             if (progress.CheckForCancel())
                             {
-                                reportgrid.Write("*Canceled by user", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.HeadingTextFieldColor);
+                                reportgrid.Write("*Canceled by user", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                                 reportgrid.LineFeed(1);
 
                                 // Cancellation unwinds to the catch below. The finally block still
@@ -405,22 +405,22 @@ namespace BRASATEC.Analysis.MaxDiff
 
                     if (Settings.NumReplications > 1)
                         strProgress += string.Format(" (Best Replication: {0})", dicBestReplications[numgroups].Replication + 1);
-                    reportgrid.Write(strProgress, StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.HeadingTextFieldColor | ReportGridCellStyles.UnderlineFont);
+                    reportgrid.Write(strProgress, StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BottomBorder);
                     reportgrid.LineFeed(1);
 
                     solutionmgr.GetSolution(numgroups, ref aadCurrentSolutions, ref mtrxStandardErrors, ref adGroupMembership);
 
                     // Report group sizes
-                    reportgrid.Write("Segment Sizes", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BoldFont);
+                    reportgrid.Write("Segment Sizes", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
                     for (int i = 0; i < numgroups; i++)
                     {
                         string strValue = string.Format("{0:F1}%", 100.0 * adGroupMembership[i]);
-                        reportgrid.Write(strValue, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
+                        reportgrid.Write(strValue, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                     }
                     reportgrid.LineFeed(2);
 
                     // Report results
-                    if (DataProvider.AnchorMethod == AnchorMethod.NONE)
+                    if (DataProvider.AnchorMethod == AnchorMethod.None)
                     {
                         double[][] aadRescaled = new double[numgroups][];
                         for (int g = 0; g < numgroups; g++)
@@ -450,44 +450,44 @@ namespace BRASATEC.Analysis.MaxDiff
                         DisplayResultsInGrid(reportgrid, "Standard Errors (Raw Scores)", mtrxStandardErrors);
 
                     // Report data summary
-                    reportgrid.Write("Data Summary", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.HeadingTextFieldColor);
+                    reportgrid.Write("Data Summary", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
                     reportgrid.LineFeed(1);
 
                     // Write column headings for summary grid
-                    reportgrid.Write("Iteration", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
-                    reportgrid.Write("Log-likelihood", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                    reportgrid.Write("Gain", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
+                    reportgrid.Write("Iteration", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                    reportgrid.Write("Log-likelihood", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                    reportgrid.Write("Gain", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                     for (int i = 0; i < numgroups; i++)
-                        reportgrid.Write(string.Format("Segment {0} Size", i + 1), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
+                        reportgrid.Write(string.Format("Segment {0} Size", i + 1), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed(1);
 
                     // Write the null log-likelihood (iteration = 0)
-                    reportgrid.Write(0, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                    reportgrid.Write(dNullLogLikelihood, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BoldFont);
+                    reportgrid.Write(0, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                    reportgrid.Write(dNullLogLikelihood, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed(1);
 
                     // Write the summary of the iterations for the best replication
                     for (int j = 0; j < dicBestReplications[numgroups].Iterations.Count; j++)
                     {
-                        reportgrid.Write(j + 1, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
-                        reportgrid.Write(dicBestReplications[numgroups].Iterations[j].LogLikelihood, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                        reportgrid.Write(dicBestReplications[numgroups].Iterations[j].Gain, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BoldFont);
+                        reportgrid.Write(j + 1, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write(dicBestReplications[numgroups].Iterations[j].LogLikelihood, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write(dicBestReplications[numgroups].Iterations[j].Gain, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                         for (int i = 0; i < numgroups; i++)
                         {
                             string strValue = string.Format("{0:F1}", 100.0 * dicBestReplications[numgroups].Iterations[j].Membership[i]);
-                            reportgrid.Write(strValue, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BoldFont);
+                            reportgrid.Write(strValue, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                         }
                         reportgrid.LineFeed(1);
                     }
 
                     if (dicBestReplications[numgroups].IllConditioned)
                     {
-                        reportgrid.Write("**Warning: The data are ill-conditioned.  A ridge adjustment was made.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.HeadingTextFieldColor);
+                        reportgrid.Write("**Warning: The data are ill-conditioned.  A ridge adjustment was made.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                         reportgrid.LineFeed(1);
                     }
                     else if (dicBestReplications[numgroups].Iterations.Count == Settings.MaxIterations)
                     {
-                        reportgrid.Write("**Warning: The data did not converge.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.HeadingTextFieldColor);
+                        reportgrid.Write("**Warning: The data did not converge.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                         reportgrid.LineFeed(1);
                     }
 
@@ -502,43 +502,43 @@ namespace BRASATEC.Analysis.MaxDiff
                     double abic = -2.0 * dLL + iNumParameters * Math.Log((dTotalTasks + 2.0) / 24.0);
                     double pctCert = -100.0 * (dLL - dNullLogLikelihood) / dNullLogLikelihood;
 
-                    reportgrid.Write("Percent Certainty", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                    reportgrid.Write(pctCert, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BoldFont);
+                    reportgrid.Write("Percent Certainty", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                    reportgrid.Write(pctCert, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed(1);
 
-                    reportgrid.Write("Akaike Info Criterion", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                    reportgrid.Write(aic, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BoldFont);
+                    reportgrid.Write("Akaike Info Criterion", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                    reportgrid.Write(aic, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed(1);
 
-                    reportgrid.Write("Consistent Akaike Info Criterion", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                    reportgrid.Write(caic, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BoldFont);
+                    reportgrid.Write("Consistent Akaike Info Criterion", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                    reportgrid.Write(caic, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed(1);
 
-                    reportgrid.Write("Bayesian Information Criterion", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                    reportgrid.Write(bic, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BoldFont);
+                    reportgrid.Write("Bayesian Information Criterion", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                    reportgrid.Write(bic, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed(1);
 
-                    reportgrid.Write("Adjusted Bayesian Info Criterion", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                    reportgrid.Write(abic, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BoldFont);
+                    reportgrid.Write("Adjusted Bayesian Info Criterion", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                    reportgrid.Write(abic, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed(1);
 
-                    reportgrid.Write("Chi-Square", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                    reportgrid.Write(chisq, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BoldFont);
+                    reportgrid.Write("Chi-Square", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                    reportgrid.Write(chisq, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed(1);
 
-                    reportgrid.Write("Relative Chi-Square", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                    reportgrid.Write(relchisq, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BoldFont);
+                    reportgrid.Write("Relative Chi-Square", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                    reportgrid.Write(relchisq, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed(2);
 
                     if (numgroups > 1)
                     {
-                        reportgrid.Write(string.Format("The average maximum membership probability is {0:F5}.", probabilitymgr.GetAvgMaxProbability(numgroups)), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.HeadingTextFieldColor);
+                        reportgrid.Write(string.Format("The average maximum membership probability is {0:F5}.", probabilitymgr.GetAvgMaxProbability(numgroups)), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                         reportgrid.LineFeed(1);
                     }
 
                     if (bRespsAreWeighted || (Settings.Constraints != null && Settings.Constraints.Length > 0))
                     {
-                        reportgrid.Write("Due to weights or constraints, significance tests and standard errors may not be accurate.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.HeadingTextFieldColor);
+                        reportgrid.Write("Due to weights or constraints, significance tests and standard errors may not be accurate.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                         reportgrid.LineFeed(1);
                     }
                 }
@@ -547,87 +547,87 @@ namespace BRASATEC.Analysis.MaxDiff
                 {
                     // Write settings and run information
                     reportgrid.AddTab("Summary");
-                    reportgrid.Write(string.Format("Latent Class Estimation ({0} {1})", datetime.ToShortDateString(), datetime.ToShortTimeString()), StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.HeadingTextFieldColor | ReportGridCellStyles.UnderlineFont);
+                    reportgrid.Write(string.Format("Latent Class Estimation ({0} {1})", datetime.ToShortDateString(), datetime.ToShortTimeString()), StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BottomBorder);
                     reportgrid.LineFeed(2);
 
-                    reportgrid.Write("Minimum number of groups", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                    reportgrid.Write(Settings.MinGroups, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
+                    reportgrid.Write("Minimum number of groups", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                    reportgrid.Write(Settings.MinGroups, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed(1);
 
-                    reportgrid.Write("Maximum number of groups", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                    reportgrid.Write(Settings.MaxGroups, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
+                    reportgrid.Write("Maximum number of groups", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                    reportgrid.Write(Settings.MaxGroups, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed(1);
 
-                    reportgrid.Write("Number of replications", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                    reportgrid.Write(Settings.NumReplications, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
+                    reportgrid.Write("Number of replications", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                    reportgrid.Write(Settings.NumReplications, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed(1);
 
-                    reportgrid.Write("Maximum number of iterations", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                    reportgrid.Write(Settings.MaxIterations, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
+                    reportgrid.Write("Maximum number of iterations", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                    reportgrid.Write(Settings.MaxIterations, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed(1);
 
-                    reportgrid.Write("Convergence limit for log-likelihood", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                    reportgrid.Write(Settings.ConvergenceLimit, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
+                    reportgrid.Write("Convergence limit for log-likelihood", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                    reportgrid.Write(Settings.ConvergenceLimit, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed(1);
 
                     if (Settings.Constraints != null && Settings.Constraints.Length > 0)
                     {
-                        reportgrid.Write("Using constraints", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
+                        reportgrid.Write("Using constraints", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                         reportgrid.LineFeed(1);
                     }
 
                     if (bRespsAreWeighted)
                     {
-                        reportgrid.Write("Respondents are weighted", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
+                        reportgrid.Write("Respondents are weighted", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                         reportgrid.LineFeed(1);
 
-                        reportgrid.Write("Minimum respondent weight", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                        reportgrid.Write(dMinRespWeight, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
+                        reportgrid.Write("Minimum respondent weight", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write(dMinRespWeight, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                         reportgrid.LineFeed(1);
 
-                        reportgrid.Write("Maximum respondent weight", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                        reportgrid.Write(dMaxRespWeight, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
+                        reportgrid.Write("Maximum respondent weight", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write(dMaxRespWeight, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                         reportgrid.LineFeed(1);
                     }
 
                     if (Settings.ReportStandardErrors)
                     {
-                        reportgrid.Write("Standard errors reported", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
+                        reportgrid.Write("Standard errors reported", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                         reportgrid.LineFeed(1);
                     }
 
                     if (Settings.TabulateSolutions)
                     {
-                        reportgrid.Write("All pairs of solutions will be tabulated", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
+                        reportgrid.Write("All pairs of solutions will be tabulated", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                         reportgrid.LineFeed(1);
                     }
 
-                    reportgrid.Write("Random number seed", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                    reportgrid.Write(Settings.RandomSeed, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
+                    reportgrid.Write("Random number seed", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                    reportgrid.Write(Settings.RandomSeed, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed(2);
 
                     // Display the null log likelihood
-                    reportgrid.Write("Null log-likelihood", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                    reportgrid.Write(dNullLogLikelihood, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
+                    reportgrid.Write("Null log-likelihood", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                    reportgrid.Write(dNullLogLikelihood, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed(2);
 
                     // Write summary of best replications
                     if (Settings.NumReplications > 1)
                     {
-                        reportgrid.Write("Summary of best replications", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.HeadingTextFieldColor | ReportGridCellStyles.UnderlineFont);
+                        reportgrid.Write("Summary of best replications", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BottomBorder);
                         reportgrid.LineFeed(1);
 
                         // Write column headings
-                        reportgrid.Write("Groups", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                        reportgrid.Write("Replication", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                        reportgrid.Write("Log-likelihood", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                        reportgrid.Write("Pct Cert", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                        reportgrid.Write("AIC", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                        reportgrid.Write("CAIC", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                        reportgrid.Write("BIC", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                        reportgrid.Write("ABIC", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                        reportgrid.Write("Chi-Square", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                        reportgrid.Write("Relative Chi-Square", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldFont);
+                        reportgrid.Write("Groups", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write("Replication", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write("Log-likelihood", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write("Pct Cert", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write("AIC", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write("CAIC", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write("BIC", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write("ABIC", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write("Chi-Square", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write("Relative Chi-Square", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                         reportgrid.LineFeed(1);
 
                         for (int numgroups = Settings.MinGroups; numgroups <= Settings.MaxGroups; numgroups++)
@@ -643,49 +643,49 @@ namespace BRASATEC.Analysis.MaxDiff
                             double abic = -2.0 * dLL + iNumParameters * Math.Log((dTotalTasks + 2.0) / 24.0);
                             double pctCert = -100.0 * (dLL - dNullLogLikelihood) / dNullLogLikelihood;
 
-                            reportgrid.Write(numgroups, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                            reportgrid.Write(dicBestReplications[numgroups].Replication + 1, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                            reportgrid.Write(dLL, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                            reportgrid.Write(pctCert, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                            reportgrid.Write(aic, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                            reportgrid.Write(caic, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                            reportgrid.Write(bic, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                            reportgrid.Write(abic, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                            reportgrid.Write(chisq, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BoldFont);
-                            reportgrid.Write(relchisq, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BoldFont);
+                            reportgrid.Write(numgroups, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                            reportgrid.Write(dicBestReplications[numgroups].Replication + 1, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                            reportgrid.Write(dLL, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                            reportgrid.Write(pctCert, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                            reportgrid.Write(aic, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                            reportgrid.Write(caic, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                            reportgrid.Write(bic, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                            reportgrid.Write(abic, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                            reportgrid.Write(chisq, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                            reportgrid.Write(relchisq, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                             reportgrid.LineFeed(1);
                         }
                         reportgrid.LineFeed(1);
 
                         // Write summary of all replications
-                        reportgrid.Write("Summary of all replications", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.HeadingTextFieldColor | ReportGridCellStyles.UnderlineFont);
+                        reportgrid.Write("Summary of all replications", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BottomBorder);
                         reportgrid.LineFeed(1);
 
                         // Write column headings
-                        reportgrid.Write("Groups", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
-                        reportgrid.Write("Replication", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
-                        reportgrid.Write("Log-likelihood", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
-                        reportgrid.Write("Pct Cert", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
-                        reportgrid.Write("AIC", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
-                        reportgrid.Write("CAIC", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
-                        reportgrid.Write("BIC", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
-                        reportgrid.Write("ABIC", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
-                        reportgrid.Write("Chi-Square", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
-                        reportgrid.Write("Relative Chi-Square", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
+                        reportgrid.Write("Groups", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write("Replication", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write("Log-likelihood", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write("Pct Cert", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write("AIC", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write("CAIC", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write("BIC", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write("ABIC", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write("Chi-Square", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write("Relative Chi-Square", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                         reportgrid.LineFeed(1);
 
                         for (int r = 0, count = lstAllReplications.Count; r < count; r++)
                         {
-                            reportgrid.Write(lstAllReplications[r].NumGroups, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
-                            reportgrid.Write(lstAllReplications[r].Replication, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
-                            reportgrid.Write(lstAllReplications[r].LogLikelihood, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
-                            reportgrid.Write(lstAllReplications[r].PctCert, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
-                            reportgrid.Write(lstAllReplications[r].AIC, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
-                            reportgrid.Write(lstAllReplications[r].CAIC, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
-                            reportgrid.Write(lstAllReplications[r].BIC, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
-                            reportgrid.Write(lstAllReplications[r].ABIC, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
-                            reportgrid.Write(lstAllReplications[r].ChiSq, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
-                            reportgrid.Write(lstAllReplications[r].RelChiSq, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
+                            reportgrid.Write(lstAllReplications[r].NumGroups, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                            reportgrid.Write(lstAllReplications[r].Replication, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                            reportgrid.Write(lstAllReplications[r].LogLikelihood, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                            reportgrid.Write(lstAllReplications[r].PctCert, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                            reportgrid.Write(lstAllReplications[r].AIC, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                            reportgrid.Write(lstAllReplications[r].CAIC, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                            reportgrid.Write(lstAllReplications[r].BIC, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                            reportgrid.Write(lstAllReplications[r].ABIC, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                            reportgrid.Write(lstAllReplications[r].ChiSq, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                            reportgrid.Write(lstAllReplications[r].RelChiSq, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                             reportgrid.LineFeed(1);
                         }
                         reportgrid.LineFeed(1);
@@ -977,23 +977,23 @@ namespace BRASATEC.Analysis.MaxDiff
         private void DisplayResultsInGrid(IReportGrid reportgrid, string strTitle, double[][] aadResults)
         {
             // Prepare to output the results
-            reportgrid.Write(strTitle, StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.HeadingTextFieldColor);
+            reportgrid.Write(strTitle, StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
             reportgrid.LineFeed(1);
 
             // Prepare to write out the alternative labels
             List<string> lstAltLabels = DataProvider.ItemLabels.ToList();
-            if (DataProvider.AnchorMethod != AnchorMethod.NONE)
+            if (DataProvider.AnchorMethod != AnchorMethod.None)
                 lstAltLabels.Add("Anchor");
 
             // Cycle through the variables (i.e. alternatives)
             int iGroups = ArrayExtensions.RowCount<double>(aadResults);
             for (int var = 0; var < ArrayExtensions.ColumnCount<double>(aadResults); var++)
             {
-                reportgrid.Write(lstAltLabels[var], StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
+                reportgrid.Write(lstAltLabels[var], StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
 
                 // Cycle through the groups
                 for (int group = 0; group < iGroups; group++)
-                    reportgrid.Write(aadResults[group][var], StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
+                    reportgrid.Write(aadResults[group][var], StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
 
                 reportgrid.LineFeed(1);
             }
@@ -1001,9 +1001,9 @@ namespace BRASATEC.Analysis.MaxDiff
             // Write the anchor if not anchoring
             if (ArrayExtensions.ColumnCount<double>(aadResults) == lstAltLabels.Count - 1)
             {
-                reportgrid.Write(lstAltLabels.Last(), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
+                reportgrid.Write(lstAltLabels.Last(), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 for (int group = 0; group < iGroups; group++)
-                    reportgrid.Write(0.0, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
+                    reportgrid.Write(0.0, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                 reportgrid.LineFeed(1);
             }
             reportgrid.LineFeed(1);
@@ -1040,29 +1040,29 @@ namespace BRASATEC.Analysis.MaxDiff
 
                         // Report the results
                         string strProgress = string.Format("Tabulation of {0} group vs. {1} group solutions", groupslo, groupshi);
-                        reportgrid.Write(strProgress, StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.HeadingTextFieldColor | ReportGridCellStyles.UnderlineFont);
+                        reportgrid.Write(strProgress, StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BottomBorder);
                         reportgrid.LineFeed(1);
 
                         // Write out headings
                         reportgrid.Write();
                         for (int i = 1; i <= groupshi; i++) // group number
-                            reportgrid.Write(i, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.UnderlineFont);
-                        reportgrid.Write("Total", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.UnderlineFont);
+                            reportgrid.Write(i, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BottomBorder);
+                        reportgrid.Write("Total", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BottomBorder);
                         reportgrid.LineFeed(1);
 
                         for (int i = 0; i < groupslo; i++)
                         {
-                            reportgrid.Write(i + 1, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor | ReportGridCellStyles.HeadingFirstColumnColor);
+                            reportgrid.Write(i + 1, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                             for (int j = 0; j < groupshi; j++)
-                                reportgrid.Write(Convert.ToInt32(aadTabulated[i][j]), StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
-                            reportgrid.Write(Convert.ToInt32(aadTabulated[i][groupshi]), StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
+                                reportgrid.Write(Convert.ToInt32(aadTabulated[i][j]), StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                            reportgrid.Write(Convert.ToInt32(aadTabulated[i][groupshi]), StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                             reportgrid.LineFeed(1);
                         }
 
-                        reportgrid.Write("Total", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor | ReportGridCellStyles.HeadingFirstColumnColor);
+                        reportgrid.Write("Total", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                         for (int j = 0; j < groupshi; j++)
-                            reportgrid.Write(Convert.ToInt32(aadTabulated[groupslo][j]), StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
-                        reportgrid.Write(Convert.ToInt32(dTotalWeight), StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
+                            reportgrid.Write(Convert.ToInt32(aadTabulated[groupslo][j]), StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write(Convert.ToInt32(dTotalWeight), StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                         reportgrid.LineFeed(2);
                     }
         }
@@ -1071,15 +1071,15 @@ namespace BRASATEC.Analysis.MaxDiff
         {
             reportgrid.AddTab("Segment Membership");
             // Write the headings
-            reportgrid.Write("Respondent", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
+            reportgrid.Write("Respondent", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
             for (int g = iMinGroups; g <= iMaxGroups; g++)
-                reportgrid.Write(string.Format("{0} Group Membership", g), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
+                reportgrid.Write(string.Format("{0} Group Membership", g), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
             // Counts the probability columns written, one per group for each group count.
             int iVarCount = 0;
             for (int g = iMinGroups; g <= iMaxGroups; g++)
                 for (int h = 1; h <= g; h++)
                 {
-                    reportgrid.Write(string.Format("Prob_Membership Group {0}/{1}", h, g), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
+                    reportgrid.Write(string.Format("Prob_Membership Group {0}/{1}", h, g), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                     iVarCount++;
                 }
             reportgrid.LineFeed(1);
@@ -1092,9 +1092,9 @@ namespace BRASATEC.Analysis.MaxDiff
 
                 int[] aiGroupMembership = GetGroupMembership(i, iMinGroups, iMaxGroups);
 
-                reportgrid.Write(respondent.ID, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
+                reportgrid.Write(respondent.ID, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 for (int g = iMinGroups; g <= iMaxGroups; g++)
-                    reportgrid.Write(aiGroupMembership[g - iMinGroups] + 1, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
+                    reportgrid.Write(aiGroupMembership[g - iMinGroups] + 1, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
 
                 for (int g = iMinGroups; g <= iMaxGroups; g++)
                 {
@@ -1102,7 +1102,7 @@ namespace BRASATEC.Analysis.MaxDiff
                     // above.
                     adProbabilities = probabilitymgr.GetBestProbabilities(i, g);
                     for (int h = 0; h < g; h++)
-                        reportgrid.Write(adProbabilities[h], StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.AutomaticColor);
+                        reportgrid.Write(adProbabilities[h], StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                 }
                 reportgrid.LineFeed(1);
             }

@@ -158,39 +158,39 @@ namespace BRASATEC.Analysis.MaxDiff {
                 adStdErrors = GetStdErrors();
                 List<String> strarrNames = DataProvider.ItemLabels.ToList();
                 reportgrid.BeginWriting(true, "");
-                if (this.DataProvider.AnchorMethod == AnchorMethods.ZeroCentered) {
-                    reportgrid.Write("Zero-Centered Interval Scores", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.LineAfter);
+                if (this.DataProvider.AnchorMethod == AnchorMethod.None) {
+                    reportgrid.Write("Zero-Centered Interval Scores", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BottomBorder);
                     reportgrid.LineFeed();
-                    reportgrid.Write("Label", StringAlignment.Center, FontStyle.Bold, ReportGridCellStyles.Border);
-                    reportgrid.Write("Item Number", StringAlignment.Center, FontStyle.Bold, ReportGridCellStyles.Border);
+                    reportgrid.Write("Label", StringAlignment.Center, FontStyle.Bold, ReportGridCellStyles.RightBorder);
+                    reportgrid.Write("Item Number", StringAlignment.Center, FontStyle.Bold, ReportGridCellStyles.RightBorder);
                     reportgrid.Write("Score", StringAlignment.Center, FontStyle.Bold);
                     reportgrid.LineFeed();
                     double[] adUtilityScores = ScoreRescaler.ToZeroCenteredIntervalScores(this.adFinalUtilities, true).ToArray();
                     for (int j = 0; j < adUtilityScores.Length; j++) {
-                        reportgrid.Write(strarrNames[j], StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Border);
+                        reportgrid.Write(strarrNames[j], StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.RightBorder);
                         reportgrid.Write(j + 1, StringAlignment.Far);
                         reportgrid.Write(adUtilityScores[j], StringAlignment.Far);
                         reportgrid.LineFeed();
                     }
                     reportgrid.LineFeed(2);
-                    reportgrid.Write("Rescaled Scores (0 to 100 scaling)", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.LineAfter);
+                    reportgrid.Write("Rescaled Scores (0 to 100 scaling)", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BottomBorder);
                     reportgrid.LineFeed();
-                    reportgrid.Write("Label", StringAlignment.Center, FontStyle.Bold, ReportGridCellStyles.Border);
-                    reportgrid.Write("Item Number", StringAlignment.Center, FontStyle.Bold, ReportGridCellStyles.Border);
+                    reportgrid.Write("Label", StringAlignment.Center, FontStyle.Bold, ReportGridCellStyles.RightBorder);
+                    reportgrid.Write("Item Number", StringAlignment.Center, FontStyle.Bold, ReportGridCellStyles.RightBorder);
                     reportgrid.Write("Score", StringAlignment.Center, FontStyle.Bold);
                     reportgrid.LineFeed();
                     double[] adPctScores = ScoreRescaler.ToProbabilityScaledScores(adFinalUtilities, DataProvider.ItemsPerSet, true).ToArray();
                     for (int j = 0; j < adPctScores.Length; j++) {
-                        reportgrid.Write(strarrNames[j], StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Border);
+                        reportgrid.Write(strarrNames[j], StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.RightBorder);
                         reportgrid.Write(j + 1, StringAlignment.Far);
                         reportgrid.Write(adPctScores[j], StringAlignment.Far);
                         reportgrid.LineFeed();
                     }
                 } else {
-                    reportgrid.Write("Zero-Anchored Interval Scores", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.LineAfter);
+                    reportgrid.Write("Zero-Anchored Interval Scores", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BottomBorder);
                     reportgrid.LineFeed();
-                    reportgrid.Write("Label", StringAlignment.Center, FontStyle.Bold, ReportGridCellStyles.Border);
-                    reportgrid.Write("Item Number", StringAlignment.Center, FontStyle.Bold, ReportGridCellStyles.Border);
+                    reportgrid.Write("Label", StringAlignment.Center, FontStyle.Bold, ReportGridCellStyles.RightBorder);
+                    reportgrid.Write("Item Number", StringAlignment.Center, FontStyle.Bold, ReportGridCellStyles.RightBorder);
                     reportgrid.Write("Score", StringAlignment.Center, FontStyle.Bold);
                     reportgrid.Write("Std Error", StringAlignment.Center, FontStyle.Bold);
                     reportgrid.LineFeed();
@@ -200,7 +200,7 @@ namespace BRASATEC.Analysis.MaxDiff {
                     // extra score is labelled "Anchor".
                     strarrNames.Add("Anchor");
                     for (int j = 0; j < adUtilityScores.Length; j++) {
-                        reportgrid.Write(strarrNames[j], StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Border);
+                        reportgrid.Write(strarrNames[j], StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.RightBorder);
                         reportgrid.Write(j + 1, StringAlignment.Far);
                         reportgrid.Write(adUtilityScores[j], StringAlignment.Far);
                         // The anchor row has no standard error, so it shows N/A. Any standard
@@ -217,10 +217,10 @@ namespace BRASATEC.Analysis.MaxDiff {
                         reportgrid.LineFeed();
                     }
                     reportgrid.LineFeed(2);
-                    reportgrid.Write("Probability Scaled Scores", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.LineAfter);
+                    reportgrid.Write("Probability Scaled Scores", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BottomBorder);
                     reportgrid.LineFeed();
-                    reportgrid.Write("Label", StringAlignment.Center, FontStyle.Bold, ReportGridCellStyles.Border);
-                    reportgrid.Write("Item Number", StringAlignment.Center, FontStyle.Bold, ReportGridCellStyles.Border);
+                    reportgrid.Write("Label", StringAlignment.Center, FontStyle.Bold, ReportGridCellStyles.RightBorder);
+                    reportgrid.Write("Item Number", StringAlignment.Center, FontStyle.Bold, ReportGridCellStyles.RightBorder);
                     reportgrid.Write("Score", StringAlignment.Center, FontStyle.Bold);
                     reportgrid.LineFeed();
                     double[] adPctScores = AnchoredScoreRescaler.ToProbabilityScaledScores(adFinalUtilities, DataProvider.ItemsPerSet, true).ToArray();
@@ -228,22 +228,22 @@ namespace BRASATEC.Analysis.MaxDiff {
                     // resolves to the first one.
                     strarrNames.Add("Anchor");
                     for (int j = 0; j < adPctScores.Length; j++) {
-                        reportgrid.Write(strarrNames[j], StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Border);
+                        reportgrid.Write(strarrNames[j], StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.RightBorder);
                         reportgrid.Write(j + 1, StringAlignment.Far);
                         reportgrid.Write(adPctScores[j], StringAlignment.Far);
                         reportgrid.LineFeed();
                     }
                 }
                 reportgrid.LineFeed(2);
-                reportgrid.Write("Raw Scores", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.LineAfter);
+                reportgrid.Write("Raw Scores", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BottomBorder);
                 reportgrid.LineFeed();
-                reportgrid.Write("Label", StringAlignment.Center, FontStyle.Bold, ReportGridCellStyles.Border);
-                reportgrid.Write("Item Number", StringAlignment.Center, FontStyle.Bold, ReportGridCellStyles.Border);
+                reportgrid.Write("Label", StringAlignment.Center, FontStyle.Bold, ReportGridCellStyles.RightBorder);
+                reportgrid.Write("Item Number", StringAlignment.Center, FontStyle.Bold, ReportGridCellStyles.RightBorder);
                 reportgrid.Write("Score", StringAlignment.Center, FontStyle.Bold);
                 reportgrid.Write("Std Error", StringAlignment.Center, FontStyle.Bold);
                 reportgrid.LineFeed();
                 for (int j = 0; j < DataProvider.VariableCount; j++) {
-                    reportgrid.Write(strarrNames[j], StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Border);
+                    reportgrid.Write(strarrNames[j], StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.RightBorder);
                     reportgrid.Write(j + 1, StringAlignment.Far);
                     reportgrid.Write(adFinalUtilities[j], StringAlignment.Far);
                     if (adStdErrors[j] < 100.0)
@@ -252,23 +252,23 @@ namespace BRASATEC.Analysis.MaxDiff {
                         reportgrid.Write("*******", StringAlignment.Far);
                     reportgrid.LineFeed();
                 }
-                if (DataProvider.AnchorMethod == AnchorMethods.ZeroCentered) {
+                if (DataProvider.AnchorMethod == AnchorMethod.None) {
                     // In zero-centered mode the names list has no "Anchor" entry added, so this
                     // index relies on ItemLabels holding one more label than VariableCount.
-                    reportgrid.Write(strarrNames[DataProvider.VariableCount], StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Border);
+                    reportgrid.Write(strarrNames[DataProvider.VariableCount], StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.RightBorder);
                     reportgrid.Write(DataProvider.VariableCount + 1, StringAlignment.Far);
                     reportgrid.Write(0.0, StringAlignment.Far);
                     reportgrid.Write("N/A", StringAlignment.Far);
                 } else {
-                    reportgrid.Write("Anchor", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Border);
+                    reportgrid.Write("Anchor", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.RightBorder);
                     reportgrid.Write();
                     reportgrid.Write(0.0, StringAlignment.Far);
                     reportgrid.Write("N/A", StringAlignment.Far);
                 }
                 reportgrid.LineFeed(3);
-                reportgrid.Write("Data Summary", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.LineAfter);
+                reportgrid.Write("Data Summary", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BottomBorder);
                 reportgrid.LineFeed();
-                reportgrid.Write("Number of Respondents", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Border);
+                reportgrid.Write("Number of Respondents", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.RightBorder);
                 reportgrid.Write(provider.RespondentCount, StringAlignment.Far);
                 reportgrid.LineFeed(2);
                 reportgrid.Write("Iteration", StringAlignment.Near);
@@ -305,13 +305,13 @@ namespace BRASATEC.Analysis.MaxDiff {
                     }
                     this.strbWarnings.AppendLine("The data did not converge.");
                 }
-                reportgrid.Write(strComment, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.LineAfter);
+                reportgrid.Write(strComment, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BottomBorder);
                 reportgrid.LineFeed(2);
-                reportgrid.Write("Log-likelihood for this model", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Border);
+                reportgrid.Write("Log-likelihood for this model", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.RightBorder);
                 reportgrid.Write(dBestLogLikelihood, StringAlignment.Far);
                 reportgrid.LineFeed();
-                reportgrid.Write("Log-likelihood for null model", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Border);
-                reportgrid.Write(dNullLogLikelihood, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Underline);
+                reportgrid.Write("Log-likelihood for null model", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.RightBorder);
+                reportgrid.Write(dNullLogLikelihood, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BottomBorder);
                 reportgrid.LineFeed();
                 reportgrid.Write("Difference", StringAlignment.Near);
                 reportgrid.Write(dBestLogLikelihood - dNullLogLikelihood, StringAlignment.Far);
@@ -337,7 +337,7 @@ namespace BRASATEC.Analysis.MaxDiff {
                 reportgrid.Write(dRelativeChiSquared, StringAlignment.Far);
                 reportgrid.LineFeed(3);
                 if (Settings.DisplayCovarianceMatrix) {
-                    reportgrid.Write("Covariances Matrix", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.LineAfter);
+                    reportgrid.Write("Covariances Matrix", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BottomBorder);
                     reportgrid.LineFeed();
                     for (int r = 0; r < aadCovariances.RowCount(); r++) {
                         for (int c = 0; c < aadCovariances.ColumnCount(); c++) {

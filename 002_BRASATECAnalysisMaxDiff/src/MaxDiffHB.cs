@@ -248,7 +248,7 @@ namespace BRASATEC.Analysis.MaxDiff
 							//
 							if (iIteration % this.Settings.SkipGraph == 0)
 							{
-								if (this.Settings.GraphData == GraphData.ConstrainedBetas)
+								if (this.Settings.GraphData == GraphData.Normal)
 								{
 									// Both curves get the zero-centered per-iteration mean of the
 									// constrained betas, so the graph shows relative scores.
@@ -326,10 +326,10 @@ namespace BRASATEC.Analysis.MaxDiff
 				if (progress != null)
 				{
 					progress.SetStatusMessage("Estimation was canceled.", 0);
-					progress.Finished(EstimationResult.Cancel);
+					progress.Finished(EstimationResult.Canceled);
 				}
 
-				return EstimationResult.Cancel;
+				return EstimationResult.Canceled;
 			}
 			catch (Exception x)
 			{
@@ -340,10 +340,10 @@ namespace BRASATEC.Analysis.MaxDiff
 				if (progress != null)
 				{
 					progress.SetStatusMessage(strResults, 0);
-					progress.Finished(EstimationResult.Error);
+					progress.Finished(EstimationResult.Failure);
 				}
 
-				return EstimationResult.Error;
+				return EstimationResult.Failure;
 			}
 
 			return EstimationResult.Success;

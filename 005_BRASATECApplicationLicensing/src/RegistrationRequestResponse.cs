@@ -143,7 +143,8 @@ namespace BRASATEC.Application.Licensing
                 }
                 catch (Exception)
                 {
-                    // ignore
+                    // A missing or malformed signature does not verify.
+                    verified = false;
                 }
                 finally
                 {

@@ -4,7 +4,6 @@ using BRASATEC.Data;
 using BRASATEC.Data.IO;
 using BRASATEC.Data.MBC;
 using BuildProgress = BRASATEC.Application.IProgressMeter;
-using ConjObs = BRASATEC.Data.Conjoint.Observations;
 
 namespace BRASATEC.MBC.Build {
   using CONJ = BRASATEC.Data.Conjoint;

@@ -248,7 +248,7 @@ namespace BRASATEC.MBC.Build
 
                         // Covariates are coded from the same demographic row that the filter and
                         // the weight use.
-                        if (AlphaMatrix != null && AlphaMatrix.Type == AlphaMatrixType.CodedCovariates)
+                        if (AlphaMatrix != null && AlphaMatrix.Type == AlphaMatrixType.Covariates)
                         {
                             // Done this way, this section would have to be revised to handle more than
                             // one individual level covariate matrix.
@@ -272,7 +272,7 @@ namespace BRASATEC.MBC.Build
                         {
                             bMatchingDemographicRecordExists = true;
                         }
-                        if (AlphaMatrix != null && AlphaMatrix.Type == AlphaMatrixType.CodedCovariates)
+                        if (AlphaMatrix != null && AlphaMatrix.Type == AlphaMatrixType.Covariates)
                         {
                             bMatchingDemographicRecordExists = true;
                         }
@@ -351,7 +351,7 @@ namespace BRASATEC.MBC.Build
                                 // category index.
                                 switch (eMethod)
                                 {
-                                    case AttributeCodingMethod.Exclude:
+                                    case AttributeCodingMethod.Excluded:
                                         break;
                                     // Only the rows named in aiDependentVariableOrder get the
                                     // code. The other dependent-category rows stay zero, so the
@@ -416,7 +416,7 @@ namespace BRASATEC.MBC.Build
                                         }
                                         adXvars = adXvars.ConcatColumns(adLogLinearCode);
                                         break;
-                                    case AttributeCodingMethod.RawNumerical:
+                                    case AttributeCodingMethod.UserSpecified:
                                         // The raw data value is copied as it is, without
                                         // converting it to a category or looking up a category
                                         // value.
@@ -446,7 +446,7 @@ namespace BRASATEC.MBC.Build
 
                                 switch (eGroupCoding)
                                 {
-                                    case AttributeCodingMethod.Exclude:
+                                    case AttributeCodingMethod.Excluded:
                                         break;
                                     case AttributeCodingMethod.PartWorth:
                                         // A part-worth group places each member's code in its own
@@ -556,7 +556,7 @@ namespace BRASATEC.MBC.Build
                                             adXvars = adXvars.ConcatColumns(adLogLinearCode);
                                             break;
                                         }
-                                    case AttributeCodingMethod.RawNumerical:
+                                    case AttributeCodingMethod.UserSpecified:
                                         {
                                             // Each member copies its raw value into its own
                                             // dependent-category row. Blank members leave their
@@ -662,7 +662,7 @@ namespace BRASATEC.MBC.Build
 
                     switch (eMethod)
                     {
-                        case AttributeCodingMethod.Exclude:
+                        case AttributeCodingMethod.Excluded:
                             break;
                         case AttributeCodingMethod.PartWorth:
                             int iNumClassesInPartWorth = varinfo.GetVariableCategoryCount(iVariable) - 1;
@@ -677,7 +677,7 @@ namespace BRASATEC.MBC.Build
                         case AttributeCodingMethod.LogLinear:
                             labelList.Add(uniqueifier.Uniqueify(String.Format("{0} [{1}]", varinfo.GetVariableLabel(iVariable), eMethod.ToDescription()), true));
                             break;
-                        case AttributeCodingMethod.RawNumerical:
+                        case AttributeCodingMethod.UserSpecified:
                             labelList.Add(uniqueifier.Uniqueify(String.Format("{0} [{1}]", varinfo.GetVariableLabel(iVariable), eMethod.ToDescription()), true));
                             break;
                         default:
@@ -694,7 +694,7 @@ namespace BRASATEC.MBC.Build
 
                     switch (eGroupCoding)
                     {
-                        case AttributeCodingMethod.Exclude:
+                        case AttributeCodingMethod.Excluded:
                             break;
                         case AttributeCodingMethod.PartWorth:
                             // A part-worth group takes its column count from the first member,
@@ -706,7 +706,7 @@ namespace BRASATEC.MBC.Build
                             }
                             break;
                         case AttributeCodingMethod.Linear:
-                        case AttributeCodingMethod.RawNumerical:
+                        case AttributeCodingMethod.UserSpecified:
                         case AttributeCodingMethod.LogLinear:
                             labelList.Add(uniqueifier.Uniqueify(String.Format("{0} [{1}]", strSpecName, eGroupCoding.ToDescription()), true));
                             break;
@@ -752,14 +752,14 @@ namespace BRASATEC.MBC.Build
 
                     switch (eMethod)
                     {
-                        case AttributeCodingMethod.Exclude:
+                        case AttributeCodingMethod.Excluded:
                             break;
                         case AttributeCodingMethod.PartWorth:
                             groupList.Add(varinfo.GetVariableCategoryCount(iVariable) - 1);
                             break;
                         case AttributeCodingMethod.Linear:
                         case AttributeCodingMethod.LogLinear:
-                        case AttributeCodingMethod.RawNumerical:
+                        case AttributeCodingMethod.UserSpecified:
                             groupList.Add(1);
                             break;
                         default:
@@ -776,13 +776,13 @@ namespace BRASATEC.MBC.Build
 
                     switch (eGroupCoding)
                     {
-                        case AttributeCodingMethod.Exclude:
+                        case AttributeCodingMethod.Excluded:
                             break;
                         case AttributeCodingMethod.PartWorth:
                             groupList.Add(varinfo.GetVariableCategoryCount(aiGroupedList[0]) - 1);
                             break;
                         case AttributeCodingMethod.Linear:
-                        case AttributeCodingMethod.RawNumerical:
+                        case AttributeCodingMethod.UserSpecified:
                         case AttributeCodingMethod.LogLinear:
                             groupList.Add(1);
                             break;
@@ -830,7 +830,7 @@ namespace BRASATEC.MBC.Build
                 for (int sp = 0; sp < model.NumVariableSpecs; sp++)
                 {
                     // Starts as PartWorth so a spec is listed unless GetVariableSpec reports it as
-                    // Exclude.
+                    // Excluded.
                     AttributeCodingMethod eMethod = AttributeCodingMethod.PartWorth;
 
                     if (!model.IsGroup(sp))
@@ -847,7 +847,7 @@ namespace BRASATEC.MBC.Build
                         model.GetVariableSpec(sp, ref strSpecName, ref aiGroupedList, ref eMethod, ref aiDependentVariableOrder);
                     }
 
-                    if (eMethod != AttributeCodingMethod.Exclude)
+                    if (eMethod != AttributeCodingMethod.Excluded)
                     {
                         nameList.Add(model.GetVariableSpecID(sp));
                     }
@@ -862,7 +862,7 @@ namespace BRASATEC.MBC.Build
 
                     switch (constraint.Type)
                     {
-                        case ConstraintType.LessPartWorthGreater:
+                        case ConstraintType.PartWorth:
                             PartWorthConstraint pwConstraint = constraint as PartWorthConstraint;
                             int iVariableIndex = nameList.IndexOf(pwConstraint.Variable);
                             if (iVariableIndex != -1)
@@ -889,7 +889,7 @@ namespace BRASATEC.MBC.Build
                                 }
                             }
                             break;
-                        case ConstraintType.LinearLessZeroOrGreaterZero:
+                        case ConstraintType.LinearZero:
                             LinearZeroConstraint lzConstraint = constraint as LinearZeroConstraint;
                             int iIndex = nameList.IndexOf(lzConstraint.Variable);
                             if (iIndex != -1)
@@ -897,14 +897,14 @@ namespace BRASATEC.MBC.Build
                                 // The second element is a marker, not a column: Int32.MinValue
                                 // means below zero and Int32.MaxValue means above zero.
                                 int iCategory = Int32.MinValue;
-                                if (lzConstraint.Comparator == ConstraintComparator.GreaterZero)
+                                if (lzConstraint.Comparator == ConstraintComparator.GreaterThan)
                                 {
                                     iCategory = Int32.MaxValue;
                                 }
                                 constraintList.Add(new int[] { startIndices[iIndex], iCategory });
                             }
                             break;
-                        case ConstraintType.TwoLinearsLessZeroOrGreaterZero:
+                        case ConstraintType.TwoLinears:
                             TwoLinearsConstraint tlConstraint = constraint as TwoLinearsConstraint;
                             int iV1 = nameList.IndexOf(tlConstraint.Variable1);
                             int iV2 = nameList.IndexOf(tlConstraint.Variable2);
@@ -912,7 +912,7 @@ namespace BRASATEC.MBC.Build
                             {
                                 // The greater term is always placed first, so a less-than
                                 // constraint swaps the two columns.
-                                if (tlConstraint.Comparator == ConstraintComparator.GreaterZero)
+                                if (tlConstraint.Comparator == ConstraintComparator.GreaterThan)
                                 {
                                     constraintList.Add(new int[] { startIndices[iV1], startIndices[iV2] });
                                 }
@@ -1029,7 +1029,7 @@ namespace BRASATEC.MBC.Build
 
                     switch (eMethod)
                     {
-                        case AttributeCodingMethod.Exclude:
+                        case AttributeCodingMethod.Excluded:
                             break;
                         case AttributeCodingMethod.PartWorth:
                             // Blank values skip the minus 1, so the coder receives double.Epsilon
@@ -1063,7 +1063,7 @@ namespace BRASATEC.MBC.Build
                             }
                             adXvars = adXvars.ConcatColumns(adLogLinearCode);
                             break;
-                        case AttributeCodingMethod.RawNumerical:
+                        case AttributeCodingMethod.UserSpecified:
                             double[,] adRawCode = new double[iNumDependentCategories, 1];
                             if (adTask[iVariable] != double.Epsilon)
                             {
@@ -1088,7 +1088,7 @@ namespace BRASATEC.MBC.Build
 
                     switch (eGroupCoding)
                     {
-                        case AttributeCodingMethod.Exclude:
+                        case AttributeCodingMethod.Excluded:
                             break;
                         case AttributeCodingMethod.PartWorth:
                             List<double[]> zPartWorthCodes = new List<double[]>();
@@ -1162,7 +1162,7 @@ namespace BRASATEC.MBC.Build
                                 adXvars = adXvars.ConcatColumns(adLogLinearCode);
                             }
                             break;
-                        case AttributeCodingMethod.RawNumerical:
+                        case AttributeCodingMethod.UserSpecified:
                             {
                                 double[,] adRawCode = new double[iNumDependentCategories, 1];
                                 for (int iGroupedVariableIndex = 0; iGroupedVariableIndex < aiGroupedList.Length; ++iGroupedVariableIndex)

@@ -8,7 +8,7 @@ namespace BRASATEC.MBC.Build {
 
   internal static class IndependentVariableCoder {
     public static int[] PartWorth(MBC.IVariableInfo varinfo, int var, int cat) {
-      if (varinfo.GetVariableType(var) != MBC.VariableType.ASC)
+      if (varinfo.GetVariableType(var) != MBC.VariableType.Independent)
         throw new Exception(string.Format("The variable '{0}' cannot be coded as a part-worth function.  Only Independent (Categorical) variables can be used in coding.", varinfo.GetVariableLabel(var)));
 
       int iNumCat = varinfo.GetVariableCategoryCount(var);
@@ -21,7 +21,7 @@ namespace BRASATEC.MBC.Build {
     /// all-zero reference. For example, code 1.25 over 4 categories gives [0.75, 0.25, 0].
     /// </summary>
     public static double[] PartWorth(MBC.IVariableInfo varinfo, int var, double code) {
-      if (varinfo.GetVariableType(var) != MBC.VariableType.ASC)
+      if (varinfo.GetVariableType(var) != MBC.VariableType.Independent)
         throw new Exception(string.Format("The variable '{0}' cannot be coded as a part-worth function.  Only Independent (Categorical) variables can be used in coding.", varinfo.GetVariableLabel(var)));
 
       int iNumCat = varinfo.GetVariableCategoryCount(var);
@@ -44,7 +44,7 @@ namespace BRASATEC.MBC.Build {
     }
 
     public static double Linear(MBC.IVariableInfo varinfo, int var, int cat) {
-      if (varinfo.GetVariableType(var) != MBC.VariableType.ASC)
+      if (varinfo.GetVariableType(var) != MBC.VariableType.Independent)
         throw new Exception(string.Format("The variable '{0}' cannot be coded as a linear function.  Only Independent (Categorical) variables can be used in coding.", varinfo.GetVariableLabel(var)));
 
       double[] aLevels = varinfo.GetVariableCategoryValues(var).ToArray();
@@ -56,7 +56,7 @@ namespace BRASATEC.MBC.Build {
     }
 
     public static double Linear(MBC.IVariableInfo varinfo, int var, double code) {
-      if (varinfo.GetVariableType(var) != MBC.VariableType.ASC)
+      if (varinfo.GetVariableType(var) != MBC.VariableType.Independent)
         throw new Exception(string.Format("The variable '{0}' cannot be coded as a linear function.  Only Independent (Categorical) variables can be used in coding.", varinfo.GetVariableLabel(var)));
 
       if (code == Double.Epsilon) return 0;
@@ -67,7 +67,7 @@ namespace BRASATEC.MBC.Build {
     }
 
     public static double LogLinear(MBC.IVariableInfo varinfo, int var, int cat) {
-      if (varinfo.GetVariableType(var) != MBC.VariableType.ASC)
+      if (varinfo.GetVariableType(var) != MBC.VariableType.Independent)
         throw new Exception(string.Format("The variable '{0}' cannot be coded as a log-linear function.  Only Independent (Categorical) variables can be used in coding.", varinfo.GetVariableLabel(var)));
 
       // Level values must be positive for the logarithm to be finite.
@@ -77,7 +77,7 @@ namespace BRASATEC.MBC.Build {
     }
 
     public static double LogLinear(MBC.IVariableInfo varinfo, int var, double code) {
-      if (varinfo.GetVariableType(var) != MBC.VariableType.ASC)
+      if (varinfo.GetVariableType(var) != MBC.VariableType.Independent)
         throw new Exception(string.Format("The variable '{0}' cannot be coded as a log-linear function.  Only Independent (Categorical) variables can be used in coding.", varinfo.GetVariableLabel(var)));
 
       if (code == Double.Epsilon) return 0;

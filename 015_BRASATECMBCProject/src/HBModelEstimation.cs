@@ -92,7 +92,7 @@ namespace BRASATEC.MBC.Project
                     // deleted below.
                     EstimationResult result = MBCHB.Estimate(instance, progress, out hbEstimator, out reportText, out alphaFile, out priorCovarianceFile, out logFile);
 
-                    if (result == EstimationResult.Successful)
+                    if (result == EstimationResult.Success)
                     {
                         UtilityArchiveInfo settings = new UtilityArchiveInfo()
                         {
@@ -112,8 +112,8 @@ namespace BRASATEC.MBC.Project
                         
                         using (var archive = utilities.CreateArchive(label))
                         {
-                            archive.AddFile(utilities.DefaultProjectIDFile, settings.ToString(), Encoding.UTF8);
-                            archive.AddFile(utilities.DefaultSettingsFile, model.SerializeModel(), Encoding.UTF8);
+                            archive.AddFile(utilities.DefaultProjectIDFile, settings.ToString(), Encoding.UTF8, str => true);
+                            archive.AddFile(utilities.DefaultSettingsFile, model.SerializeModel(), Encoding.UTF8, str => true);
 
                             // The estimator is reset before its draws are read back for the export
                             // files.
@@ -175,31 +175,31 @@ namespace BRASATEC.MBC.Project
                                     swPoints.WriteLine(string.Join(separator, pointSum.Select(d => (d / numDraws).ToString(CultureInfo.InvariantCulture))));
                                 }
                             }
-                            archive.AddFile(csvPathUtilities, utilities.DefaultUtilitiesFile);
-                            archive.AddFile(csvPathPoints, "points.csv");
+                            archive.AddFile(csvPathUtilities, utilities.DefaultUtilitiesFile, str => true);
+                            archive.AddFile(csvPathPoints, "points.csv", str => true);
 
                             StringBuilder csv = new StringBuilder();
                             csv.AppendLine(BRASATEC.Data.IO.CSVFile.FormatLine(instance.VariableLabels, CultureInfo.InvariantCulture));
                             // The overall mean divides by draws times respondents. For example,
                             // 1000 draws and 200 respondents give a divisor of 200000.
                             csv.AppendLine(string.Join(CultureInfo.InvariantCulture.TextInfo.ListSeparator, meanBetaSum.Select(d => (d / (numDraws * numRespondents2)).ToString(CultureInfo.InvariantCulture))));
-                            archive.AddFile("meanbeta.csv", csv.ToString(), Encoding.UTF8);
+                            archive.AddFile("meanbeta.csv", csv.ToString(), Encoding.UTF8, str => true);
 
-                            archive.AddFile("report.txt", reportText, Encoding.UTF8);
+                            archive.AddFile("report.txt", reportText, Encoding.UTF8, str => true);
 
                             csv.Clear();
                             csv.AppendLine(project.TaskListInfo.GetSummary(true));
                             csv.AppendLine(project.RespondentFilterInfo.GetFilterSummary(true, project.DemographicData));
-                            archive.AddFile("filters.txt", csv.ToString(), Encoding.UTF8);
+                            archive.AddFile("filters.txt", csv.ToString(), Encoding.UTF8, str => true);
 
                             if (!string.IsNullOrEmpty(alphaFile) && File.Exists(alphaFile))
-                                archive.AddFile(alphaFile, "alpha.csv");
+                                archive.AddFile(alphaFile, "alpha.csv", str => true);
 
                             if (!string.IsNullOrEmpty(priorCovarianceFile) && File.Exists(priorCovarianceFile))
-                                archive.AddFile(priorCovarianceFile, "priorcovariances.csv");
+                                archive.AddFile(priorCovarianceFile, "priorcovariances.csv", str => true);
 
                             if (!string.IsNullOrEmpty(logFile) && File.Exists(logFile))
-                                archive.AddFile(logFile, "log.txt");
+                                archive.AddFile(logFile, "log.txt", str => true);
 
                             archive.Save();
 
@@ -211,7 +211,7 @@ namespace BRASATEC.MBC.Project
 
                         utilities.UpdateStatus();
                         progress.SetStatusMessage(string.Empty, 1.0);
-                        progress.Finished(EstimationResult.Successful);
+                        progress.Finished(EstimationResult.Success);
                     }
 
                     // This runs whatever the result. Empty paths are caught by the empty catch
@@ -275,7 +275,7 @@ namespace BRASATEC.MBC.Project
         {
             get
             {
-                return this.Model.HBSettings.AlphaMatrixInfo.Type == AlphaMatrixType.FullCovariates;
+                return this.Model.HBSettings.AlphaMatrixInfo.Type == AlphaMatrixType.Covariates;
             }
         }
 

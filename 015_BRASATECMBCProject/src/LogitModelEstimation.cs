@@ -111,7 +111,7 @@ namespace BRASATEC.MBC.Project
                 double[] dUtilities = null;
                 string strReport = string.Empty;
                 // Nothing is archived when estimation returns false.
-                if (BRASATEC.MBC.Logit.Logit.Estimate(oLogit, progress, out dUtilities, out strReport) == true)
+                if (BRASATEC.MBC.Logit.Logit.Estimate(oLogit, progress, ref dUtilities, ref strReport) == true)
                 {
                     UtilityArchiveInfo oInfo = new UtilityArchiveInfo()
                     {
@@ -130,16 +130,16 @@ namespace BRASATEC.MBC.Project
                     
                     using (BRASATECArchive oArchive = utilities.CreateArchive(strLabel))
                     {
-                        oArchive.AddFile(utilities.DefaultProjectIDFile, oInfo.ToString(), System.Text.Encoding.UTF8);
-                        oArchive.AddFile(utilities.DefaultSettingsFile, model.SerializeModel(), Encoding.UTF8);
+                        oArchive.AddFile(utilities.DefaultProjectIDFile, oInfo.ToString(), System.Text.Encoding.UTF8, str => true);
+                        oArchive.AddFile(utilities.DefaultSettingsFile, model.SerializeModel(), Encoding.UTF8, str => true);
 
                         StringBuilder sbUtils = new StringBuilder();
-                        sbUtils.AppendLine(CSVFile.FormatLine(oLogit.VariableLabels, System.Globalization.CultureInfo.InvariantCulture, true));
+                        sbUtils.AppendLine(BRASATEC.Data.IO.CSVFile.FormatLine(oLogit.VariableLabels, System.Globalization.CultureInfo.InvariantCulture, true));
                         // Invariant culture keeps the decimal point and separator fixed regardless
                         // of the user's locale, so the file reads back the same everywhere.
                         sbUtils.AppendLine(string.Join(System.Globalization.CultureInfo.InvariantCulture.TextInfo.ListSeparator, dUtilities.Select(d => d.ToString(System.Globalization.CultureInfo.InvariantCulture)).ToArray()));
-                        oArchive.AddFile(utilities.DefaultUtilitiesFile, sbUtils.ToString(), Encoding.UTF8);
-                        oArchive.AddFile("report.txt", strReport, Encoding.UTF8);
+                        oArchive.AddFile(utilities.DefaultUtilitiesFile, sbUtils.ToString(), Encoding.UTF8, str => true);
+                        oArchive.AddFile("report.txt", strReport, Encoding.UTF8, str => true);
 
                         // The builder is reused for the filter summary after the utilities file
                         // has been added.
@@ -149,7 +149,7 @@ namespace BRASATEC.MBC.Project
                         // A weighting variable of 0 means no weighting, so the line is omitted.
                         if (oLogit.Project.RespondentWeightInfo.GetRespondentWeightingVariable() != 0)
                             sbUtils.AppendLine("Respondent weighting variable: {0}", oLogit.Project.VariableInfo.GetVariableLabel(oLogit.Project.RespondentWeightInfo.GetRespondentWeightingVariable()));
-                        oArchive.AddFile("filters.txt", sbUtils.ToString(), Encoding.UTF8);
+                        oArchive.AddFile("filters.txt", sbUtils.ToString(), Encoding.UTF8, str => true);
 
                         oArchive.Save();
                     }

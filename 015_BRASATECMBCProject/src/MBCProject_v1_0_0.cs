@@ -80,7 +80,7 @@ namespace BRASATEC.MBC.Project
                     int[] rgNumCategories = null;
                     VariableType[] rgTypes = null;
                     string[] rgVariableLabels = null;
-                    DataFile.BuildVariableTable(project.MBCData.DataFile, ISettings.CurrentCulture, out rgNumCategories, out rgTypes, out rgVariableLabels);
+                    DataFile.BuildVariableTable(project.MBCData.DataFile, ISettings.CurrentCulture, ref rgNumCategories, ref rgTypes, ref rgVariableLabels);
                     for (int i = 0; i < rgNumCategories.Length; i++)
                     {
                         // Columns are named "Variable n" (numbered from 1) only when the data file
@@ -609,9 +609,9 @@ namespace BRASATEC.MBC.Project
                             // Covariates are built with Include set to false, so the HB covariate
                             // list holds only the Intercept until the user includes some.
                             rgCov[i].Include = false;
-                            if (rgNumCategories[i] < 0) // negative indicates integer variable.
+                            if (rgNumCategories[i] < 0) // negative indicates continuous variable.
                             {
-                                rgCov[i].Type = CovariateType.Integer;
+                                rgCov[i].Type = CovariateType.Continuous;
                             }
                             else
                             {

@@ -105,18 +105,17 @@ namespace BRASATEC.Analysis
                     writer.WriteAttributeString("number", (attIndex + 1).ToString());
                     switch (attinfo.GetAttributeCodingMethod(attIndex))
                     {
-                        case AttributeCodingMethod.Partworth:
+                        case AttributeCodingMethod.PartWorth:
                             writer.WriteAttributeString("coding", "partworth");
                             break;
                         case AttributeCodingMethod.Linear:
-                        case AttributeCodingMethod.PolynomialMonotone:
+                        case AttributeCodingMethod.UserSpecified:
                             writer.WriteAttributeString("coding", "linear");
-                            // A linear or monotone attribute takes a single column on the
+                            // A linear or user-specified attribute takes a single column on the
                             // attribute element itself, not one per level.
                             writer.WriteAttributeString("column", (iColumnIndex++).ToString());
                             break;
                         case AttributeCodingMethod.Piecewise:
-                        case AttributeCodingMethod.PolynomialFree:
                             throw new Exception("This attribute coding is unsupported at this time.");
                         case AttributeCodingMethod.Excluded:
                             writer.WriteAttributeString("coding", "excluded");
@@ -131,7 +130,7 @@ namespace BRASATEC.Analysis
                     // labels but no columns.
                     switch (attinfo.GetAttributeCodingMethod(attIndex))
                     {
-                        case AttributeCodingMethod.Partworth:
+                        case AttributeCodingMethod.PartWorth:
                             for (int iLevel = 0; iLevel < attinfo.GetAttributeLevelCount(attIndex); iLevel++)
                             {
                                 writer.WriteStartElement("level");
@@ -152,7 +151,6 @@ namespace BRASATEC.Analysis
                             }
                             break;
                         case AttributeCodingMethod.Piecewise:
-                        case AttributeCodingMethod.PolynomialFree:
                             throw new Exception("This attribute coding is unsupported at this time.");
                         case AttributeCodingMethod.Excluded:
                             for (int iLevel = 0; iLevel < attinfo.GetAttributeLevelCount(attIndex); iLevel++)
@@ -163,8 +161,8 @@ namespace BRASATEC.Analysis
                                 writer.WriteEndElement();
                             }
                             break;
-                        case AttributeCodingMethod.PolynomialMonotone:
-                            // Monotone attributes already took their column above and write no
+                        case AttributeCodingMethod.UserSpecified:
+                            // User-specified attributes already took their column above and write no
                             // level elements.
                             break;
                         default:
@@ -179,8 +177,8 @@ namespace BRASATEC.Analysis
                     attinfo.GetInteraction(intxIndex, ref nAtt1, ref nAtt2);
 
                     int attOneLevelCount = 0;
-                    // Interactions use their own level counts. Partworth and free polynomial terms
-                    // span every level, while linear, monotone and piecewise count as a single
+                    // Interactions use their own level counts. Partworth terms
+                    // span every level, while linear, user-specified and piecewise count as a single
                     // value.
                     switch (attinfo.GetAttributeCodingMethod(nAtt1))
                     {
@@ -189,14 +187,13 @@ namespace BRASATEC.Analysis
                             // is written and no columns are used for it.
                             continue;   // Skip
 
-                        case AttributeCodingMethod.Partworth:
-                        case AttributeCodingMethod.PolynomialFree:
+                        case AttributeCodingMethod.PartWorth:
                             attOneLevelCount = attinfo.GetAttributeLevelCount(nAtt1);
                             break;
 
                         // Single value for these
                         case AttributeCodingMethod.Linear:
-                        case AttributeCodingMethod.PolynomialMonotone:
+                        case AttributeCodingMethod.UserSpecified:
                         case AttributeCodingMethod.Piecewise:
                             attOneLevelCount = 1;
                             break;
@@ -208,14 +205,13 @@ namespace BRASATEC.Analysis
                         case AttributeCodingMethod.Excluded:
                             continue;   // Skip
 
-                        case AttributeCodingMethod.Partworth:
-                        case AttributeCodingMethod.PolynomialFree:
+                        case AttributeCodingMethod.PartWorth:
                             attTwoLevelCount = attinfo.GetAttributeLevelCount(nAtt2);
                             break;
 
                         // Single value for these
                         case AttributeCodingMethod.Linear:
-                        case AttributeCodingMethod.PolynomialMonotone:
+                        case AttributeCodingMethod.UserSpecified:
                         case AttributeCodingMethod.Piecewise:
                             attTwoLevelCount = 1;
                             break;

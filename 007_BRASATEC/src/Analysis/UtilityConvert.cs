@@ -107,7 +107,7 @@ namespace BRASATEC.Analysis
                     iNumeric++;
                 }
                 // Linear or Log-Linear
-                else if (attinfo.GetAttributeCodingMethod(attIter) != AttributeCodingMethod.Constant)
+                else if (attinfo.GetAttributeCodingMethod(attIter) != AttributeCodingMethod.Excluded)
                 {
                     double dMin = attinfo.GetAttributeLevelValue(attIter, 0, false);
                     double dMax = attinfo.GetAttributeLevelValue(attIter, 0, false);
@@ -152,7 +152,7 @@ namespace BRASATEC.Analysis
             UtilityConvert utilconv = new UtilityConvert();
             utilconv.AttributeInfo = attinfo;
             utilconv.bNoneOption = bNoneOption;
-            utilconv.iVariableCount = attinfo.GetCodedParameterCount(VariableCodingMethod.EffectsCoding, true, bNoneOption);
+            utilconv.iVariableCount = attinfo.GetCodedParameterCount(VariableCodingMethod.Effects, true, bNoneOption);
             return utilconv;
         }
         #endregion
@@ -272,7 +272,7 @@ namespace BRASATEC.Analysis
                         iNumeric++;
                     }
                     // Linear or Log-Linear
-                    else if (AttributeInfo.GetAttributeCodingMethod(attIter) != AttributeCodingMethod.Constant)
+                    else if (AttributeInfo.GetAttributeCodingMethod(attIter) != AttributeCodingMethod.Excluded)
                     {
                         double dMin = AttributeInfo.GetAttributeLevelValue(attIter, 0, false);
                         double dMax = AttributeInfo.GetAttributeLevelValue(attIter, 0, false);
@@ -341,7 +341,7 @@ namespace BRASATEC.Analysis
                 switch (AttributeInfo.GetAttributeCodingMethod(attIter))
                 {
                     // No changes needed
-                    case AttributeCodingMethod.Constant:
+                    case AttributeCodingMethod.Excluded:
                         break;
 
                     // Level-based, we subtract the mean for all levels to be zero
@@ -364,7 +364,7 @@ namespace BRASATEC.Analysis
                     }
                     case AttributeCodingMethod.Linear:
                     case AttributeCodingMethod.LogLinear:
-                    case AttributeCodingMethod.LinearOverPriceLog:
+                    case AttributeCodingMethod.UserSpecified:
                         utilIter++;
                         break;
                 }
@@ -406,9 +406,9 @@ namespace BRASATEC.Analysis
                 switch (AttributeInfo.GetAttributeCodingMethod(attIter))
                 {
                     // No changes needed
-                    case AttributeCodingMethod.LinearOverPriceLog:
+                    case AttributeCodingMethod.UserSpecified:
                     case AttributeCodingMethod.PartWorth:
-                    case AttributeCodingMethod.Constant:
+                    case AttributeCodingMethod.Excluded:
                         break;
 
                     // Piecewise, we subtract the minimum for all levels to be zero
@@ -480,7 +480,7 @@ namespace BRASATEC.Analysis
                     }
                 }
                 // For Normalization
-                if (AttributeInfo.GetAttributeCodingMethod(attIter) != AttributeCodingMethod.Constant)
+                if (AttributeInfo.GetAttributeCodingMethod(attIter) != AttributeCodingMethod.Excluded)
                 {
                     iImportanceCount++;
                 }
@@ -527,7 +527,7 @@ namespace BRASATEC.Analysis
                     dGRU += dMax - dMin;
                 }
                 // Linear or Log-Linear
-                else if (AttributeInfo.GetAttributeCodingMethod(attIter) != AttributeCodingMethod.Constant)
+                else if (AttributeInfo.GetAttributeCodingMethod(attIter) != AttributeCodingMethod.Excluded)
                 {
                     double dMin = AttributeInfo.GetAttributeLevelValue(attIter, 0, false);
                     double dMax = AttributeInfo.GetAttributeLevelValue(attIter, 0, false);
@@ -540,7 +540,7 @@ namespace BRASATEC.Analysis
                 }
 
                 // For Normalization
-                if (AttributeInfo.GetAttributeCodingMethod(attIter) != AttributeCodingMethod.Constant)
+                if (AttributeInfo.GetAttributeCodingMethod(attIter) != AttributeCodingMethod.Excluded)
                 {
                     iImportanceCount++;
                 }
@@ -585,7 +585,7 @@ namespace BRASATEC.Analysis
                     dGRU += dMax - dMin;
                 }
                 // Linear or Log-Linear
-                else if (AttributeInfo.GetAttributeCodingMethod(attIter) != AttributeCodingMethod.Constant)
+                else if (AttributeInfo.GetAttributeCodingMethod(attIter) != AttributeCodingMethod.Excluded)
                 {
                     double dMin = AttributeInfo.GetAttributeLevelValue(attIter, 0, false);
                     double dMax = AttributeInfo.GetAttributeLevelValue(attIter, 0, false);
@@ -598,7 +598,7 @@ namespace BRASATEC.Analysis
                 }
 
                 // For Normalization
-                if (AttributeInfo.GetAttributeCodingMethod(attIter) != AttributeCodingMethod.Constant)
+                if (AttributeInfo.GetAttributeCodingMethod(attIter) != AttributeCodingMethod.Excluded)
                 {
                     iImportanceCount++;
                 }

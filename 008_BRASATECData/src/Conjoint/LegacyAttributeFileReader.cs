@@ -93,7 +93,7 @@ namespace BRASATEC.Data.Conjoint
 			// The first attribute is created up front because the label section fills attribute 0
 			// before any blank-line break. Later attributes are added on demand as iAttribute
 			// moves past AttributeCount.
-			attfile.AttributeInfo.AddAttribute("Attribute1", AttributeCodingMethod.DummyVariable, AttributeRankOrder.None);
+			attfile.AttributeInfo.AddAttribute("Attribute1", AttributeCodingMethod.PartWorth, AttributeRankOrder.None);
 
 			attfile.lstTaskList = new List<TaskListItem>();
 			attfile.dicFixedTasks = new Dictionary<string, ConjointTask>();
@@ -331,7 +331,7 @@ namespace BRASATEC.Data.Conjoint
 						{
 							if (iAttribute >= attfile.AttributeInfo.AttributeCount)
 							{
-								attfile.AttributeInfo.AddAttribute(string.Format("Attribute{0}", iAttribute + 1), AttributeCodingMethod.DummyVariable, AttributeRankOrder.None);
+								attfile.AttributeInfo.AddAttribute(string.Format("Attribute{0}", iAttribute + 1), AttributeCodingMethod.PartWorth, AttributeRankOrder.None);
 							}
 
 							// A label may span several lines. Its lines are joined with spaces
@@ -393,7 +393,7 @@ namespace BRASATEC.Data.Conjoint
 			{
 				if (iAttribute >= attfile.AttributeInfo.AttributeCount)
 				{
-					attfile.AttributeInfo.AddAttribute(string.Format("Attribute{0}", iAttribute + 1), AttributeCodingMethod.DummyVariable, AttributeRankOrder.None);
+					attfile.AttributeInfo.AddAttribute(string.Format("Attribute{0}", iAttribute + 1), AttributeCodingMethod.PartWorth, AttributeRankOrder.None);
 				}
 
 				string strLabel = sbldLabelLine.ToString().Replace("\r", "").Replace("\n", " ").Trim();

@@ -33,7 +33,7 @@ namespace BRASATEC.Data.Legacy {
 			int iMaxAttribute = 0;
 			for(int iToken = 0; iToken < astrEffects.Length; iToken++) {
 				// The highest attribute number sets the array size; an unlisted attribute keeps
-				// coding NONE.
+				// coding Excluded.
 				iMaxAttribute = Math.Max(iMaxAttribute, Convert.ToInt32(astrEffects[iToken].Replace("-", "").Replace("#", "")));
 			}
 
@@ -42,19 +42,19 @@ namespace BRASATEC.Data.Legacy {
 			read.Codings = new Conjoint.AttributeCodingMethod[iMaxAttribute];
 			read.EstimateNone = false;
 			for(int iToken = 0; iToken < iMaxAttribute; iToken++) {
-				read.Codings[iToken] = Conjoint.AttributeCodingMethod.NONE;
+				read.Codings[iToken] = Conjoint.AttributeCodingMethod.Excluded;
 			}
 			for(int iToken = 0; iToken < astrEffects.Length; iToken++) {
 				string strToken = astrEffects[iToken];
 				int iAttribute =  Convert.ToInt32(strToken.Replace("-", "").Replace("#","")) - 1;
 				if(strToken.Contains("-")) {
-					read.Codings[iAttribute] = Conjoint.AttributeCodingMethod.LINEAR;
+					read.Codings[iAttribute] = Conjoint.AttributeCodingMethod.Linear;
 				}
 				else if(strToken.Contains("#")) {
-					read.Codings[iAttribute] = Conjoint.AttributeCodingMethod.EXCLUDE;
+					read.Codings[iAttribute] = Conjoint.AttributeCodingMethod.Excluded;
 				}
 				else if(iAttribute >= 0) {
-					read.Codings[iAttribute] = Conjoint.AttributeCodingMethod.PART_WORTH;
+					read.Codings[iAttribute] = Conjoint.AttributeCodingMethod.PartWorth;
 				}
 				else if(iAttribute == -1) {
 					read.EstimateNone = true;

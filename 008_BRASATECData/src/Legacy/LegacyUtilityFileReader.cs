@@ -94,9 +94,9 @@ namespace BRASATEC.Data.Legacy
 					{
 						switch (iNewValue)
 						{
-							case 1: aenumAttCodings[i] = AttributeCodingMethod.DummyVariable; break;
-							case -1: aenumAttCodings[i] = AttributeCodingMethod.LinearEffectsCodedLevels; break;
-							case 0: aenumAttCodings[i] = AttributeCodingMethod.Rating; break;
+							case 1: aenumAttCodings[i] = AttributeCodingMethod.PartWorth; break;
+							case -1: aenumAttCodings[i] = AttributeCodingMethod.Linear; break;
+							case 0: aenumAttCodings[i] = AttributeCodingMethod.Excluded; break;
 							default: throw new Exception("The effect section of the header is invalid.");
 						}
 					}
@@ -118,7 +118,7 @@ namespace BRASATEC.Data.Legacy
 			{
 				switch (aenumAttCodings[i])
 				{
-					case AttributeCodingMethod.DummyVariable:
+					case AttributeCodingMethod.PartWorth:
 						for (int j = 0; j < aiNumLevels[i]; j++)
 						{
 							// A label line is split into at most three fields, and the third field
@@ -131,7 +131,7 @@ namespace BRASATEC.Data.Legacy
 						}
 						break;
 
-					case AttributeCodingMethod.LinearEffectsCodedLevels:
+					case AttributeCodingMethod.Linear:
 						string strTemp = filData.GetNextLine();
 						string[] astrTokensTemp = strTemp.Split(new char[] { ' ', '\t' }, 3, StringSplitOptions.RemoveEmptyEntries);
 						lstrLabels.Add(astrTokensTemp[2]);

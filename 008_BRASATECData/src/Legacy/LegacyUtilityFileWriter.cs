@@ -37,26 +37,26 @@ namespace BRASATEC.Data.Legacy {
 			int iNumUtilities = 0;
 			for (int iAttribute = 0; iAttribute < iNumAttributes; iAttribute++) {
 				switch(aenumAttCodings[iAttribute]) {
-					case Conjoint.AttributeCodingMethod.NONE: break;
-					case Conjoint.AttributeCodingMethod.PART_WORTH: iNumUtilities += aiNumLevels[iAttribute]; break;
-					case Conjoint.AttributeCodingMethod.LINEAR: iNumUtilities += 1; break;
+					case Conjoint.AttributeCodingMethod.Excluded: break;
+					case Conjoint.AttributeCodingMethod.PartWorth: iNumUtilities += aiNumLevels[iAttribute]; break;
+					case Conjoint.AttributeCodingMethod.Linear: iNumUtilities += 1; break;
 					default: throw new Exception("This file only allows part-worth, linear or excluded codings.");
 				}
 			}
 			foreach(int[] aiInteraction in aaiInteractions) {
 				int iNum1 = 0; Conjoint.AttributeCodingMethod enum1 = aenumAttCodings[aiInteraction[0]];
 				switch(enum1) {
-					case Conjoint.AttributeCodingMethod.PART_WORTH: iNum1 = aiNumLevels[aiInteraction[0]]; break;
-					case Conjoint.AttributeCodingMethod.LINEAR: iNum1 = 1; break;
-					case Conjoint.AttributeCodingMethod.NONE: break;
+					case Conjoint.AttributeCodingMethod.PartWorth: iNum1 = aiNumLevels[aiInteraction[0]]; break;
+					case Conjoint.AttributeCodingMethod.Linear: iNum1 = 1; break;
+					case Conjoint.AttributeCodingMethod.Excluded: break;
 				}
 				int iNum2 = 0; Conjoint.AttributeCodingMethod enum2 = aenumAttCodings[aiInteraction[1]];
 				switch(enum2) {
-					case Conjoint.AttributeCodingMethod.PART_WORTH: iNum2 = aiNumLevels[aiInteraction[1]]; break;
-					case Conjoint.AttributeCodingMethod.LINEAR: iNum2 = 1; break;
+					case Conjoint.AttributeCodingMethod.PartWorth: iNum2 = aiNumLevels[aiInteraction[1]]; break;
+					case Conjoint.AttributeCodingMethod.Linear: iNum2 = 1; break;
 					// This continue leaves the switch and skips the interaction's product; when
-					// only the first attribute is NONE, iNum1 stays 0 and the product is 0 anyway.
-					case Conjoint.AttributeCodingMethod.NONE: continue;
+					// only the first attribute is Excluded, iNum1 stays 0 and the product is 0 anyway.
+					case Conjoint.AttributeCodingMethod.Excluded: continue;
 				}
 				iNumUtilities += iNum1 * iNum2;
 			}
@@ -72,9 +72,9 @@ namespace BRASATEC.Data.Legacy {
 			int[,] matCoding = new int[iNumAttributes,iNumAttributes];
 			for(int i = 0; i < iNumAttributes; i++) {
 				switch(aenumAttCodings[i]) {
-					case Conjoint.AttributeCodingMethod.PART_WORTH: matCoding[i,i] = 1; break;
-					case Conjoint.AttributeCodingMethod.LINEAR: matCoding[i,i] = -1; break;
-					case Conjoint.AttributeCodingMethod.NONE: break;
+					case Conjoint.AttributeCodingMethod.PartWorth: matCoding[i,i] = 1; break;
+					case Conjoint.AttributeCodingMethod.Linear: matCoding[i,i] = -1; break;
+					case Conjoint.AttributeCodingMethod.Excluded: break;
 				}
 			}
 			foreach(int[] aiInteraction in aaiInteractions) {
@@ -93,13 +93,13 @@ namespace BRASATEC.Data.Legacy {
 			int iLabel = 0;
 			for(int iAttribute = 0; iAttribute < iNumAttributes; iAttribute++) {
 				switch(aenumAttCodings[iAttribute]) {
-					case Conjoint.AttributeCodingMethod.PART_WORTH: {
+					case Conjoint.AttributeCodingMethod.PartWorth: {
 						for(int iLevel = 0; iLevel < aiNumLevels[iAttribute]; iLevel++) {
 							filData.WriteLine("{0} {1} {2}", iAttribute+1, iLevel+1, astrLabels[iLabel++]);
 						}
 						break;
 					}
-					case Conjoint.AttributeCodingMethod.LINEAR: {
+					case Conjoint.AttributeCodingMethod.Linear: {
 						filData.WriteLine("{0} 1 {1}", iAttribute+1, astrLabels[iLabel++]);
 						break;
 					}

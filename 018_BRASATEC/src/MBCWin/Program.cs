@@ -1,4 +1,7 @@
 using System;
+using BRASATEC.Application;
+using BRASATEC.Application.Licensing;
+using BRASATEC.Forms.MBC;
 
 namespace BRASATEC.MBCWin
 {
@@ -7,10 +10,13 @@ namespace BRASATEC.MBCWin
     /// </summary>
     static class Program
     {
+        /// <summary>
+        /// The arguments go to the main window: a project file to open, or "/trace".
+        /// </summary>
         [STAThread]
         static int Main(string[] args)
         {
-            return 0;
+            return BRASATECApplication<MBCAppInfo, MBCv1License, LicenseManagerSingleton, IMBCSettings, ApplicationSettings, ApplicationForm>.Run(args, a => new ApplicationForm(a));
         }
     }
 }

@@ -2,17 +2,16 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using IO = System.IO;
 using System.Xml.Serialization;
 
 using BRASATEC.Application;
-using BRASATEC.IO;
 using BRASATEC.Data;
 using BRASATEC.Data.IO;
-using BRASATEC.IO.Exceptions;
 
 namespace BRASATEC.Data.CBC
 {
+	using IO = System.IO;
+
 	//--------------------------------------------------------------------
 	public class CBCData : IRequireApplicationSettings, ICBCData, IChoiceTaskListInfo, ISupportDirtyEvents, ISupportErrorQueries
 	{

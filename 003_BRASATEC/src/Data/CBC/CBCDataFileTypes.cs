@@ -1,5 +1,3 @@
-using BRASATECApplication.Feedback;
-
 namespace BRASATEC.Data.CBC
 {
     /// <summary>

@@ -12,7 +12,7 @@ namespace BRASATEC.Data.CBC
 	{
 		/// <summary>
 		/// Builds a constraint from three imported integers. When iField3 is 0 it becomes a
-		/// LinearZeroConstraint on attribute iField1: a positive iField2 gives LessThanOrEqual, and
+		/// LinearZeroConstraint on attribute iField1: a positive iField2 gives LessThan, and
 		/// zero or a negative value gives GreaterThan. Otherwise the three values go unchanged into
 		/// a LevelConstraint, so they must already be 1-based.
 		/// </summary>
@@ -20,7 +20,7 @@ namespace BRASATEC.Data.CBC
 		{
 			if (iField3 == 0)
 			{
-				return new LinearZeroConstraint(iField1, (iField2 > 0) ? ConstraintComparator.LessThanOrEqual : ConstraintComparator.GreaterThan);
+				return new LinearZeroConstraint(iField1, (iField2 > 0) ? ConstraintComparator.LessThan : ConstraintComparator.GreaterThan);
 			}
 			return new LevelConstraint(iField1, iField2, iField3);
 		}

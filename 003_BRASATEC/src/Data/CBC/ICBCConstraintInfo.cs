@@ -1,5 +1,3 @@
-using LegacyData.Constraints;
-
 namespace BRASATEC.Data.CBC
 {
     /// <summary>

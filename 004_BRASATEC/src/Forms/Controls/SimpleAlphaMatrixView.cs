@@ -146,10 +146,10 @@ namespace BRASATEC.Forms.Controls
 
         private void rdpCovariates_CheckedChanged(object sender, EventArgs e)
         {
-            // Unchecked always maps to Singleton, whatever the type was before.
+            // Unchecked always maps to Default, whatever the type was before.
             AlphaMatrix.Type = rdpCovariates.Checked
                 ? AlphaMatrixType.Covariates
-                : AlphaMatrixType.Singleton;
+                : AlphaMatrixType.Default;
         }
 
         private void rdpCovariates_HeightChanged(object sender, int iNumPixels)

@@ -34,11 +34,11 @@ namespace BRASATEC.Analysis {
                 int iToken = 0;
                 for(int i = 0; i < iNumAttributes; i++) {
                     switch(aenumAttCodings[i]) {
-                        case AttributeCodingMethod.PART_WORTH: {
+                        case AttributeCodingMethod.PartWorth: {
                             Attribute att = new Attribute();
                             att.Label = string.Format("Attribute{0}", i + 1);
-                            att.CodingMethod = AttributeCodingMethod.PART_WORTH;
-                            att.RankOrder = AttributeRankOrder.BEST_WORST;
+                            att.CodingMethod = AttributeCodingMethod.PartWorth;
+                            att.RankOrder = AttributeRankOrder.BestToWorst;
                             for (int j = 0; j < aiNumLevels[i]; j++)
                             {
                                 AttributeLevel level = new AttributeLevel();
@@ -50,13 +50,13 @@ namespace BRASATEC.Analysis {
                             info.AddAttribute(att);
                             break;
                         }
-                        case AttributeCodingMethod.LINEAR: {
+                        case AttributeCodingMethod.Linear: {
                             Attribute att = new Attribute();
                             // A linear attribute's single label becomes the attribute label, and
                             // its levels are numbered 1..n.
                             att.Label = astrLabels[iToken];
-                            att.CodingMethod = AttributeCodingMethod.LINEAR;
-                            att.RankOrder = AttributeRankOrder.BEST_WORST;
+                            att.CodingMethod = AttributeCodingMethod.Linear;
+                            att.RankOrder = AttributeRankOrder.BestToWorst;
                             for (int j = 0; j < aiNumLevels[i]; j++) {
                                 AttributeLevel level = new AttributeLevel();
                                 level.Label = string.Format("Level{0}", j+1);
@@ -66,11 +66,11 @@ namespace BRASATEC.Analysis {
                             info.AddAttribute(att);
                             break;
                         }
-                        case AttributeCodingMethod.NONE: {
+                        case AttributeCodingMethod.Excluded: {
                             Attribute att = new Attribute();
                             att.Label = string.Format("Attribute{0}", i + 1);
-                            att.CodingMethod = AttributeCodingMethod.NONE;
-                            att.RankOrder = AttributeRankOrder.BEST_WORST;
+                            att.CodingMethod = AttributeCodingMethod.Excluded;
+                            att.RankOrder = AttributeRankOrder.BestToWorst;
                             for (int j = 0; j < aiNumLevels[i]; j++) {
                                 AttributeLevel level = new AttributeLevel();
                                 level.Label = string.Format("Level{0}", j + 1);
@@ -112,11 +112,11 @@ namespace BRASATEC.Analysis {
         }
 
         UtilityProviderType IUtilityDataProvider.ProviderType {
-            get { return UtilityProviderType.INDIVIDUAL; }
+            get { return UtilityProviderType.File; }
         }
 
         UtilityType IUtilityDataProvider.UtilityType {
-            get { return UtilityType.UTILITIES; }
+            get { return UtilityType.Individual; }
         }
 
         bool IUtilityDataProvider.SupportsFitStatistic {

@@ -367,25 +367,25 @@ namespace BRASATEC.MBC.Counts
         reportgrid.Write("Effect of Independent Variables on Dependent Variables", StringAlignment.Near, FontStyle.Bold);
         reportgrid.LineFeed(2);
         reportgrid.Write("Respondents Included", StringAlignment.Near, FontStyle.Regular,
-                         ReportGridCellStyles.ItalicLabelLeft);
-        reportgrid.Write(iNumRespondents, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.IntegerRight);
+                         ReportGridCellStyles.None);
+        reportgrid.Write(iNumRespondents, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
         reportgrid.LineFeed();
 
         reportgrid.Write("Total Number of Choice Tasks", StringAlignment.Near, FontStyle.Regular,
-                         ReportGridCellStyles.ItalicLabelLeft);
-        reportgrid.Write(iTaskCount, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.IntegerRight);
+                         ReportGridCellStyles.None);
+        reportgrid.Write(iTaskCount, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
         reportgrid.LineFeed();
 
         reportgrid.Write("Average Number of Choice Tasks per Respondent", StringAlignment.Near, FontStyle.Regular,
-                         ReportGridCellStyles.ItalicLabelLeft);
+                         ReportGridCellStyles.None);
         // Both counts were checked above to be non-zero, so this cannot divide by zero.
         var dAverageTasksPerRespondent =  (((double)iTaskCount) / iNumRespondents);
         reportgrid.Write(dAverageTasksPerRespondent, StringAlignment.Far, FontStyle.Regular,
-                         ReportGridCellStyles.IntegerRight);
+                         ReportGridCellStyles.None);
         reportgrid.LineFeed();
 
         reportgrid.Write("Tasks Included", StringAlignment.Near, FontStyle.Regular,
-                         ReportGridCellStyles.ItalicLabelLeft);
+                         ReportGridCellStyles.None);
         var bAllTask = true;
 
         var sbTaskIncluded = new StringBuilder();
@@ -408,17 +408,17 @@ namespace BRASATEC.MBC.Counts
         if (!bAllTask)
         {
           reportgrid.Write(sbTaskIncluded.ToString(), StringAlignment.Far, FontStyle.Regular,
-                           ReportGridCellStyles.IntegerRight);
+                           ReportGridCellStyles.None);
         }
         else
         {
-          reportgrid.Write("All", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.IntegerRight);
+          reportgrid.Write("All", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
         }
 
         reportgrid.LineFeed();
 
         reportgrid.Write("Respondents Weighted by", StringAlignment.Near, FontStyle.Regular,
-                         ReportGridCellStyles.ItalicLabelLeft);
+                         ReportGridCellStyles.None);
         var strWeightingVariable = "None";
 
         var iWeightingVariable = respweight.GetRespondentWeightingVariable();
@@ -431,34 +431,34 @@ namespace BRASATEC.MBC.Counts
         }
 
         reportgrid.Write(strWeightingVariable, StringAlignment.Far, FontStyle.Regular,
-                         ReportGridCellStyles.IntegerRight);
+                         ReportGridCellStyles.None);
         reportgrid.LineFeed();
 
         reportgrid.Write("Relationship P-Threshold", StringAlignment.Near, FontStyle.Regular,
-                         ReportGridCellStyles.ItalicLabelLeft);
+                         ReportGridCellStyles.None);
         reportgrid.Write(dRelationshipPThreshold, StringAlignment.Far, FontStyle.Regular,
-                         ReportGridCellStyles.IntegerRight);
+                         ReportGridCellStyles.None);
         reportgrid.LineFeed();
 
         reportgrid.Write("Nonlinearity P-Threshold", StringAlignment.Near, FontStyle.Regular,
-                         ReportGridCellStyles.ItalicLabelLeft);
+                         ReportGridCellStyles.None);
         reportgrid.Write(dNonlinearityPThreshold, StringAlignment.Far, FontStyle.Regular,
-                         ReportGridCellStyles.IntegerRight);
+                         ReportGridCellStyles.None);
         reportgrid.LineFeed();
 
         reportgrid.Write("Weighted Respondents", StringAlignment.Near, FontStyle.Regular,
-                         ReportGridCellStyles.ItalicLabelLeft);
+                         ReportGridCellStyles.None);
         reportgrid.Write(dSumRespWeights, StringAlignment.Far, FontStyle.Regular,
-                         ReportGridCellStyles.IntegerRight);
+                         ReportGridCellStyles.None);
         reportgrid.LineFeed(2);
 
         // Now start producing output and statistics.
         reportgrid.Write("Counting Analysis, Summary Table", StringAlignment.Near, FontStyle.Bold,
-                         ReportGridCellStyles.BoldLabelLeft);
+                         ReportGridCellStyles.None);
         reportgrid.LineFeed();
 
         reportgrid.Write("(Summary of relationship between independent variables and dependent variables)",
-                         StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldLabelLeft);
+                         StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
         reportgrid.LineFeed(2);
 
         // Compute results -- the rest of the code cleanly seperates the calculation of results and the reporting
@@ -512,13 +512,13 @@ namespace BRASATEC.MBC.Counts
             reportgrid.LineFeed();
 
             reportgrid.Write("Independent Variable", StringAlignment.Near, FontStyle.Regular,
-                             ReportGridCellStyles.ItalicLabelTop);
+                             ReportGridCellStyles.None);
             reportgrid.Write("Relationship P-Value", StringAlignment.Near, FontStyle.Regular,
-                             ReportGridCellStyles.ItalicStatisticUnderlineCenter);
+                             ReportGridCellStyles.BottomBorder);
             reportgrid.Write("Non-linearity P-Value", StringAlignment.Near, FontStyle.Regular,
-                             ReportGridCellStyles.ItalicStatisticUnderlineCenter);
+                             ReportGridCellStyles.BottomBorder);
             reportgrid.Write("Suggested Functional Form", StringAlignment.Near, FontStyle.Regular,
-                             ReportGridCellStyles.ItalicStatisticUnderlineCenter);
+                             ReportGridCellStyles.BottomBorder);
 
             reportgrid.LineFeed();
 
@@ -726,7 +726,7 @@ namespace BRASATEC.MBC.Counts
         if (bAnyLowExpectedFrequencies)
         {
           reportgrid.Write("*Warning: Chi-Square test may be unreliable.  An expected frequency is less than 5.",
-                           StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BoldLabelLeft);
+                           StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
         }
 
         // Now we should have all the information we need, in the IVResults object.  We go to a little trouble to only
@@ -749,11 +749,11 @@ namespace BRASATEC.MBC.Counts
           reportgrid.LineFeed();
           reportgrid.Write(
             "(Counts for levels of independent variables associated with selection of dependent variables)",
-            StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.ItalicProcedureLeft);
+            StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
           reportgrid.LineFeed(2);
 
           reportgrid.Write(headerResult.DVLabel, StringAlignment.Near, FontStyle.Bold,
-                           ReportGridCellStyles.BoldLabelLeft);
+                           ReportGridCellStyles.None);
           reportgrid.LineFeed();
 
           reportgrid.Write();
@@ -774,7 +774,7 @@ namespace BRASATEC.MBC.Counts
             reportgrid.Write(
               string.Format("Choice probability by categories of {0}",
                             IVResult.IVLabel),
-              StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.IntegerRight);
+              StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
             reportgrid.LineFeed();
 
             for (var iIVCat = 0; iIVCat < IVResult.CategoryLabels.Length; iIVCat++)
@@ -782,7 +782,7 @@ namespace BRASATEC.MBC.Counts
               reportgrid.Write();
               reportgrid.Write(IVResult.CategoryLabels[iIVCat], StringAlignment.Near, FontStyle.Regular);
               reportgrid.Write(IVResult.ChoiceProbabilities[iIVCat] * 100, StringAlignment.Far,
-                               FontStyle.Regular, ReportGridCellStyles.IntegerRight);
+                               FontStyle.Regular, ReportGridCellStyles.None);
               reportgrid.LineFeed();              
             }
 
@@ -856,7 +856,7 @@ namespace BRASATEC.MBC.Counts
 
             reportgrid.Write();
             reportgrid.Write("Suggested Functional Form", StringAlignment.Near, FontStyle.Regular);
-            reportgrid.Write(IVResult.SuggestedFunctionalForm, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.IntegerRight );
+            reportgrid.Write(IVResult.SuggestedFunctionalForm, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None );
             reportgrid.LineFeed(2);
           }
 

@@ -207,29 +207,29 @@ namespace BRASATEC.MBC.Counts
                 reportgrid.Write("Menu Combinations Counts Report", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
                 reportgrid.LineFeed(2);
 
-                reportgrid.Write("Respondents Included", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.IndentOne);
-                reportgrid.Write(iTotalRespondents, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Indent);
+                reportgrid.Write("Respondents Included", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                reportgrid.Write(iTotalRespondents, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                 reportgrid.LineFeed();
 
-                reportgrid.Write("Total Number of Choice Tasks", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.IndentOne);
-                reportgrid.Write(iTotalTasks, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Indent);
+                reportgrid.Write("Total Number of Choice Tasks", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                reportgrid.Write(iTotalTasks, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                 reportgrid.LineFeed();
 
-                reportgrid.Write("Average Number of Choice Tasks per Respondent", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.IndentOne);
+                reportgrid.Write("Average Number of Choice Tasks per Respondent", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 double dAvgTasks = (double)iTotalTasks / iTotalRespondents;
-                reportgrid.Write(dAvgTasks, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Indent);
+                reportgrid.Write(dAvgTasks, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                 reportgrid.LineFeed();
 
-                reportgrid.Write("Total Number of Choice Tasks (weighted)", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.IndentOne);
-                reportgrid.Write(dTaskTotalWeight, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Indent);
+                reportgrid.Write("Total Number of Choice Tasks (weighted)", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                reportgrid.Write(dTaskTotalWeight, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                 reportgrid.LineFeed();
 
-                reportgrid.Write("Average Number of Choice Tasks (weighted)", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.IndentOne);
+                reportgrid.Write("Average Number of Choice Tasks (weighted)", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 dAvgTasks = dTaskTotalWeight / dRespondentTotalWeight;
-                reportgrid.Write(dAvgTasks, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Indent);
+                reportgrid.Write(dAvgTasks, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                 reportgrid.LineFeed();
 
-                reportgrid.Write("Tasks Included", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.IndentOne);
+                reportgrid.Write("Tasks Included", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 bool bAllTasksIncluded = true;
 
                 StringBuilder sb = new StringBuilder();
@@ -248,42 +248,42 @@ namespace BRASATEC.MBC.Counts
 
                 if (!bAllTasksIncluded)
                 {
-                    reportgrid.Write(sb.ToString(), StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Indent);
+                    reportgrid.Write(sb.ToString(), StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                 }
                 else
                 {
-                    reportgrid.Write("All", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Indent);
+                    reportgrid.Write("All", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                 }
                 reportgrid.LineFeed();
 
-                reportgrid.Write("Respondents Weighted by", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.IndentOne);
+                reportgrid.Write("Respondents Weighted by", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 string strWeightVariable = "None";
                 int iWeightVariable = respweights.GetRespondentWeightingVariable();
                 if (iWeightVariable != 0)
                 {
                     strWeightVariable = demographics.GetDemographicLabel(iWeightVariable - 1);
                 }
-                reportgrid.Write(strWeightVariable, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Indent);
+                reportgrid.Write(strWeightVariable, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                 reportgrid.LineFeed();
 
-                reportgrid.Write("Number of Results to Display", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.IndentOne);
-                reportgrid.Write(iTopNResults, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Indent);
+                reportgrid.Write("Number of Results to Display", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                reportgrid.Write(iTopNResults, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                 reportgrid.LineFeed();
 
-                reportgrid.Write("Weighted Respondents", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.IndentOne);
-                reportgrid.Write(dRespondentTotalWeight, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Indent);
+                reportgrid.Write("Weighted Respondents", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                reportgrid.Write(dRespondentTotalWeight, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                 reportgrid.LineFeed(2);
 
                 #endregion
 
                 #region 1-Way Probabilities
 
-                reportgrid.Write("One-Way Probabilities of Choice", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.Indent);
+                reportgrid.Write("One-Way Probabilities of Choice", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
                 reportgrid.LineFeed();
 
-                reportgrid.Write("Dependent Variable", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.MaskLevel);
-                reportgrid.Write("Category", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.MaskLevel);
-                reportgrid.Write("Probability", StringAlignment.Far, FontStyle.Bold, ReportGridCellStyles.MaskLevel);
+                reportgrid.Write("Dependent Variable", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
+                reportgrid.Write("Category", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
+                reportgrid.Write("Probability", StringAlignment.Far, FontStyle.Bold, ReportGridCellStyles.None);
 
                 int iLastVariable = -1;
 
@@ -304,7 +304,7 @@ namespace BRASATEC.MBC.Counts
                     {
                         reportgrid.LineFeed();
 
-                        reportgrid.Write(varinfo.GetVariableLabel(iCurVar), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Indent);
+                        reportgrid.Write(varinfo.GetVariableLabel(iCurVar), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
 
                         iLastVariable = iCurVar;
                     }
@@ -313,7 +313,7 @@ namespace BRASATEC.MBC.Counts
                         reportgrid.Write();
                     }
 
-                    reportgrid.Write(varinfo.GetVariableCategoryLabel(iCurVar, iCurCat), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Indent);
+                    reportgrid.Write(varinfo.GetVariableCategoryLabel(iCurVar, iCurCat), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
 
                     double dPercent = kvp.Value / dTaskTotalWeight * 100;
 
@@ -330,7 +330,7 @@ namespace BRASATEC.MBC.Counts
 
                 if (iDependentVarCount >= 2)
                 {
-                    reportgrid.Write("Two-Way Probabilities of Choice", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.Indent);
+                    reportgrid.Write("Two-Way Probabilities of Choice", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
                     reportgrid.LineFeed();
 
                     progress.SetParameters(0, iDependentVarCount * (iDependentVarCount - 1) / 2, 1);
@@ -348,7 +348,7 @@ namespace BRASATEC.MBC.Counts
                             string strMainVariable = varinfo.GetVariableLabel(iMainVariable);
                             string strMatchVariable = varinfo.GetVariableLabel(iMatchVariable);
 
-                            reportgrid.Write(String.Format("'{0}' by '{1}'", strMainVariable, strMatchVariable), StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.Indent);
+                            reportgrid.Write(String.Format("'{0}' by '{1}'", strMainVariable, strMatchVariable), StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
                             reportgrid.LineFeed();
 
                             reportgrid.Write();
@@ -357,7 +357,7 @@ namespace BRASATEC.MBC.Counts
                             {
                                 if (!varinfo.GetVariableCategoryOffstate(iMatchVariable, iMatchCategory))
                                 {
-                                    reportgrid.Write(varinfo.GetVariableCategoryLabel(iMatchVariable, iMatchCategory), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Indent | ReportGridCellStyles.MaskLevel);
+                                    reportgrid.Write(varinfo.GetVariableCategoryLabel(iMatchVariable, iMatchCategory), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                                 }
                             }
                             reportgrid.LineFeed();
@@ -366,7 +366,7 @@ namespace BRASATEC.MBC.Counts
                             {
                                 if (!varinfo.GetVariableCategoryOffstate(iMainVariable, iMainCategory))
                                 {
-                                    reportgrid.Write(varinfo.GetVariableCategoryLabel(iMainVariable, iMainCategory), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.IndentOne);
+                                    reportgrid.Write(varinfo.GetVariableCategoryLabel(iMainVariable, iMainCategory), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
 
                                     for (int iMatchCategory = 0; iMatchCategory < varinfo.GetVariableCategoryCount(iMatchVariable); iMatchCategory++)
                                     {
@@ -380,7 +380,7 @@ namespace BRASATEC.MBC.Counts
                                                 dPercent = dAnswerCounts.First() / dTaskTotalWeight * 100;
                                             }
 
-                                            reportgrid.Write(dPercent, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Indent);
+                                            reportgrid.Write(dPercent, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                                         }
                                     }
                                     reportgrid.LineFeed();
@@ -406,8 +406,8 @@ namespace BRASATEC.MBC.Counts
 
                     reportgrid.AddTab("Most Frequently Chosen Combinations");
 
-                    reportgrid.Write("Combination", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.MaskLevel);
-                    reportgrid.Write("Probability", StringAlignment.Far, FontStyle.Bold, ReportGridCellStyles.Indent | ReportGridCellStyles.MaskLevel);
+                    reportgrid.Write("Combination", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
+                    reportgrid.Write("Probability", StringAlignment.Far, FontStyle.Bold, ReportGridCellStyles.None);
                     reportgrid.LineFeed();
 
                     progress.SetParameters(0, arrayOrderdEntries.Length, 1);
@@ -445,7 +445,7 @@ namespace BRASATEC.MBC.Counts
 
                         for (int i = 0; i < strings.Count; ++i)
                         {
-                            reportgrid.Write(strings[i], StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Indent);
+                            reportgrid.Write(strings[i], StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
 
                             if (!bDataWritten)
                             {
@@ -453,7 +453,7 @@ namespace BRASATEC.MBC.Counts
 
                                 double dPercent = kvp.Value / dTaskTotalWeight * 100;
 
-                                reportgrid.Write(dPercent, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Indent);
+                                reportgrid.Write(dPercent, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                             }
 
                             reportgrid.LineFeed();

@@ -69,7 +69,7 @@ namespace BRASATEC.MBC.Counts
                 {
                     // A null entry marks a continuous variable. The report loop skips those same
                     // variables by testing the type, so a null entry is never indexed.
-                    if(varinfo.GetVariableType(v) == VariableType.Continuous)
+                    if(varinfo.GetVariableType(v) == VariableType.IndependentContinuous)
                         // Continuous variables have no categories so there are no results for this variable
                         results[v] = null;
                     else
@@ -180,7 +180,7 @@ namespace BRASATEC.MBC.Counts
                                     // double.Epsilon marks an empty cell, so that variable adds
                                     // nothing for this task. Continuous values are never counted.
                                     if (r.Tasks[t].Variables[i] != double.Epsilon &&
-                                        varinfo.GetVariableType(i) != VariableType.Continuous)
+                                        varinfo.GetVariableType(i) != VariableType.IndependentContinuous)
                                     {
                                         // In theory, there should not be any fractional values in a categorical variable.  If there are, then
                                         // there is a problem with the data.
@@ -255,25 +255,25 @@ namespace BRASATEC.MBC.Counts
                 // and a count of 2 also leaves one blank row.
                 reportgrid.LineFeed(2);
 
-                reportgrid.Write("Respondents Included", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BorderLeft | ReportGridCellStyles.BorderRight);
+                reportgrid.Write("Respondents Included", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.LeftBorder | ReportGridCellStyles.RightBorder);
                 // Shows the unweighted count. It is capped by the MaxRespondents licence limit,
                 // because reading stops once the limit is reached.
-                reportgrid.Write(respincluded, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BorderRight);
+                reportgrid.Write(respincluded, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.RightBorder);
                 reportgrid.LineFeed(1);
 
-                reportgrid.Write("Total Number of Choice Tasks", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BorderLeft | ReportGridCellStyles.BorderRight);
-                reportgrid.Write(tasksincluded, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BorderRight);
+                reportgrid.Write("Total Number of Choice Tasks", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.LeftBorder | ReportGridCellStyles.RightBorder);
+                reportgrid.Write(tasksincluded, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.RightBorder);
                 reportgrid.LineFeed(1);
 
-                reportgrid.Write("Average Number of Choice Tasks per Respondent", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BorderLeft | ReportGridCellStyles.BorderRight);
+                reportgrid.Write("Average Number of Choice Tasks per Respondent", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.LeftBorder | ReportGridCellStyles.RightBorder);
                 // Unweighted tasks per included respondent. For example, 120 tasks across 10
                 // respondents gives 12. respincluded has already been checked to be above zero.
                 double avgtasks = ((double)tasksincluded) / ((double)respincluded);
-                reportgrid.Write(avgtasks, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BorderRight);
+                reportgrid.Write(avgtasks, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.RightBorder);
                 reportgrid.LineFeed(1);
 
                 // This section shows which tasks were included in the analysis.
-                reportgrid.Write("Tasks Included", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BorderLeft | ReportGridCellStyles.BorderRight);
+                reportgrid.Write("Tasks Included", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.LeftBorder | ReportGridCellStyles.RightBorder);
 
                 // There's no way to get all the tasks with writing out one big string.  We are first
                 // assuming they all are and then if not we are writing them out using this string builder.
@@ -301,13 +301,13 @@ namespace BRASATEC.MBC.Counts
 
                 // If all tasks are included, write the word "All".  otherwise, write the list of tasks separated by commas.
                 if (alltasks == false)
-                    reportgrid.Write(tasks.ToString(), StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BorderRight);
+                    reportgrid.Write(tasks.ToString(), StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.RightBorder);
                 else
-                    reportgrid.Write("All", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BorderRight);
+                    reportgrid.Write("All", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.RightBorder);
                 
                 reportgrid.LineFeed(1);
 
-                reportgrid.Write("Respondents Weighted by", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BorderLeft | ReportGridCellStyles.BorderRight);
+                reportgrid.Write("Respondents Weighted by", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.LeftBorder | ReportGridCellStyles.RightBorder);
 
                 // Stays "None" when the weighting variable is 0. A nonzero value is a demographic
                 // variable number that starts at 1, so 1 maps to label index 0.
@@ -321,13 +321,13 @@ namespace BRASATEC.MBC.Counts
                 if (respweightvar != 0)
                     weightvar = demographics.GetDemographicLabel(respweightvar - 1);
                 
-                reportgrid.Write(weightvar, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BorderRight);
+                reportgrid.Write(weightvar, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.RightBorder);
                 reportgrid.LineFeed(1);
 
-                reportgrid.Write("Weighted Respondents", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BorderLeft | ReportGridCellStyles.BorderRight);
+                reportgrid.Write("Weighted Respondents", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.LeftBorder | ReportGridCellStyles.RightBorder);
                 // This is the sum of respondent weights. It equals Respondents Included when no
                 // demographic data is present.
-                reportgrid.Write(weightedrespondents, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.BorderRight);
+                reportgrid.Write(weightedrespondents, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.RightBorder);
                 reportgrid.LineFeed(2);
 
                 // Turn on the progress bar display and initialize it to show the total number of variables that are being gone through.
@@ -341,34 +341,34 @@ namespace BRASATEC.MBC.Counts
                 {
                     progress.IncrementPosition(string.Format("Generating report for {0}...", varinfo.GetVariableLabel(v)));
 
-                    if (varinfo.GetVariableType(v) != VariableType.Continuous)
+                    if (varinfo.GetVariableType(v) != VariableType.IndependentContinuous)
                     {
-                        reportgrid.Write(string.Format("Summary Frequencies for {0}", varinfo.GetVariableLabel(v)), StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BorderRight);
+                        reportgrid.Write(string.Format("Summary Frequencies for {0}", varinfo.GetVariableLabel(v)), StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.RightBorder);
                         reportgrid.LineFeed(1);
 
                         // Write the header for the category columns
-                        reportgrid.Write("Category", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BorderBottom | ReportGridCellStyles.BorderRight);
+                        reportgrid.Write("Category", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BottomBorder | ReportGridCellStyles.RightBorder);
                         // Every category row below writes the same four cells, in this order, so
                         // that they line up with these headers.
-                        reportgrid.Write("Value", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BorderBottom | ReportGridCellStyles.BorderRight);
-                        reportgrid.Write("Frequency", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BorderBottom | ReportGridCellStyles.BorderRight);
-                        reportgrid.Write("Percentage", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BorderBottom | ReportGridCellStyles.BorderRight);
+                        reportgrid.Write("Value", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BottomBorder | ReportGridCellStyles.RightBorder);
+                        reportgrid.Write("Frequency", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BottomBorder | ReportGridCellStyles.RightBorder);
+                        reportgrid.Write("Percentage", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BottomBorder | ReportGridCellStyles.RightBorder);
                         reportgrid.LineFeed(1);
 
                         // Write the counters for the categories.
                         for (int c = varinfo.GetVariableCategoryCount(v), vc = 0; vc < c; vc++)
                         {
-                            // Attribute categories never include the offstate because it's not a choice the respondent had.
-                            if(varinfo.GetVariableType(v) != VariableType.Attribute ||
+                            // Dependent categories never include the offstate because it's not a choice the respondent had.
+                            if(varinfo.GetVariableType(v) != VariableType.Dependent ||
                                varinfo.GetVariableCategoryOffstate(v, vc) == false)
                             {
                                 // Writes one row per category, except off-state categories of
-                                // attribute variables. Their counts are still collected in results
+                                // dependent variables. Their counts are still collected in results
                                 // but never shown.
-                                reportgrid.Write(varinfo.GetVariableCategoryLabel(v, vc), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.BorderRight);
+                                reportgrid.Write(varinfo.GetVariableCategoryLabel(v, vc), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.RightBorder);
 
-                                if (varinfo.GetVariableType(v) == VariableType.Attribute)
-                                    // Attribute categories have no values
+                                if (varinfo.GetVariableType(v) == VariableType.Dependent)
+                                    // Dependent categories have no values
                                     reportgrid.Write("N/A", StringAlignment.Far);
                                 else
                                     reportgrid.Write(varinfo.GetVariableCategoryValue(v, vc), StringAlignment.Far);

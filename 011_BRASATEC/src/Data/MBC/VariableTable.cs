@@ -775,7 +775,7 @@ namespace BRASATEC.Data.MBC
 			string[] astrVariableLabels = null;
 			// The file is read before anything is cleared, so if reading throws, the current table
 			// is left unchanged.
-			DataFile.BuildVariableTable(strDataFile, locale, out aiNumberOfCategories, out aenumVariableCoding, out astrVariableLabels);
+			DataFile.BuildVariableTable(strDataFile, locale, ref aiNumberOfCategories, ref aenumVariableCoding, ref astrVariableLabels);
 
 			// Create a new variable table
 			lstDependencies.Clear();

@@ -31,7 +31,7 @@ namespace BRASATEC.Forms.MBC
             /// <summary>
             /// For PartWorth, entries 0 and 1 are the two orderings and entry k+2 is category k.
             /// For the linear codings, 0 and 1 are the sign choices and k+2 is Options[k]. Each
-            /// case jumps straight to the return. CarryOverColumn yields an empty list and any
+            /// case jumps straight to the return. Excluded yields an empty list and any
             /// other coding throws.
             /// </summary>
             public string[] GetFirstOptions()
@@ -43,15 +43,15 @@ namespace BRASATEC.Forms.MBC
                         lstOptions.Add("Constrain best-to-worst");
                         lstOptions.Add("Constrain worst-to-best");
                         lstOptions.AddRange(Options.Select((o) => o.Label));
-                        goto case AttributeCodingMethod.CarryOverColumn;
-                    case AttributeCodingMethod.LinearIndependent:
-                    case AttributeCodingMethod.LinearIntercept:
-                    case AttributeCodingMethod.LinearDependent:
+                        goto case AttributeCodingMethod.Excluded;
+                    case AttributeCodingMethod.Linear:
+                    case AttributeCodingMethod.LogLinear:
+                    case AttributeCodingMethod.UserSpecified:
                         lstOptions.Add("Constrain greater than zero");
                         lstOptions.Add("Constrain less than zero");
                         lstOptions.AddRange(Options.Select((o) => string.Format("Prefer to '{0}'", o.Label)));
-                        goto case AttributeCodingMethod.CarryOverColumn;
-                    case AttributeCodingMethod.CarryOverColumn:
+                        goto case AttributeCodingMethod.Excluded;
+                    case AttributeCodingMethod.Excluded:
                         return lstOptions.ToArray();
                     default:
                         throw new Exception();
@@ -193,7 +193,7 @@ namespace BRASATEC.Forms.MBC
                 if (!DataProvider.IsGroup(iVariableSpecIdx))
                 {
                     int iIndependentVariable = -1;
-                    AttributeCodingMethod enumCoding = AttributeCodingMethod.LinearIndependent;
+                    AttributeCodingMethod enumCoding = AttributeCodingMethod.Linear;
                     int[] aiCategories = null;
                     DataProvider.GetVariableSpec(iVariableSpecIdx, ref iIndependentVariable, ref enumCoding, ref aiCategories);
                     // Specs for which the provider leaves the index at -1 are not offered.
@@ -217,7 +217,7 @@ namespace BRASATEC.Forms.MBC
                     // count, e.g. "Size_1", "Size_2", "Size_3". This needs aiIndVars to hold at
                     // least one entry.
                     string strLabel = string.Empty;
-                    AttributeCodingMethod enumCoding = AttributeCodingMethod.LinearIndependent;
+                    AttributeCodingMethod enumCoding = AttributeCodingMethod.Linear;
                     int[] aiIndVars = null;
                     int[] aiMapping = null;
                     DataProvider.GetVariableSpec(iVariableSpecIdx, ref strLabel, ref aiIndVars, ref enumCoding, ref aiMapping);
@@ -238,7 +238,7 @@ namespace BRASATEC.Forms.MBC
             }
 
             // Options are filled in a second pass because linear options need the complete list.
-            // Other linear variables are matched by label, not ID. Excluded and CarryOverColumn
+            // Other linear variables are matched by label, not ID. Excluded
             // entries keep null Options.
             for (int i = 0; i < lstSubmodels.Count; i++)
             {
@@ -247,19 +247,17 @@ namespace BRASATEC.Forms.MBC
                     case AttributeCodingMethod.PartWorth:
                         lstSubmodels[i].Options = lstSubmodels[i].Categories.Select((s, idx) => new SubmodelInfo.Option() { ID =  lstSubmodels[i].ID, Index = idx, Label = s, Coding = lstSubmodels[i].Coding }).ToArray();
                         break;
-                    case AttributeCodingMethod.LinearIndependent:
-                    case AttributeCodingMethod.LinearIntercept:
-                    case AttributeCodingMethod.LinearDependent:
+                    case AttributeCodingMethod.Linear:
+                    case AttributeCodingMethod.LogLinear:
+                    case AttributeCodingMethod.UserSpecified:
                         lstSubmodels[i].Options = lstSubmodels.Where((s) =>
                             {
                                 return string.Compare(s.Label, lstSubmodels[i].Label) != 0 &&
-                                (s.Coding == AttributeCodingMethod.LinearIndependent
-                                || s.Coding == AttributeCodingMethod.LinearIntercept || s.Coding == AttributeCodingMethod.LinearDependent);
+                                (s.Coding == AttributeCodingMethod.Linear
+                                || s.Coding == AttributeCodingMethod.LogLinear || s.Coding == AttributeCodingMethod.UserSpecified);
                             }).Select((s)=> new SubmodelInfo.Option() { ID = s.ID, Index = s.IndependentVariable, Label = s.Label, Coding = s.Coding}).ToArray();
                         break;
                     case AttributeCodingMethod.Excluded:
-                        break;
-                    case AttributeCodingMethod.CarryOverColumn:
                         break;
                 }
             }

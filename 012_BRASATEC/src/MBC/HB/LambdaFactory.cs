@@ -16,7 +16,7 @@ namespace BRASATEC.MBC.HB
 
             switch (enumCoding)
             {
-                case VariableCodingMethod.DummyCoded:
+                case VariableCodingMethod.DummyHead:
                     oLambda.aadPriors = DummyCodingPriorCovarianceMatrix(iNumVariables, dPriorVariance, iPriorDegreesOfFreedom);
                     break;
             }

@@ -14,7 +14,8 @@ namespace BRASATEC.MBC.HB
 		{
 			MBCHBEngineImpl engine = new MBCHBEngineImpl();
 			utilities = engine;
-			return engine.Estimate(provider, progress, out strResults, out strAlpFile, out strPrcFile, out strLogFile);
+			strResults = strAlpFile = strPrcFile = strLogFile = string.Empty;
+			return engine.Estimate(provider, progress, ref strResults, ref strAlpFile, ref strPrcFile, ref strLogFile);
 		}
 	}
 }

@@ -54,7 +54,7 @@ namespace BRASATEC.MBC.HB
             strPrcFile = string.Empty;
             strLogFile = string.Empty;
             IData = provider;
-            EstimationResult ret = EstimationResult.Complete;
+            EstimationResult ret = EstimationResult.Success;
             try
             {
                 if (progress != null)
@@ -265,7 +265,7 @@ namespace BRASATEC.MBC.HB
                     }
                     if ((progress != null) && (iDraws % IData.SkipGraph == 0))
                     {
-                        if (IData.GraphData == GraphData.CurrentDraw)
+                        if (IData.GraphData == GraphData.Normal)
                             progress.SetGraphUtilities(iDraws, m_adMeanConstrainedBetas, m_adMeanConstrainedBetas);
                         else
                         {
@@ -289,7 +289,7 @@ namespace BRASATEC.MBC.HB
                         progress.SetStatusMessage(string.Format("Iteration {0} of {1}", iDraws, iTotalDraws), (double)iDraws / iTotalDraws);
                         if (progress.CheckForCancel())
                         {
-                            ret = EstimationResult.Cancelled;
+                            ret = EstimationResult.Canceled;
                             break;
                         }
                     }
@@ -323,9 +323,9 @@ namespace BRASATEC.MBC.HB
                     filLog.WriteLine();
                     TimeSpan timeSpan = DateTime.Now - dstart;
                     if (timeSpan.TotalHours > 1.0)
-                        filLog.WriteLine("This session did {0} iterations in {1} hours, {2} minutes.", iDraws - ((ret == EstimationResult.Complete) ? 1 : 0), Math.Floor(timeSpan.TotalHours), timeSpan.Minutes);
+                        filLog.WriteLine("This session did {0} iterations in {1} hours, {2} minutes.", iDraws - ((ret == EstimationResult.Success) ? 1 : 0), Math.Floor(timeSpan.TotalHours), timeSpan.Minutes);
                     else
-                        filLog.WriteLine("This session did {0} iterations in {1} minutes, {2} seconds.", iDraws - ((ret == EstimationResult.Complete) ? 1 : 0), timeSpan.Minutes, timeSpan.Seconds);
+                        filLog.WriteLine("This session did {0} iterations in {1} minutes, {2} seconds.", iDraws - ((ret == EstimationResult.Success) ? 1 : 0), timeSpan.Minutes, timeSpan.Seconds);
                 }
                 if (progress != null)
                 {
@@ -334,13 +334,13 @@ namespace BRASATEC.MBC.HB
                 }
                 // Only a finished run returns statistics; cancelled or failed runs leave
                 // strResults as the error text or unchanged.
-                if (ret == EstimationResult.Complete)
+                if (ret == EstimationResult.Success)
                     strResults = returnResults.ToString();
             }
             catch (Exception ex)
             {
                 strResults = "Error: " + ex.Message;
-                ret = EstimationResult.Error;
+                ret = EstimationResult.Failure;
                 if (progress != null)
                 {
                     progress.SetStatusMessage(strResults, 0.0);

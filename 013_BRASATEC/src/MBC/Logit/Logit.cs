@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 
 using BRASATEC.MBC.Build;
-using BRASATEC.MBC.Base;
 
 namespace BRASATEC.MBC.Logit
 {

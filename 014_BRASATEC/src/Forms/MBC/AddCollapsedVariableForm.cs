@@ -105,21 +105,20 @@ namespace BRASATEC.Forms.MBC
                         // Now actually add new list view items:
                         switch (Model.GetVariableSpecCoding(ii))
                         {
-                            // Just exclude these as they cannot be collapsed/grouped.
-                            case AttributeCodingMethod.TwoLevelEffects:
-                            case AttributeCodingMethod.AllLevelEffects:
+                            // Just exclude this as it cannot be collapsed/grouped.
+                            case AttributeCodingMethod.Excluded:
                                 break;
                             // Categorical variables:
-                            case AttributeCodingMethod.DontCode:
-                            case AttributeCodingMethod.DummyCoding:
-                            case AttributeCodingMethod.Quadratic:
+                            case AttributeCodingMethod.PartWorth:
+                            case AttributeCodingMethod.Linear:
+                            case AttributeCodingMethod.LogLinear:
                                 // The spec index ii is stored as the ImageIndex so that Variables
                                 // can map checked items back to specs. Codings not named in this
                                 // switch are never listed.
                                 lvVariableSpecs.Items.Add(new ListViewItem(strCategories, ii, lvgCategorical));
                                 break;
                             // Continuous variables:
-                            case AttributeCodingMethod.Linear:
+                            case AttributeCodingMethod.UserSpecified:
                                 lvVariableSpecs.Items.Add(new ListViewItem(strCategories, ii, lvgContinuous));
                                 break;
                         }

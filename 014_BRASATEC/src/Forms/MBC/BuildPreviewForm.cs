@@ -129,15 +129,15 @@ namespace BRASATEC.Forms.MBC
                 // Retrieve the first respondent
                 string strRespID = string.Empty;
                 double[,] aadData = null;
-                // ContinueRespondent means the respondent is not complete yet. Only EndOfSegment
+                // RejectedByRespFilter respondents are skipped. Only OK
                 // means a whole respondent was returned.
                 BuildRespondentResponse res = Build.GetNextRespondent(ref strRespID, ref aadData);
-                while (res == BuildRespondentResponse.ContinueRespondent)
+                while (res == BuildRespondentResponse.RejectedByRespFilter)
                 {
                     res = Build.GetNextRespondent(ref strRespID, ref aadData);
                 }
                 // If it fails to retrieve a respondent -> no data!
-                if (res != BuildRespondentResponse.EndOfSegment)
+                if (res != BuildRespondentResponse.OK)
                 {
                     throw new Exception("The data file did not contain any respondents.");
                 }
@@ -228,11 +228,11 @@ namespace BRASATEC.Forms.MBC
                         string strRespID = string.Empty;
                         double[,] aadData = null;
                         BuildRespondentResponse res = Build.GetNextRespondent(ref strRespID, ref aadData);
-                        while (res == BuildRespondentResponse.ContinueRespondent)
+                        while (res == BuildRespondentResponse.RejectedByRespFilter)
                         {
                             res = Build.GetNextRespondent(ref strRespID, ref aadData);
                         }
-                        if (res == BuildRespondentResponse.EndOfSegment)
+                        if (res == BuildRespondentResponse.OK)
                         {
                             dicRespIDs[iRespondentIdx] = strRespID;
                             dicRespData[iRespondentIdx] = aadData;

@@ -85,7 +85,7 @@ namespace BRASATEC.MBC.Models
             {
                 ID = Guid.NewGuid().ToString();
                 Label = string.Empty;
-                Coding = AttributeCodingMethod.Single;                
+                Coding = AttributeCodingMethod.Linear;                
             }
 
             public VariableSpec(int var, AttributeCodingMethod coding, int[] categories)
@@ -206,7 +206,7 @@ namespace BRASATEC.MBC.Models
             {
                 // Adds iNumToAdd placeholder rows with variable -1 and no categories, raising
                 // ModelChanged once for each row.
-                lstVariables.Add(new VariableSpec(-1, AttributeCodingMethod.Single, null));
+                lstVariables.Add(new VariableSpec(-1, AttributeCodingMethod.Linear, null));
                 SetDirty();
                 if (eventModelChanged != null) eventModelChanged(this, EventArgs.Empty);
             }
@@ -744,13 +744,13 @@ namespace BRASATEC.MBC.Models
         public void VariableTypeChanged(int iVariable, VariableType enumType)
         {
             bool bModified = false;
-            // if numeric, remove from groups, as appropriate
+            // if dependent, remove from groups, as appropriate
             switch (enumType)
             {
-                case VariableType.Numeric:
+                case VariableType.Dependent:
                     // Loops run backwards because UncollapseVariables and RemoveVariableSpec
                     // change the list while it is being walked. Specs added at the end by
-                    // uncollapsing have already been passed, so each numeric variable is handled
+                    // uncollapsing have already been passed, so each dependent variable is handled
                     // by the second loop.
                     for (int i = lstVariables.Count - 1; i >= 0; i--)
                     {
@@ -760,7 +760,7 @@ namespace BRASATEC.MBC.Models
                             bModified = true;
                         }
                     }
-                    // Once the groups are broken up, every plain spec for the numeric variable is
+                    // Once the groups are broken up, every plain spec for the dependent variable is
                     // removed.
                     for (int i = lstVariables.Count - 1; i >= 0; i--)
                     {
@@ -771,46 +771,46 @@ namespace BRASATEC.MBC.Models
                         }
                     }
                     break;
-                case VariableType.Categorical:
+                case VariableType.Independent:
                     for (int i = lstVariables.Count - 1; i >= 0; i--)
                     {
                         if (lstVariables[i].IsGroup && lstVariables[i].IndependentVariables.Contains(iVariable) &&
-                            lstVariables[i].Coding == AttributeCodingMethod.Linear)
+                            lstVariables[i].Coding == AttributeCodingMethod.UserSpecified)
                         {
                             UncollapseVariables(lstVariables[i].Label);
                             bModified = true;
                         }
                     }
-                    // Categorical variables cannot keep Linear coding, so such groups are broken
-                    // up and plain specs fall back to Single.
+                    // Categorical variables cannot keep UserSpecified coding, so such groups are broken
+                    // up and plain specs fall back to Linear.
                     for (int i = 0; i < lstVariables.Count; i++)
                     {
                         if (!lstVariables[i].IsGroup && lstVariables[i].IndependentVariable == iVariable &&
-                            lstVariables[i].Coding == AttributeCodingMethod.Linear)
+                            lstVariables[i].Coding == AttributeCodingMethod.UserSpecified)
                         {
-                            lstVariables[i].Coding = AttributeCodingMethod.Single;
+                            lstVariables[i].Coding = AttributeCodingMethod.Linear;
                             bModified = true;
                         }
                     }
                     break;
-                case VariableType.Flag:
+                case VariableType.IndependentContinuous:
                     for (int i = lstVariables.Count - 1; i >= 0; i--)
                     {
                         if (lstVariables[i].IsGroup && lstVariables[i].IndependentVariables.Contains(iVariable) &&
-                            lstVariables[i].Coding != AttributeCodingMethod.Linear)
+                            lstVariables[i].Coding != AttributeCodingMethod.UserSpecified)
                         {
                             UncollapseVariables(lstVariables[i].Label);
                             bModified = true;
                         }
                     }
-                    // Flag variables are forced to Linear coding: groups with any other coding are
+                    // Continuous variables are forced to UserSpecified coding: groups with any other coding are
                     // broken up, and plain specs are recoded.
                     for (int i = 0; i < lstVariables.Count; i++)
                     {
                         if (!lstVariables[i].IsGroup && lstVariables[i].IndependentVariable == iVariable &&
-                            lstVariables[i].Coding != AttributeCodingMethod.Linear)
+                            lstVariables[i].Coding != AttributeCodingMethod.UserSpecified)
                         {
-                            lstVariables[i].Coding = AttributeCodingMethod.Linear;
+                            lstVariables[i].Coding = AttributeCodingMethod.UserSpecified;
                             bModified = true;
                         }
                     }
@@ -1016,9 +1016,9 @@ namespace BRASATEC.MBC.Models
                     bool bMissingIVCats = false;
                     for (int i = 0; i < NumVariableSpecs && !bMissingIVCats; i++)
                     {
-                        // Specs with None coding are skipped because they need no predicted
+                        // Specs with Excluded coding are skipped because they need no predicted
                         // categories.
-                        if (GetVariableSpecCoding(i) != AttributeCodingMethod.None) // None coding does not need categories
+                        if (GetVariableSpecCoding(i) != AttributeCodingMethod.Excluded) // Excluded coding does not need categories
                         {
                             if (IsGroup(i)) bMissingIVCats |= GetVariableSpecVariables(i).Where(iv => iv >= 0).Count() > 0 && GetVariableSpecMapping(i).Length == 0;
                             else bMissingIVCats |= GetVariableSpecVariable(i) != -1 && GetVariableSpecCategories(i).Length == 0;

@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
 
+using FarPoint.Win;
 using FarPoint.Win.Spread;
 using BRASATEC.Analysis;
 
@@ -469,7 +470,7 @@ namespace BRASATEC.Forms.Controls.Analysis
 
             // Pumps the message queue so the window stays responsive during long reports. Event
             // handlers may run between writes.
-            Application.DoEvents();
+            System.Windows.Forms.Application.DoEvents();
         }
 
         public void LineFeed(int iNumRows = 1)
@@ -480,7 +481,7 @@ namespace BRASATEC.Forms.Controls.Analysis
             gridReport.ActiveSheet.ActiveRowIndex += iNumRows;
             gridReport.ActiveSheet.ActiveColumnIndex = 0;
 
-            Application.DoEvents();
+            System.Windows.Forms.Application.DoEvents();
         }
 
         /// <summary>

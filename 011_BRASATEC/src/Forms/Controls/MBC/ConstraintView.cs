@@ -144,9 +144,9 @@ namespace BRASATEC.Forms.Controls.MBC
 				{ 
 					PartWorthConstraint pwc = cur as PartWorthConstraint;
 					// A part-worth constraint is kept only if its variable is in the model and
-					// coded categorical or discrete linear.
+					// coded part-worth.
 					if (!DataProvider.ContainsVariableSpec(pwc.Variable)) { bRemoveConstraint = true; }
-					else { if ((DataProvider.GetVariableSpecCoding(pwc.Variable) != AttributeCodingMethod.Categorical) && (DataProvider.GetVariableSpecCoding(pwc.Variable) != AttributeCodingMethod.DiscreteLinear)) { bRemoveConstraint = true; } }
+					else { if (DataProvider.GetVariableSpecCoding(pwc.Variable) != AttributeCodingMethod.PartWorth) { bRemoveConstraint = true; } }
 				}
 
 				// Check for an invalid zero linear constraints
@@ -154,9 +154,9 @@ namespace BRASATEC.Forms.Controls.MBC
 				{
 					LinearZeroConstraint lzc = cur as LinearZeroConstraint;
 					// A linear constraint is dropped when its variable has left the model or is
-					// now categorical.
+					// now part-worth.
 					if (!DataProvider.ContainsVariableSpec(lzc.Variable)) { bRemoveConstraint = true; }
-					else if ((DataProvider.GetVariableSpecCoding(lzc.Variable) == AttributeCodingMethod.Categorical)) { bRemoveConstraint = true; }
+					else if ((DataProvider.GetVariableSpecCoding(lzc.Variable) == AttributeCodingMethod.PartWorth)) { bRemoveConstraint = true; }
 				}
 				
 				// Check for an invalid two linear constraints
@@ -165,9 +165,9 @@ namespace BRASATEC.Forms.Controls.MBC
 					TwoLinearsConstraint tlc = cur as TwoLinearsConstraint;
 					// A two-linears constraint is dropped if either variable fails that same test.
 					if (!DataProvider.ContainsVariableSpec(tlc.Variable1)) { bRemoveConstraint = true; }
-					else if ((DataProvider.GetVariableSpecCoding(tlc.Variable1) == AttributeCodingMethod.Categorical)) { bRemoveConstraint = true; }
+					else if ((DataProvider.GetVariableSpecCoding(tlc.Variable1) == AttributeCodingMethod.PartWorth)) { bRemoveConstraint = true; }
 					if (!DataProvider.ContainsVariableSpec(tlc.Variable2)) { bRemoveConstraint = true; }
-					else if ((DataProvider.GetVariableSpecCoding(tlc.Variable2) == AttributeCodingMethod.Categorical)) { bRemoveConstraint = true; }
+					else if ((DataProvider.GetVariableSpecCoding(tlc.Variable2) == AttributeCodingMethod.PartWorth)) { bRemoveConstraint = true; }
 				}
 
 				// Remove the constraint if it needs to be

@@ -7,7 +7,6 @@ using BRASATEC.Data;
 using BRASATEC.Forms;
 using BRASATEC.Data.HB;
 using BRASATEC.MBC.HB;
-using BRASATEC.MBC.Analysis;
 
 #endregion
 

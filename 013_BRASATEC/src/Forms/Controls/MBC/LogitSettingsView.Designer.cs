@@ -28,9 +28,9 @@ namespace BRASATEC.Forms.Controls.MBC
         /// </summary>
         private void InitializeComponent()
         {
-            this.numConvergence = new BRASATEC.Forms.Controls.MBC.NumberSetting();
-            this.numMaxIterations = new BRASATEC.Forms.Controls.MBC.NumberSetting();
-            this.numStepValue = new BRASATEC.Forms.Controls.MBC.NumberSetting();
+            this.numConvergence = new BRASATEC.Forms.Controls.NumberSetting();
+            this.numMaxIterations = new BRASATEC.Forms.Controls.NumberSetting();
+            this.numStepValue = new BRASATEC.Forms.Controls.NumberSetting();
             this.groupGeneral = new BRASATEC.Forms.Controls.GroupPanel();
             this.panelGeneral = new System.Windows.Forms.Panel();
             this.ckUseRespondentWeights = new System.Windows.Forms.CheckBox();
@@ -48,7 +48,7 @@ namespace BRASATEC.Forms.Controls.MBC
             this.numConvergence.Max = 10D;
             this.numConvergence.Min = 1E-05;
             this.numConvergence.Name = "numConvergence";
-            this.numConvergence.NumberFieldAlign = BRASATEC.Forms.Controls.MBC.NumberSetting.NumberFieldAlignment.Left;
+            this.numConvergence.NumberFieldAlign = BRASATEC.Forms.Controls.NumberSetting.NumberFieldAlignment.Left;
             this.numConvergence.NumberFieldWidth = 75;
             this.numConvergence.OutOfRangeText = "This value must be between {0} and {1}.";
             this.numConvergence.Size = new System.Drawing.Size(388, 20);
@@ -68,7 +68,7 @@ namespace BRASATEC.Forms.Controls.MBC
             this.numMaxIterations.Max = 1000D;
             this.numMaxIterations.Min = 1D;
             this.numMaxIterations.Name = "numMaxIterations";
-            this.numMaxIterations.NumberFieldAlign = BRASATEC.Forms.Controls.MBC.NumberSetting.NumberFieldAlignment.Left;
+            this.numMaxIterations.NumberFieldAlign = BRASATEC.Forms.Controls.NumberSetting.NumberFieldAlignment.Left;
             this.numMaxIterations.NumberFieldWidth = 75;
             this.numMaxIterations.OutOfRangeText = "This value must be between {0} and {1}.";
             this.numMaxIterations.Size = new System.Drawing.Size(388, 20);
@@ -88,7 +88,7 @@ namespace BRASATEC.Forms.Controls.MBC
             this.numStepValue.Max = 1D;
             this.numStepValue.Min = 0D;
             this.numStepValue.Name = "numStepValue";
-            this.numStepValue.NumberFieldAlign = BRASATEC.Forms.Controls.MBC.NumberSetting.NumberFieldAlignment.Left;
+            this.numStepValue.NumberFieldAlign = BRASATEC.Forms.Controls.NumberSetting.NumberFieldAlignment.Left;
             this.numStepValue.NumberFieldWidth = 75;
             this.numStepValue.OutOfRangeText = "This value must be between {0} and {1}.";
             this.numStepValue.Size = new System.Drawing.Size(388, 20);

@@ -51,13 +51,13 @@ namespace BRASATEC.Forms.Controls.MBC {
             VariableInfo.VariableLabelChanged += new EventHandler( VariableChanged );
             VariableInfo.VariableOffstateChanged += new VariableOffstateChangedHandler( VariableInfo_VariableOffstateChanged );
 
-            // get categorical variables that are not entirely "off"
+            // get dependent variables that are not entirely "off"
             List<IndexedListBoxItem> items = new List<IndexedListBoxItem>();
-            // Only categorical variables with at least one category not switched off are listed.
+            // Only dependent variables with at least one category not switched off are listed.
             // Each item keeps its variable index, because list positions skip the excluded
             // variables.
             for ( Int32 iVar = 0; iVar < VariableInfo.VariableCount; iVar++ ) {
-                if ( VariableInfo.GetVariableType( iVar ) == VariableType.Categorical ) {
+                if ( VariableInfo.GetVariableType( iVar ) == VariableType.Dependent ) {
                     Int32 iCats = 0;
                     for ( Int32 iCat = 0; iCat < VariableInfo.GetVariableCategoryCount( iVar ); iCat++ ) {
                         if ( !VariableInfo.GetVariableCategoryOffstate( iVar, iCat ) ) iCats++;

@@ -103,7 +103,7 @@ namespace BRASATEC.Forms.Controls.MBC
 			cellCoding.Items = new string[]{
 				AttributeCodingMethod.PartWorth.ToDescription(),
 				AttributeCodingMethod.Linear.ToDescription(),
-				AttributeCodingMethod.Loglinear.ToDescription(),
+				AttributeCodingMethod.LogLinear.ToDescription(),
 				AttributeCodingMethod.Excluded.ToDescription()
 			};
 			cellUserSpecifiedCoding.Items = new string[]{
@@ -314,7 +314,7 @@ namespace BRASATEC.Forms.Controls.MBC
 							// Continuous variables are forced to UserSpecified. A row leaving that
 							// coding falls back to Linear, because the regular coding list has no
 							// UserSpecified entry.
-							if(VariableInfo.GetVariableType(iVariable) == VariableType.Continuous) {
+							if(VariableInfo.GetVariableType(iVariable) == VariableType.IndependentContinuous) {
 								Model.SetVariableSpecVariable(iSpec, iVariable, AttributeCodingMethod.UserSpecified);
 							} else {
 								Model.SetVariableSpecVariable(iSpec, iVariable);
@@ -595,14 +595,14 @@ namespace BRASATEC.Forms.Controls.MBC
 			if(Model.NumVariableSpecs == 1 && !Model.IsGroup(0) && Model.GetVariableSpecVariable(0) == -1) {
 				Model.RemoveVariableSpec(0);
 			}
-			// Only Categorical_Single and Continuous variables are added. Continuous variables
+			// Only Independent and IndependentContinuous variables are added. Continuous variables
 			// always get UserSpecified.
 			for(int iVariable = 0; iVariable < VariableInfo.VariableCount; iVariable++) {
 				switch(VariableInfo.GetVariableType(iVariable)) {
-					case VariableType.Categorical_Single:
+					case VariableType.Independent:
 						Model.AddVariableSpec(iVariable, AttributeCodingMethod.PartWorth, iCategories);
 						break;
-					case VariableType.Continuous:
+					case VariableType.IndependentContinuous:
 						Model.AddVariableSpec(iVariable, AttributeCodingMethod.UserSpecified, iCategories);
 						break;
 				}
@@ -621,10 +621,10 @@ namespace BRASATEC.Forms.Controls.MBC
 			}
 			for(int iVariable = 0; iVariable < VariableInfo.VariableCount; iVariable++) {
 				switch(VariableInfo.GetVariableType(iVariable)) {
-					case VariableType.Categorical_Single:
+					case VariableType.Independent:
 						Model.AddVariableSpec(iVariable, AttributeCodingMethod.Linear, iCategories);
 						break;
-					case VariableType.Continuous:
+					case VariableType.IndependentContinuous:
 						Model.AddVariableSpec(iVariable, AttributeCodingMethod.UserSpecified, iCategories);
 						break;
 				}
@@ -644,7 +644,7 @@ namespace BRASATEC.Forms.Controls.MBC
 
 		private void menuLoglinear_Click(object sender, System.EventArgs e)
 		{
-			SetCodingOnSelection(AttributeCodingMethod.Loglinear);
+			SetCodingOnSelection(AttributeCodingMethod.LogLinear);
 		}
 
 		private void menuExcluded_Click(object sender, System.EventArgs e)
@@ -666,7 +666,7 @@ namespace BRASATEC.Forms.Controls.MBC
 				if(coding != AttributeCodingMethod.Excluded) { 
 					if(Model.IsGroup(r)) {
 						int[] iVariables = Model.GetVariableSpecVariables(r);
-						if(iVariables.Length > 0 && VariableInfo.GetVariableType(iVariables[0]) == VariableType.Continuous) {
+						if(iVariables.Length > 0 && VariableInfo.GetVariableType(iVariables[0]) == VariableType.IndependentContinuous) {
 							continue;
 						} else {
 							if(!Model.CanChangeCollapsedCoding(VariableInfo, r, coding)) {
@@ -676,7 +676,7 @@ namespace BRASATEC.Forms.Controls.MBC
 					} else {
 						int iVariable = Model.GetVariableSpecVariable(r);
 						// Rows with no variable chosen (-1) still take the coding.
-						if(iVariable != -1 && VariableInfo.GetVariableType(iVariable) == VariableType.Continuous) {
+						if(iVariable != -1 && VariableInfo.GetVariableType(iVariable) == VariableType.IndependentContinuous) {
 							continue;
 						}
 					}

@@ -102,7 +102,7 @@ namespace BRASATEC.Data.Simulation.MBC
                     }
                     else if (so.Variables[i].IsNumber)
                     {
-                        if (varinfo.GetVariableType(i) == VariableType.Attribute)
+                        if (varinfo.GetVariableType(i) == VariableType.Independent)
                         {
                             if (LevelValues.IsExtrapolatedValue(so.Variables[i].NumericValue, varinfo.GetVariableCategoryValues(i).ToArray()))
                             {
@@ -113,7 +113,7 @@ namespace BRASATEC.Data.Simulation.MBC
                             // to get back to 0-based category indices.
                             adMenu[i] = LevelValues.ToLevelCode(so.Variables[i].NumericValue, varinfo.GetVariableCategoryValues(i).ToArray());
                         }
-                        else if (varinfo.GetVariableType(i) == VariableType.Continuous)
+                        else if (varinfo.GetVariableType(i) == VariableType.IndependentContinuous)
                         {
                             adMenu[i] = so.Variables[i].NumericValue;
                         }
@@ -138,7 +138,7 @@ namespace BRASATEC.Data.Simulation.MBC
                     //
                     // Read utility information
                     //
-                    IUtilityDataProvider prov = ReadUtilitySet(utilinfo, scenario.Settings.GetUtilitySet(dv), Scenario.Settings.UsePointEstimates ? UtilityType.Individual : UtilityType.Draws, out means);
+                    IUtilityDataProvider prov = ReadUtilitySet(utilinfo, scenario.Settings.GetUtilitySet(dv), Scenario.Settings.UsePointEstimates ? UtilityType.Individual : UtilityType.Draws, ref means);
                     IModel model = ReadModel(utilinfo, scenario.Settings.GetUtilitySet(dv));
                     dicMeanUtilities[dv] = means;
                     //
@@ -301,9 +301,9 @@ namespace BRASATEC.Data.Simulation.MBC
             {
                 int iConditionalVariable = 0;
                 int[] aiConditionalCategories = null;
-                VariableInfo.GetDependency(model.DependentVariable, out iConditionalVariable, out aiConditionalCategories);
+                VariableInfo.GetDependency(model.DependentVariable, ref iConditionalVariable, ref aiConditionalCategories);
 
-                if (VariableInfo.GetVariableType(iConditionalVariable) == VariableType.Attribute)
+                if (VariableInfo.GetVariableType(iConditionalVariable) == VariableType.Independent)
                 {
                     // The menu holds 1-based level codes, while categories are 0-based; level code
                     // 3 matches category 2. A menu value of double.Epsilon converts to 0 and gives
@@ -406,7 +406,7 @@ namespace BRASATEC.Data.Simulation.MBC
         {
             int iConditionalVariable = 0;
             int[] aiConditionalCategories = null;
-            VariableInfo.GetDependency(model.DependentVariable, out iConditionalVariable, out aiConditionalCategories);
+            VariableInfo.GetDependency(model.DependentVariable, ref iConditionalVariable, ref aiConditionalCategories);
             // The conditional model must already be in dicModels; the calculation order is meant
             // to guarantee this. If it is absent, the indexer throws. If it is null, the model is
             // skipped with a reason.
@@ -486,9 +486,9 @@ namespace BRASATEC.Data.Simulation.MBC
             {
                 int iConditionalVariable = 0;
                 int[] aiConditionalCategories = null;
-                VariableInfo.GetDependency(model.DependentVariable, out iConditionalVariable, out aiConditionalCategories);
+                VariableInfo.GetDependency(model.DependentVariable, ref iConditionalVariable, ref aiConditionalCategories);
 
-                if (VariableInfo.GetVariableType(iConditionalVariable) == VariableType.Attribute)
+                if (VariableInfo.GetVariableType(iConditionalVariable) == VariableType.Independent)
                 {
                     if (aiConditionalCategories.Contains((Convert.ToInt32(adMenu[iConditionalVariable]) - 1)))
                     {
@@ -593,7 +593,7 @@ namespace BRASATEC.Data.Simulation.MBC
         {
             int iConditionalVariable = 0;
             int[] aiConditionalCategories = null;
-            VariableInfo.GetDependency(model.DependentVariable, out iConditionalVariable, out aiConditionalCategories);
+            VariableInfo.GetDependency(model.DependentVariable, ref iConditionalVariable, ref aiConditionalCategories);
             SimulationModel result = dicModels[iConditionalVariable];
             if (result == null)
             {
@@ -709,7 +709,7 @@ namespace BRASATEC.Data.Simulation.MBC
             VariableType vt = VariableInfo.GetVariableType(iConditionalVariable);
             switch (vt)
             {
-                case VariableType.Choice:
+                case VariableType.Dependent:
                     SimulationModel result = dicModels[iConditionalVariable];
                     if (result != null)
                     {
@@ -720,7 +720,7 @@ namespace BRASATEC.Data.Simulation.MBC
                         dicFailureReason[dv] = string.Format("Dependency on '{0}', which was not simulated.", VariableInfo.GetVariableLabel(iConditionalVariable));
                     }
                     break;
-                case VariableType.Attribute:
+                case VariableType.Independent:
                     // The 0-based category c is compared with the 1-based menu level code, hence
                     // the + 1.
                     if (aiConditionalCategories.Where(c => (c + 1d) == adMenu[iConditionalVariable]).Count() > 0)
@@ -733,7 +733,7 @@ namespace BRASATEC.Data.Simulation.MBC
                         dicFailureReason[dv] = string.Format("Dependency on '{0}' [categories {1}]", VariableInfo.GetVariableLabel(iConditionalVariable), dependents);
                     }
                     break;
-                case VariableType.Continuous:
+                case VariableType.IndependentContinuous:
                     throw new Exception("Cannot be conditional on a continuous variable.");
             }
             return double.NaN;
@@ -745,58 +745,58 @@ namespace BRASATEC.Data.Simulation.MBC
             reportgrid.AddTab(Scenario.Label);
 
             // Simulation Settings
-            reportgrid.Write("Simulation Settings:", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.Title);
+            reportgrid.Write("Simulation Settings:", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
             reportgrid.LineFeed();
 
             bool bFirstRun = true;
             foreach (int dv in colDVs)
             {
-                if (bFirstRun) { reportgrid.Write("Utility Runs:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Title); bFirstRun = false; } else { reportgrid.Write(); }
-                reportgrid.Write(Scenario.Settings.GetUtilitySet(dv), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Title);
+                if (bFirstRun) { reportgrid.Write("Utility Runs:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None); bFirstRun = false; } else { reportgrid.Write(); }
+                reportgrid.Write(Scenario.Settings.GetUtilitySet(dv), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 reportgrid.LineFeed();
             }
 
-            reportgrid.Write("HB Runs Use:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Title);
+            reportgrid.Write("HB Runs Use:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
             if (bHBRuns)
             {
                 if (Scenario.Settings.UsePointEstimates)
                 {
-                    reportgrid.Write("Point Estimates", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Default);
+                    reportgrid.Write("Point Estimates", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 }
                 else
                 {
-                    reportgrid.Write("Draws", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Default);
+                    reportgrid.Write("Draws", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 }
             }
             else
             {
-                reportgrid.Write("N/A", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Default);
+                reportgrid.Write("N/A", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
             }
             reportgrid.LineFeed();
 
-            reportgrid.Write("Respondent Filters:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Title);
+            reportgrid.Write("Respondent Filters:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
             if (bHBRuns)
             {
-                IRespondentFilterSettings rfSettings = Scenario.Settings.RespondentFilterInfo;
+                IRespondentFilterInfo rfSettings = Scenario.Settings.RespondentFilterInfo;
                 if (rfSettings.Enabled && demoinfo.IsDemographicDataAvailable)
                 {
-                    reportgrid.Write(rfSettings.GetFilterSummary(false, demoinfo), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Default);
+                    reportgrid.Write(rfSettings.GetFilterSummary(false, demoinfo), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed();
-                    reportgrid.Write("Number of included respondents:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Title);
-                    reportgrid.Write(lstIDs.Count, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Default);
+                    reportgrid.Write("Number of included respondents:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                    reportgrid.Write(lstIDs.Count, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 }
                 else
                 {
-                    reportgrid.Write("None", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Default);
+                    reportgrid.Write("None", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 }
             }
             else
             {
-                reportgrid.Write("N/A", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Default);
+                reportgrid.Write("N/A", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
             }
             reportgrid.LineFeed();
 
-            reportgrid.Write("Respondent Weighted by:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Title);
+            reportgrid.Write("Respondent Weighted by:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
             int iWeightCol = Scenario.Settings.RespondentWeightInfo.GetRespondentWeightingVariable();
             if (bHBRuns)
             {
@@ -804,16 +804,16 @@ namespace BRASATEC.Data.Simulation.MBC
                 {
                     // The weighting variable index is 1-based, with 0 meaning none, while
                     // demographic labels are 0-based.
-                    reportgrid.Write(demoinfo.GetDemographicLabel(iWeightCol - 1), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Default);
+                    reportgrid.Write(demoinfo.GetDemographicLabel(iWeightCol - 1), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 }
                 else
                 {
-                    reportgrid.Write("None", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Default);
+                    reportgrid.Write("None", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 }
             }
             else
             {
-                reportgrid.Write("N/A", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Default);
+                reportgrid.Write("N/A", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
             }
             reportgrid.LineFeed();
 
@@ -826,13 +826,13 @@ namespace BRASATEC.Data.Simulation.MBC
                 {
                     if (bHBRuns)
                     {
-                        reportgrid.Write("Weighted Respondents:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Title);
-                        reportgrid.Write(dicSumRespWeights.Values.First(), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Default);
+                        reportgrid.Write("Weighted Respondents:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write(dicSumRespWeights.Values.First(), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                         reportgrid.LineFeed();
                     }
                     else
                     {
-                        reportgrid.Write("Warning: Respondent weights not applied within logit simulations.  Weights can be applied during Logit estimation.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Title);
+                        reportgrid.Write("Warning: Respondent weights not applied within logit simulations.  Weights can be applied during Logit estimation.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                         reportgrid.LineFeed();
                     }
                 }
@@ -842,22 +842,22 @@ namespace BRASATEC.Data.Simulation.MBC
                     // alongside unweighted aggregate runs.
                     if (dicSumRespWeights.Values.Contains(double.NaN) && dicSumRespWeights.Values.Where(v=>!double.IsNaN(v)).Distinct().Count()==1)
                     {
-                        reportgrid.Write("Warning: Mixture of HB runs and Logit runs included.  Weighting only applied to HB runs.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Title);
+                        reportgrid.Write("Warning: Mixture of HB runs and Logit runs included.  Weighting only applied to HB runs.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                         reportgrid.LineFeed();
                     }
                     else
                     {
-                        reportgrid.Write("Warning: There are HB runs where the weighted number of respondents differ.  Please check the filters used in the models.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Title);
+                        reportgrid.Write("Warning: There are HB runs where the weighted number of respondents differ.  Please check the filters used in the models.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                         reportgrid.LineFeed();
                     }
                 }
             }
 
-            reportgrid.Write("Exponent:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Title);
-            reportgrid.Write(Scenario.Settings.Exponent, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Default);
+            reportgrid.Write("Exponent:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+            reportgrid.Write(Scenario.Settings.Exponent, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
             reportgrid.LineFeed(2);
 
-            reportgrid.Write("Independent Variable Specification:", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.Title);
+            reportgrid.Write("Independent Variable Specification:", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
             reportgrid.LineFeed();
             for (int i = 0; i < adMenu.Length; ++i)
             {
@@ -867,26 +867,26 @@ namespace BRASATEC.Data.Simulation.MBC
                 }
                 else if (Scenario.Option.Variables[i].IsNotAvailable)
                 {
-                    reportgrid.Write(VariableInfo.GetVariableLabel(i), StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Title);
-                    reportgrid.Write("N/A", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Default);
+                    reportgrid.Write(VariableInfo.GetVariableLabel(i), StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                    reportgrid.Write("N/A", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed();
                 }
-                else if (Scenario.Option.Variables[i].IsNumber && VariableInfo.GetVariableType(i) != VariableType.Choice)
+                else if (Scenario.Option.Variables[i].IsNumber && VariableInfo.GetVariableType(i) != VariableType.Dependent)
                 {
-                    reportgrid.Write(VariableInfo.GetVariableLabel(i), StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Title);
-                    reportgrid.Write(Scenario.Option.Variables[i].Value, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Default);
+                    reportgrid.Write(VariableInfo.GetVariableLabel(i), StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                    reportgrid.Write(Scenario.Option.Variables[i].Value, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed();
                 }
             }
             reportgrid.LineFeed();
 
-            reportgrid.Write("Simulation Results:", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.Title);
+            reportgrid.Write("Simulation Results:", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
             reportgrid.LineFeed(2);
 
             // simulation warnings
             foreach (string str in colWarnings)
             {
-                reportgrid.Write(str, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Title);
+                reportgrid.Write(str, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 reportgrid.LineFeed();
             }
 
@@ -897,39 +897,39 @@ namespace BRASATEC.Data.Simulation.MBC
                 {
                     if (!dicModels.ContainsKey(dv) || dicModels[dv] == null)
                     {
-                        reportgrid.Write(VariableInfo.GetVariableLabel(dv), StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.Title);
+                        reportgrid.Write(VariableInfo.GetVariableLabel(dv), StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
                         reportgrid.LineFeed();
 
                         if (dicFailureReason.ContainsKey(dv))
                         {
-                            reportgrid.Write("The report is not available because: " + dicFailureReason[dv], StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Title);
+                            reportgrid.Write("The report is not available because: " + dicFailureReason[dv], StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                             reportgrid.LineFeed(2);
                         }
                         else
                         {
-                            reportgrid.Write(string.Format("The report is not available for an unknown reason."), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Title);
+                            reportgrid.Write(string.Format("The report is not available for an unknown reason."), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                             reportgrid.LineFeed(2);
                         }
                     }
                     else
                     {
                         SimulationModel model = dicModels[dv];
-                        reportgrid.Write(VariableInfo.GetVariableLabel(dv), StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.Title);
-                        reportgrid.Write("Share", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.Title);
+                        reportgrid.Write(VariableInfo.GetVariableLabel(dv), StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
+                        reportgrid.Write("Share", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
                         if (model.UtilityType != UtilityType.Aggregate)
                         {
-                            reportgrid.Write("Std Err", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.Title);
+                            reportgrid.Write("Std Err", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
                         }
                         reportgrid.LineFeed(2);
 
                         int iCategoryCount = VariableInfo.GetVariableCategoryCount(dv);
                         for (int i = 0; i < iCategoryCount; i++)
                         {
-                            reportgrid.Write(VariableInfo.GetVariableCategoryLabel(dv, i), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Title | ReportGridCellStyles.Indent);
-                            reportgrid.Write(model.Shares[i], StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Title);
+                            reportgrid.Write(VariableInfo.GetVariableCategoryLabel(dv, i), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                            reportgrid.Write(model.Shares[i], StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                             if (model.UtilityType != UtilityType.Aggregate)
                             {
-                                reportgrid.Write(model.StandardErrors[i], StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Title);
+                                reportgrid.Write(model.StandardErrors[i], StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                             }
                             reportgrid.LineFeed();
                         }
@@ -940,26 +940,26 @@ namespace BRASATEC.Data.Simulation.MBC
 
             if (dicNettedVarShares.Count > 0)
             {
-                reportgrid.Write("Netted Variables:", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.Title);
+                reportgrid.Write("Netted Variables:", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
                 reportgrid.LineFeed();
 
                 reportgrid.Write();
-                reportgrid.Write("Share", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.Title);
-                reportgrid.Write("Std Err", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.Title);
+                reportgrid.Write("Share", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
+                reportgrid.Write("Std Err", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
                 reportgrid.LineFeed();
 
                 foreach(string strName in dicNettedVarShares.Keys)
                 {
-                    reportgrid.Write(strName, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Title | ReportGridCellStyles.Indent);
-                    reportgrid.Write(dicNettedVarShares[strName], StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Title);
+                    reportgrid.Write(strName, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
+                    reportgrid.Write(dicNettedVarShares[strName], StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                     // NaN standard errors come from nets that include an aggregate model.
                     if (dicNettedVarStdErrs[strName].IsValid())
                     {
-                        reportgrid.Write(dicNettedVarStdErrs[strName], StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Title);
+                        reportgrid.Write(dicNettedVarStdErrs[strName], StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                     }
                     else
                     {
-                        reportgrid.Write("N/A", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Title);
+                        reportgrid.Write("N/A", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                     }
                     reportgrid.LineFeed();
                 }
@@ -970,12 +970,12 @@ namespace BRASATEC.Data.Simulation.MBC
             {
                 reportgrid.AddTab(string.Format("{0} Individual Results", Scenario.Label));
 
-                reportgrid.Write("Respondent", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.Title | ReportGridCellStyles.Shaded);
+                reportgrid.Write("Respondent", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
                 foreach (int dv in colDVs)
                 {
                     for (int cat = 0; cat < VariableInfo.GetVariableCategoryCount(dv); ++cat)
                     {
-                        reportgrid.Write(VariableInfo.GetVariableCategoryLabel(dv, cat), StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.Title | ReportGridCellStyles.Shaded);
+                        reportgrid.Write(VariableInfo.GetVariableCategoryLabel(dv, cat), StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
                     }
                 }
                 reportgrid.LineFeed();
@@ -985,7 +985,7 @@ namespace BRASATEC.Data.Simulation.MBC
                 foreach (string key in dicIndividualResults.Keys)
                 {
                     progress.IncrementPosition(string.Format("Scenario {0}: Generating individual results for respondent {1}...", Scenario.Label, key));
-                    reportgrid.Write(key, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.Title);
+                    reportgrid.Write(key, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                     foreach (int dv in colDVs)
                     {
                         // Respondents lacking a stored result for a model get no cells for it,
@@ -994,7 +994,7 @@ namespace BRASATEC.Data.Simulation.MBC
                         {
                             for (int cat = 0; cat < VariableInfo.GetVariableCategoryCount(dv); ++cat)
                             {
-                                reportgrid.Write(dicIndividualResults[key][dv][cat], StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.Default);
+                                reportgrid.Write(dicIndividualResults[key][dv][cat], StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                             }
                         }
                     }

@@ -68,7 +68,7 @@ namespace BRASATEC.Data.Simulation.MBC
                                     double[] dependencyValues = varinfo.GetDependencyCategories(dv).Select(i => (double)i + 1).ToArray();
 
                                     // check to see if the variable the dependency is based on is numeric, if so, we should cause the dependency to fail, otherwise the codes will not map as the user sees them
-                                    if (varinfo.GetVariableType(dependency) == VariableType.Numeric && !dependencyValues.Contains(option.Variables[dependency].NumericValue))
+                                    if (varinfo.GetVariableType(dependency) == VariableType.Independent && !dependencyValues.Contains(option.Variables[dependency].NumericValue))
                                     {
                                         lstErrors.Add(string.Format("The variable '{0}' was not included in simulation.  The variable has a condition on another variable that was not met in the scenario specification.", varinfo.GetVariableLabel(dv)));
                                         continue;
@@ -129,7 +129,7 @@ namespace BRASATEC.Data.Simulation.MBC
                         }
                         else if (option.Variables[v].IsNumber)
                         {
-                            if (VariableInfo.GetVariableType(v) == VariableType.Numeric)
+                            if (VariableInfo.GetVariableType(v) == VariableType.Independent)
                             {
                                 if (LevelValues.IsExtrapolatedValue(option.Variables[v].NumericValue, VariableInfo.GetVariableCategoryValues(v).ToArray()))
                                 {
@@ -140,7 +140,7 @@ namespace BRASATEC.Data.Simulation.MBC
                                 // but a warning is added.
                                 ivValues[v] = LevelValues.ToLevelCode(option.Variables[v].NumericValue, VariableInfo.GetVariableCategoryValues(v).ToArray());
                             }
-                            else if (VariableInfo.GetVariableType(v) == VariableType.Continuous)
+                            else if (VariableInfo.GetVariableType(v) == VariableType.IndependentContinuous)
                             {
                                 ivValues[v] = option.Variables[v].NumericValue;
                             }
@@ -165,7 +165,7 @@ namespace BRASATEC.Data.Simulation.MBC
                     double[] meanUtils = null;
 
                     IUtilityDataProvider utils = ReadUtilitySet(utilinfo, scenario.Settings.GetUtilitySet(dv), 
-                        (Scenario.Settings.DrawType == CombinatorialDrawType.PointEstimates ? UtilityType.Individual : UtilityType.Combined),
+                        (Scenario.Settings.DrawType == CombinatorialDrawType.PointEstimates ? UtilityType.Individual : UtilityType.Draws),
                         ref meanUtils);
 
                     dicMeanUtilities[dv] = meanUtils;
@@ -240,7 +240,7 @@ namespace BRASATEC.Data.Simulation.MBC
                                 double[] meanShare = Math.Normalize(Math.Exp(Math.Multiply(BRASATEC.Analysis.MatrixMath.Multiply(dicModels[dv], vector), scenario.Settings.Exponent)));
 
                                 // incorporate dependencies if they exist and the dependent variable has a dependent variable
-                                if (dicDependencies.ContainsKey(dv) && varinfo.GetVariableType(dicDependencies[dv]) == VariableType.Probability)
+                                if (dicDependencies.ContainsKey(dv) && varinfo.GetVariableType(dicDependencies[dv]) == VariableType.Dependent)
                                 {
                                     // get the dependent variable's probabilities and get the value that corresponds to the independent 
                                     // variable on which it is dependent on.  This value is multiplied across the probabilities of the
@@ -298,7 +298,7 @@ namespace BRASATEC.Data.Simulation.MBC
                             double[] meanShare = Math.Normalize(Math.Exp(Math.Multiply(BRASATEC.Analysis.MatrixMath.Multiply(dicModels[dv], vector), scenario.Settings.Exponent)));
 
                             // incorporate dependencies if they exist and the dependent variable has a dependent variable
-                            if (dicDependencies.ContainsKey(dv) && varinfo.GetVariableType(dicDependencies[dv]) == VariableType.Probability)
+                            if (dicDependencies.ContainsKey(dv) && varinfo.GetVariableType(dicDependencies[dv]) == VariableType.Dependent)
                             {
                                 // get the dependent variable's probabilities and get the value that corresponds to the independent 
                                 // variable on which it is dependent on.  This value is multiplied across the probabilities of the
@@ -348,7 +348,7 @@ namespace BRASATEC.Data.Simulation.MBC
 
                 reportgrid.AddTab(scenario.Label);
 
-                reportgrid.Write("Simulation Settings:", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.DataValueHeader);
+                reportgrid.Write("Simulation Settings:", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
                 reportgrid.LineFeed(1);
 
                 bool first = true;
@@ -356,7 +356,7 @@ namespace BRASATEC.Data.Simulation.MBC
                 {
                     if (first)
                     {
-                        reportgrid.Write("Utility Runs:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.DataValueHeader);
+                        reportgrid.Write("Utility Runs:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                         first = false;
                     }
                     else
@@ -364,56 +364,56 @@ namespace BRASATEC.Data.Simulation.MBC
                         reportgrid.Write();
                     }
 
-                    reportgrid.Write(scenario.Settings.GetUtilitySet(dv), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.DataValueHeader);
+                    reportgrid.Write(scenario.Settings.GetUtilitySet(dv), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed(1);
                 }
 
-                reportgrid.Write("Method:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.DataValueHeader);
+                reportgrid.Write("Method:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                 switch (scenario.Settings.DrawType)
                 {
                     case CombinatorialDrawType.WeightedDraws:
-                        reportgrid.Write("Weighted Draws", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.DataValue);
+                        reportgrid.Write("Weighted Draws", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                         break;
                     case CombinatorialDrawType.Draws:
-                        reportgrid.Write("Equal-Weighted Draws", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.DataValue);
+                        reportgrid.Write("Equal-Weighted Draws", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                         break;
                     case CombinatorialDrawType.PointEstimates:
-                        reportgrid.Write("Point Estimates", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.DataValue);
+                        reportgrid.Write("Point Estimates", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                         break;
                 }
                 reportgrid.LineFeed(1);
 
-                reportgrid.Write("Respondent Filters:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.DataValueHeader);
+                reportgrid.Write("Respondent Filters:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                 if (scenario.Settings.RespondentFilterInfo.Enabled && demoinfo.IsDemographicDataAvailable)
                 {
-                    reportgrid.Write(Scenario.Settings.RespondentFilterInfo.GetFilterSummary(false, demoinfo), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.DataValue);
+                    reportgrid.Write(Scenario.Settings.RespondentFilterInfo.GetFilterSummary(false, demoinfo), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed(1);
-                    reportgrid.Write("Number of included respondents:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.DataValueHeader);
-                    reportgrid.Write(lstIDs.Count, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.DataValue);
+                    reportgrid.Write("Number of included respondents:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                    reportgrid.Write(lstIDs.Count, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 }
                 else
                 {
-                    reportgrid.Write("None", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.DataValue);
+                    reportgrid.Write("None", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 }
                 reportgrid.LineFeed(1);
 
-                reportgrid.Write("Respondent Weighted by:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.DataValueHeader);
+                reportgrid.Write("Respondent Weighted by:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                 int nRWvar = scenario.Settings.RespondentWeightInfo.GetRespondentWeightingVariable();
                 if (nRWvar != 0 && demoinfo.IsDemographicDataAvailable)
                 {
-                    reportgrid.Write(demoinfo.GetDemographicLabel(nRWvar - 1), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.DataValue);
+                    reportgrid.Write(demoinfo.GetDemographicLabel(nRWvar - 1), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 }
                 else
                 {
-                    reportgrid.Write("None", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.DataValue);
+                    reportgrid.Write("None", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 } 
                 reportgrid.LineFeed(1);
 
-                reportgrid.Write("Combinations to Report:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.DataValueHeader);
-                reportgrid.Write(scenario.Settings.NumCombinationsToDisplay, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.DataValue);
+                reportgrid.Write("Combinations to Report:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                reportgrid.Write(scenario.Settings.NumCombinationsToDisplay, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 reportgrid.LineFeed(2);
 
-                reportgrid.Write("Independent Variable Specification:", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.DataValueHeader);
+                reportgrid.Write("Independent Variable Specification:", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
                 reportgrid.LineFeed(1);
 
                 // print each unavailable or numeric value and its settings
@@ -427,31 +427,31 @@ namespace BRASATEC.Data.Simulation.MBC
                     {
                         if (option.Variables[v].IsNotAvailable)
                         {
-                            reportgrid.Write(VariableInfo.GetVariableLabel(v), StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.DataValueHeader);
-                            reportgrid.Write("N/A", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.DataValue);
+                            reportgrid.Write(VariableInfo.GetVariableLabel(v), StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                            reportgrid.Write("N/A", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                             reportgrid.LineFeed(1);
                         }
-                        else if (option.Variables[v].IsNumber && VariableInfo.GetVariableType(v) != VariableType.Probability)
+                        else if (option.Variables[v].IsNumber && VariableInfo.GetVariableType(v) != VariableType.Dependent)
                         {
-                            reportgrid.Write(VariableInfo.GetVariableLabel(v), StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.DataValueHeader);
-                            reportgrid.Write(option.Variables[v].Value, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.DataValue);
+                            reportgrid.Write(VariableInfo.GetVariableLabel(v), StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                            reportgrid.Write(option.Variables[v].Value, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                             reportgrid.LineFeed(1);
                         }
                     }
                 }
                 reportgrid.LineFeed(1);
 
-                reportgrid.Write("Simulation Results:", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.DataValueHeader);
+                reportgrid.Write("Simulation Results:", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
                 reportgrid.LineFeed(2);
 
                 foreach (string error in lstErrors)
                 {
-                    reportgrid.Write(error, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.DataValueHeader);
+                    reportgrid.Write(error, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed(1);
                 }
 
-                reportgrid.Write("Combination", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.CustomDataValueStyle);
-                reportgrid.Write("Probability", StringAlignment.Far, FontStyle.Bold, ReportGridCellStyles.DataValueHeader | ReportGridCellStyles.CustomDataValueStyle);
+                reportgrid.Write("Combination", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
+                reportgrid.Write("Probability", StringAlignment.Far, FontStyle.Bold, ReportGridCellStyles.None);
                 reportgrid.LineFeed(1);
                 progress.EnableVisualProgress(true);
                 progress.SetParameters(0, finalCounts.Pairs.Count(), 1);
@@ -474,14 +474,14 @@ namespace BRASATEC.Data.Simulation.MBC
                             code = VariableInfo.GetVariableCategoryLabel(lstAvailableDVs[i], p.Key[i]);
                         }
 
-                        reportgrid.Write(string.Format("[{0}] {1}", var, code), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.DataValueHeader);
+                        reportgrid.Write(string.Format("[{0}] {1}", var, code), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                         if (!prob)
                         {
                             prob = true;
                             // This is a weighted share of respondents, because each respondent
                             // added only its weight, once, to their single best combination.
                             double dFreq = p.Value / dWeightSum;
-                            reportgrid.Write(dFreq, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.DataValueHeader);
+                            reportgrid.Write(dFreq, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                         }
                         reportgrid.LineFeed(1);
                     }
@@ -510,10 +510,10 @@ namespace BRASATEC.Data.Simulation.MBC
                     reportgrid.AddTab(string.Format("{0} Individual Results (Labels Output)", scenario.Label));
 
                     // add headers
-                    reportgrid.Write("Respondent", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.DataValueHeader | ReportGridCellStyles.CustomDataValueStyle);
+                    reportgrid.Write("Respondent", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
                     foreach (int index in lstAvailableDVs)
                     {
-                        reportgrid.Write(VariableInfo.GetVariableLabel(index), StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.DataValueHeader | ReportGridCellStyles.CustomDataValueStyle);
+                        reportgrid.Write(VariableInfo.GetVariableLabel(index), StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
                     }
                     reportgrid.LineFeed(1);
 
@@ -532,7 +532,7 @@ namespace BRASATEC.Data.Simulation.MBC
                     {
                         progress.IncrementPosition(string.Format("Scenario {0}: Generating individual results for respondent {1}...", scenario.Label, resp));
 
-                        reportgrid.Write(resp, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.DataValueHeader);
+                        reportgrid.Write(resp, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
 
                         int[] cs = dicIndividualResults[resp];
 
@@ -540,11 +540,11 @@ namespace BRASATEC.Data.Simulation.MBC
                         {
                             if (cs[i] >= 0)
                             {
-                                reportgrid.Write(labelOutput[lstAvailableDVs[i]][cs[i]], StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.DataValue);
+                                reportgrid.Write(labelOutput[lstAvailableDVs[i]][cs[i]], StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                             }
                             else
                             {
-                                reportgrid.Write("N/A", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.DataValue);
+                                reportgrid.Write("N/A", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                             }
                         }
                         reportgrid.LineFeed(1);
@@ -558,10 +558,10 @@ namespace BRASATEC.Data.Simulation.MBC
                     reportgrid.AddTab(string.Format("{0} Individual Results (Numeric Output)", scenario.Label));
 
                     // add headers
-                    reportgrid.Write("Respondent", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.DataValueHeader | ReportGridCellStyles.CustomDataValueStyle);
+                    reportgrid.Write("Respondent", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
                     foreach (int index in lstAvailableDVs)
                     {
-                        reportgrid.Write(VariableInfo.GetVariableLabel(index), StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.DataValueHeader | ReportGridCellStyles.CustomDataValueStyle);
+                        reportgrid.Write(VariableInfo.GetVariableLabel(index), StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
                     }
                     reportgrid.LineFeed(1);
 
@@ -574,7 +574,7 @@ namespace BRASATEC.Data.Simulation.MBC
                     {
                         progress.IncrementPosition(string.Format("Scenario {0}: Generating individual results for respondent {1}...", scenario.Label, resp));
 
-                        reportgrid.Write(resp, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.DataValueHeader);
+                        reportgrid.Write(resp, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
 
                         int[] cs = dicIndividualResults[resp];
 
@@ -584,11 +584,11 @@ namespace BRASATEC.Data.Simulation.MBC
                             {
                                 // Codes are shown one-based to match the codes users see. -1,
                                 // meaning masked, is printed as N/A.
-                                reportgrid.Write(cs[i] + 1, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.DataValue);
+                                reportgrid.Write(cs[i] + 1, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                             }
                             else
                             {
-                                reportgrid.Write("N/A", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.DataValue);
+                                reportgrid.Write("N/A", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                             }
                         }
                         reportgrid.LineFeed(1);
@@ -646,7 +646,7 @@ namespace BRASATEC.Data.Simulation.MBC
                                     // Only tasks whose numeric controlling variable matches the
                                     // scenario value are counted. For example, with a scenario
                                     // value of 3, tasks showing 2 are ignored.
-                                    if(VariableInfo.GetVariableType(dependency) == VariableType.Numeric && Scenario.Option.Variables[dependency].NumericValue != resp.Tasks[i].Variables[dependency])
+                                    if(VariableInfo.GetVariableType(dependency) == VariableType.Independent && Scenario.Option.Variables[dependency].NumericValue != resp.Tasks[i].Variables[dependency])
                                     {
                                         skip = true;
                                     }

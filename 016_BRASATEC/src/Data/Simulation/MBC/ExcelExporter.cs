@@ -181,12 +181,12 @@ namespace BRASATEC.Data.Simulation.MBC
                             svCodes.Cells[intRow, 2].Formula = string.Format("IF(OR({0}=\"N/A\", {0}=\"NA\"),NotAvailable(),ToLevelCode_Range({0}, Categories!{1}:{2}))", ToCellRef(intRow, 1), dictCategoryRefs[intVariable][0], dictCategoryRefs[intVariable][varinfo.GetVariableCategoryCount(intVariable) - 1]);
                             intRow++;
                         }
-                        else if (varinfo.GetVariableType(intVariable) == VariableType.Binary)
+                        else if (varinfo.GetVariableType(intVariable) == VariableType.IndependentContinuous)
                         {
                             dictVariableRows[intVariable] = intRow;
                             svCodes.Cells[intRow, 0].Value = varinfo.GetVariableLabel(intVariable);
                             svCodes.Cells[intRow, 1].Formula = string.Format("FrontPage!{0}", ToCellRef(intRow + intAddlRows + 1, 1));
-                            // A binary variable's entered value is passed through unchanged as its
+                            // A continuous variable's entered value is passed through unchanged as its
                             // code.
                             svCodes.Cells[intRow, 2].Formula = ToCellRef(intRow, 1);
                             intRow++;
@@ -500,9 +500,9 @@ namespace BRASATEC.Data.Simulation.MBC
 
                             switch (coding)
                             {
-                                case AttributeCodingMethod.None:
+                                case AttributeCodingMethod.Excluded:
                                     break;
-                                case AttributeCodingMethod.Categorical:
+                                case AttributeCodingMethod.PartWorth:
                                     if (varinfo.GetVariableType(intVariable) != VariableType.Independent)
                                         throw new Exception(string.Format("For the model '{0}', the variable '{1}' type has changed since the estimation run.  Please re-run the estimation and try again.", varinfo.GetVariableLabel(model.DependentVariable), varinfo.GetVariableLabel(intVariable)));
                                     int intCategories0 = varinfo.GetVariableCategoryCount(intVariable);
@@ -548,7 +548,7 @@ namespace BRASATEC.Data.Simulation.MBC
                                     }
                                     intCol += 1;
                                     break;
-                                case AttributeCodingMethod.Log_Linear:
+                                case AttributeCodingMethod.LogLinear:
                                     if (varinfo.GetVariableType(intVariable) != VariableType.Independent)
                                         throw new Exception(string.Format("For the model '{0}', the variable '{1}' type has changed since the estimation run.  Please re-run the estimation and try again.", varinfo.GetVariableLabel(model.DependentVariable), varinfo.GetVariableLabel(intVariable)));
                                     for (int intCategory0 = 0; intCategory0 < intCategories; intCategory0++)
@@ -563,8 +563,8 @@ namespace BRASATEC.Data.Simulation.MBC
                                     }
                                     intCol += 1;
                                     break;
-                                case AttributeCodingMethod.Fixed:
-                                    if (varinfo.GetVariableType(intVariable) != VariableType.Binary)
+                                case AttributeCodingMethod.UserSpecified:
+                                    if (varinfo.GetVariableType(intVariable) != VariableType.IndependentContinuous)
                                         throw new Exception(string.Format("For the model '{0}', the variable '{1}' type has changed since the estimation run.  Please re-run the estimation and try again.", varinfo.GetVariableLabel(model.DependentVariable), varinfo.GetVariableLabel(intVariable)));
                                     for (int intCategory0 = 0; intCategory0 < intCategories; intCategory0++)
                                     {
@@ -593,9 +593,9 @@ namespace BRASATEC.Data.Simulation.MBC
 
                             switch (coding)
                             {
-                                case AttributeCodingMethod.None:
+                                case AttributeCodingMethod.Excluded:
                                     break;
-                                case AttributeCodingMethod.Categorical:
+                                case AttributeCodingMethod.PartWorth:
                                     // There is always 1 level (0) for any variable in a categorical variable-level group.
                                     int intCategories0 = varinfo.GetVariableCategoryCount(intVariables[0]);
                                     for (int intVarIndex = 0; intVarIndex < intVariables.Length; intVarIndex++)
@@ -627,7 +627,7 @@ namespace BRASATEC.Data.Simulation.MBC
                                     }
                                     intCol++;
                                     break;
-                                case AttributeCodingMethod.Log_Linear:
+                                case AttributeCodingMethod.LogLinear:
                                     {
                                         string strRanges = string.Empty;
                                         foreach (int intVariable in intVariables)
@@ -645,7 +645,7 @@ namespace BRASATEC.Data.Simulation.MBC
                                     }
                                     intCol++;
                                     break;
-                                case AttributeCodingMethod.Fixed:
+                                case AttributeCodingMethod.UserSpecified:
                                     for (int intVarIndex = 0; intVarIndex < intVariables.Length; intVarIndex++)
                                     {
                                         int intVariable = intVariables[intVarIndex];
@@ -908,12 +908,12 @@ namespace BRASATEC.Data.Simulation.MBC
                             {
                                 svFront.Cells[intRow1, 0].Value = varinfo.GetVariableLabel(intVariable);
                                 // Independent variables start at their first category's value and
-                                // binary variables at 1.
+                                // continuous variables at 1.
                                 svFront.Cells[intRow1, 1].Value = varinfo.GetVariableCategoryValue(intVariable, 0);
                                 dictVariableOptionCell[intVariable] = intRow1;
                                 intRow1++;
                             }
-                            else if (varinfo.GetVariableType(intVariable) == VariableType.Binary)
+                            else if (varinfo.GetVariableType(intVariable) == VariableType.IndependentContinuous)
                             {
                                 svFront.Cells[intRow1, 0].Value = varinfo.GetVariableLabel(intVariable);
                                 svFront.Cells[intRow1, 1].Value = 1;
@@ -1018,7 +1018,7 @@ namespace BRASATEC.Data.Simulation.MBC
 
                     // Keeps two spare rows below the lower of the option block and the results
                     // block.
-                    svFront.RowCount = Math.Max(dictVariableOptionCell.Values.Max(), intRow0) + 2;
+                    svFront.RowCount = System.Math.Max(dictVariableOptionCell.Values.Max(), intRow0) + 2;
 
                     // Resize columns
                     svFront.Columns[0].Width = svFront.Columns[0].GetPreferredWidth();

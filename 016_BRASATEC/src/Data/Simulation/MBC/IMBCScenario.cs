@@ -1,7 +1,6 @@
 using System;
 using BRASATEC.Analysis;
 using BRASATEC.Data.MBC;
-using BRASATEC.MBC.Simulation;
 using BRASATEC.Data;
 
 

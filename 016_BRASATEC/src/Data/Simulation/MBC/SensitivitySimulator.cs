@@ -12,6 +12,7 @@ using BRASATEC.Data.MBC;
 using BRASATEC.MBC;
 using BRASATEC.MBC.Utilities;
 using BRASATEC.MBC.Models;
+using Build = BRASATEC.MBC.Build;
 
 namespace BRASATEC.Data.Simulation.MBC
 {
@@ -127,7 +128,7 @@ namespace BRASATEC.Data.Simulation.MBC
         /// utilities, simulate each distinct menu, then report. A cancel request at any checkpoint
         /// ends the run quietly with no report written.
         /// </summary>
-        public void Simulate(BRASATEC.Application.Licensing.ILicense license, IMBCScenario scenario, IVariableInfo varinfo, BRASATEC.Data.MBC.INettedVariableInfo netinfo, IData datainfo, BRASATEC.Data.IDemographicData demoinfo, ITaskListInfo tasklist, IUtilityManager utilinfo, IReportGrid reportgrid, IApplicationSettings appsettings, IProgressMeter progress)
+        public void Simulate(BRASATEC.Application.Licensing.ILicense license, IMBCScenario scenario, IVariableInfo varinfo, INettedVariableInfo netinfo, IData datainfo, BRASATEC.Data.IDemographicData demoinfo, ITaskListInfo tasklist, IUtilityManager utilinfo, IReportGrid reportgrid, IApplicationSettings appsettings, IProgressMeter progress)
         {
             TraceTimer timer = new TraceTimer("SensitivitySimulator.Simulate");
 
@@ -192,7 +193,7 @@ namespace BRASATEC.Data.Simulation.MBC
                         if (varinfo.DoesDependencyExist(lstDVColumns[iDV]))
                         {
                             int iConditionalVariable = varinfo.GetDependencyVariable(lstDVColumns[iDV]);
-                            if ((varinfo.GetVariableType(iConditionalVariable) == BRASATEC.Data.MBC.VariableType.Character) && (!lstDVColumns.Contains(iConditionalVariable)))
+                            if ((varinfo.GetVariableType(iConditionalVariable) == BRASATEC.Data.MBC.VariableType.Dependent) && (!lstDVColumns.Contains(iConditionalVariable)))
                             {
                                 lstDVColumns.Add(iConditionalVariable);
                             }
@@ -231,7 +232,7 @@ namespace BRASATEC.Data.Simulation.MBC
                     }
                     else if (option.Variables[iIV].IsNumber)
                     {
-                        if (varinfo.GetVariableType(iIV) == VariableType.Categorical)
+                        if (varinfo.GetVariableType(iIV) == VariableType.Independent)
                         {
                             if (LevelValues.IsExtrapolatedValue(option.Variables[iIV].NumericValue, varinfo.GetVariableCategoryValues(iIV).ToArray()))
                             {
@@ -242,7 +243,7 @@ namespace BRASATEC.Data.Simulation.MBC
                             // the same coding.
                             adIndependentVariableValues[iIV] = LevelValues.ToLevelCode(option.Variables[iIV].NumericValue, varinfo.GetVariableCategoryValues(iIV).ToArray());
                         }
-                        else if (varinfo.GetVariableType(iIV) == VariableType.Continuous)
+                        else if (varinfo.GetVariableType(iIV) == VariableType.IndependentContinuous)
                         {
                             adIndependentVariableValues[iIV] = option.Variables[iIV].NumericValue;
                         }
@@ -326,7 +327,7 @@ namespace BRASATEC.Data.Simulation.MBC
                                     foreach (double dItem in ivinfo.CustomSteps)
                                     {
                                         double[] adMenu = (double[])adIndependentVariableValues.Clone();
-                                        if (varinfo.GetVariableType(ivinfo.Variable) == VariableType.Categorical)
+                                        if (varinfo.GetVariableType(ivinfo.Variable) == VariableType.Independent)
                                         {
                                             adMenu[ivinfo.Variable] = LevelValues.ToLevelCode(dItem, varinfo.GetVariableCategoryValues(ivinfo.Variable).ToArray());
                                         }
@@ -363,9 +364,9 @@ namespace BRASATEC.Data.Simulation.MBC
                     this.dicModels[iDV] = this.ReadModel(utilinfo, strUtilitySet);
                     double[] adMeanUtilities = null;
                     // With point estimates, individual-level data is read as one vector per
-                    // respondent. Otherwise it is read as draws. The out parameter supplies mean
+                    // respondent. Otherwise it is read as draws. The ref parameter supplies mean
                     // utilities, which are used for respondents who have no individual utilities.
-                    this.dicUtilities[iDV] = this.ReadUtilitySet(utilinfo, strUtilitySet, this.Scenario.Settings.UsePointEstimates ? UtilityType.Individual :  UtilityType.Individual_Draws, out adMeanUtilities);
+                    this.dicUtilities[iDV] = this.ReadUtilitySet(utilinfo, strUtilitySet, this.Scenario.Settings.UsePointEstimates ? UtilityType.Individual :  UtilityType.Draws, ref adMeanUtilities);
                     this.dicMeanUtilities[iDV] = adMeanUtilities;
 
                     if (progress.CheckForCancel())
@@ -399,7 +400,7 @@ namespace BRASATEC.Data.Simulation.MBC
                                 this.SimulateIndividualModel(adMenu, this.dicUtilities[iDV] as IIndividualUtilities, this.dicModels[iDV]);
                                 bHaveIndividualModels = true;
                             }
-                            else if (this.dicUtilities[iDV].UtilityType == UtilityType.Individual_Draws)
+                            else if (this.dicUtilities[iDV].UtilityType == UtilityType.Draws)
                             {
                                 this.SimulateDrawModel(adMenu, this.dicUtilities[iDV] as IUtilityDraws, this.dicModels[iDV]);
                                 bHaveIndividualModels = true;
@@ -456,8 +457,8 @@ namespace BRASATEC.Data.Simulation.MBC
             {
                 int iConditionalVariable = 0;
                 int[] aiConditionalCategories = null;
-                this.VariableInfo.GetDependency(model.DependentVariable, out iConditionalVariable, out aiConditionalCategories);
-                if (this.VariableInfo.GetVariableType(iConditionalVariable) == VariableType.Categorical)
+                this.VariableInfo.GetDependency(model.DependentVariable, ref iConditionalVariable, ref aiConditionalCategories);
+                if (this.VariableInfo.GetVariableType(iConditionalVariable) == VariableType.Independent)
                 {
                     // Menu values are one-based level codes and the dependency categories are
                     // zero-based. A fractional code is rounded by Convert.ToInt32, and an exact .5
@@ -560,7 +561,7 @@ namespace BRASATEC.Data.Simulation.MBC
         {
             int iConditionalVariable = 0;
             int[] aiConditionalCategories = null;
-            this.VariableInfo.GetDependency(model.DependentVariable, out iConditionalVariable, out aiConditionalCategories);
+            this.VariableInfo.GetDependency(model.DependentVariable, ref iConditionalVariable, ref aiConditionalCategories);
 
             // Looks up the conditional variable's result for this same menu. Calculation order
             // guarantees it was attempted first. A variable whose simulation failed has no entry,
@@ -576,7 +577,7 @@ namespace BRASATEC.Data.Simulation.MBC
             SimulationModel result = new SimulationModel();
             // Marked as a draw result even though only draw 0 is stored. NumDraws therefore comes
             // out as 1 from the stored data, and netted totals read draw 0.
-            result.UtilityType = UtilityType.Individual_Draws;
+            result.UtilityType = UtilityType.Draws;
 
 
             double[,] probabilities = Build.Build.Code(adMenu, this.VariableInfo, model);
@@ -644,8 +645,8 @@ namespace BRASATEC.Data.Simulation.MBC
             {
                 int iConditionalVariable = 0;
                 int[] aiConditionalCategories = null;
-                this.VariableInfo.GetDependency(model.DependentVariable, out iConditionalVariable, out aiConditionalCategories);
-                if (this.VariableInfo.GetVariableType(iConditionalVariable) == VariableType.Categorical)
+                this.VariableInfo.GetDependency(model.DependentVariable, ref iConditionalVariable, ref aiConditionalCategories);
+                if (this.VariableInfo.GetVariableType(iConditionalVariable) == VariableType.Independent)
                 {
                     if (aiConditionalCategories.Contains(Convert.ToInt32(adMenu[iConditionalVariable]) - 1))
                     {
@@ -676,7 +677,7 @@ namespace BRASATEC.Data.Simulation.MBC
         private void SimulateDrawModelNoDependencies(double[] adMenu, IUtilityDraws utils, IModel model)
         {
             SimulationModel result = new SimulationModel();
-            result.UtilityType = UtilityType.Individual_Draws;
+            result.UtilityType = UtilityType.Draws;
             double[,] probabilities = Build.Build.Code(adMenu, this.VariableInfo, model);
             double[] dRunningTotals = new double[probabilities.GetLength(0)];
             double[] dSquaredRunningTotals = new double[probabilities.GetLength(0)];
@@ -749,7 +750,7 @@ namespace BRASATEC.Data.Simulation.MBC
         {
             int iConditionalVariable = 0;
             int[] aiConditionalCategories = null;
-            this.VariableInfo.GetDependency(model.DependentVariable, out iConditionalVariable, out aiConditionalCategories);
+            this.VariableInfo.GetDependency(model.DependentVariable, ref iConditionalVariable, ref aiConditionalCategories);
 
             SimulationModel conditional = this.dicResults[adMenu][iConditionalVariable];
             if (conditional == null)
@@ -760,7 +761,7 @@ namespace BRASATEC.Data.Simulation.MBC
             }
 
             SimulationModel result = new SimulationModel();
-            result.UtilityType = UtilityType.Individual_Draws;
+            result.UtilityType = UtilityType.Draws;
 
 
             double[,] probabilities = Build.Build.Code(adMenu, this.VariableInfo, model);
@@ -877,7 +878,7 @@ namespace BRASATEC.Data.Simulation.MBC
             VariableType vartype = this.VariableInfo.GetVariableType(iConditionalVariable);
             switch (vartype)
             {
-                case BRASATEC.Data.MBC.VariableType.Character:
+                case BRASATEC.Data.MBC.VariableType.Dependent:
                     SimulationModel conditional = this.dicResults[adMenu][iConditionalVariable];
                     if (conditional != null)
                     {
@@ -888,7 +889,7 @@ namespace BRASATEC.Data.Simulation.MBC
                         this.dicFailureReason[dv] = string.Format("Dependency on '{0}', which was not simulated.", this.VariableInfo.GetVariableLabel(iConditionalVariable));
                     }
                     break;
-                case BRASATEC.Data.MBC.VariableType.Categorical:
+                case BRASATEC.Data.MBC.VariableType.Independent:
                     // Compares a zero-based category plus one with the exact menu code. A
                     // fractional interpolated code never matches, so the condition fails.
                     if (aiConditionalCategories.Where(c => c + 1 == adMenu[iConditionalVariable]).Count() > 0)
@@ -901,7 +902,7 @@ namespace BRASATEC.Data.Simulation.MBC
                         this.dicFailureReason[dv] = string.Format("Dependency on '{0}' [categories {1}]", this.VariableInfo.GetVariableLabel(iConditionalVariable), strLabel);
                     }
                     break;
-                case BRASATEC.Data.MBC.VariableType.Continuous:
+                case BRASATEC.Data.MBC.VariableType.IndependentContinuous:
                     // Continuous variables cannot define category membership, so the whole run
                     // stops here.
                     throw new Exception("Cannot be conditional on a continuous variable.");
@@ -915,12 +916,12 @@ namespace BRASATEC.Data.Simulation.MBC
         /// rules used during generation, then reads the stored results. Changing the step logic in
         /// only one of the two places will cause KeyNotFoundException.
         /// </summary>
-        private void ReportResults(double[] adMenu, IEnumerable<string> colWarnings, BRASATEC.Data.MBC.INettedVariableInfo netinfo, IDemographicData demoinfo, IReportGrid reportgrid, IProgressMeter progress, IApplicationSettings appsettings, bool bHBRuns)
+        private void ReportResults(double[] adMenu, IEnumerable<string> colWarnings, INettedVariableInfo netinfo, IDemographicData demoinfo, IReportGrid reportgrid, IProgressMeter progress, IApplicationSettings appsettings, bool bHBRuns)
         {
             reportgrid.AddTab(this.Scenario.Label);
 
             // Write out the settings from when this was last run.
-            reportgrid.Write("Simulation Settings:", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.ColumnHeading_Normal);
+            reportgrid.Write("Simulation Settings:", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
             reportgrid.LineFeed(1);
 
             bool lookForFirstRun = true;
@@ -930,60 +931,60 @@ namespace BRASATEC.Data.Simulation.MBC
                 {
                     if (lookForFirstRun)
                     {
-                        reportgrid.Write("Utility Runs:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.ColumnHeading_Normal);
+                        reportgrid.Write("Utility Runs:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                         lookForFirstRun = false;
                     }
                     else
                     {
                         reportgrid.Write();
                     }
-                    reportgrid.Write(this.Scenario.Settings.GetUtilitySet(iDependentVariable), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.ColumnHeading_Normal);
+                    reportgrid.Write(this.Scenario.Settings.GetUtilitySet(iDependentVariable), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed(1);
                 }
             }
 
             // We use the current settings because (while maybe invalid) they are the ones used for the simulations
             
-            reportgrid.Write("HB Runs Use:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.ColumnHeading_Normal);
+            reportgrid.Write("HB Runs Use:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
             if (bHBRuns)
             {
                 if (this.Scenario.Settings.UsePointEstimates)
                 {
-                    reportgrid.Write("Point Estimates", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticText);
+                    reportgrid.Write("Point Estimates", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 }
                 else
                 {
-                    reportgrid.Write("Draws", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticText);
+                    reportgrid.Write("Draws", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 }
             }
             else
             {
-                reportgrid.Write("N/A", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticText);
+                reportgrid.Write("N/A", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
             }
             reportgrid.LineFeed(1);
 
-            reportgrid.Write("Respondent Filters:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.ColumnHeading_Normal);
+            reportgrid.Write("Respondent Filters:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
             if (bHBRuns)
             {
                 if (this.Scenario.Settings.RespondentFilterInfo.Enabled && demoinfo.IsDemographicDataAvailable)
                 {
-                    reportgrid.Write(this.Scenario.Settings.RespondentFilterInfo.GetFilterSummary(false, demoinfo), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticText);
+                    reportgrid.Write(this.Scenario.Settings.RespondentFilterInfo.GetFilterSummary(false, demoinfo), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed(1);
-                    reportgrid.Write("Number of included respondents:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.ColumnHeading_Normal);
-                    reportgrid.Write(lstIDs.Count, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticText);
+                    reportgrid.Write("Number of included respondents:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                    reportgrid.Write(lstIDs.Count, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 }
                 else
                 {
-                    reportgrid.Write("None", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticText);
+                    reportgrid.Write("None", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 }
             }
             else
             {
-                reportgrid.Write("N/A", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticText);
+                reportgrid.Write("N/A", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
             }
             reportgrid.LineFeed(1);
 
-            reportgrid.Write("Respondent Weighted by:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.ColumnHeading_Normal);
+            reportgrid.Write("Respondent Weighted by:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
             int iRespWtVar = this.Scenario.Settings.RespondentWeightInfo.GetRespondentWeightingVariable();
             if (bHBRuns)
             {
@@ -991,16 +992,16 @@ namespace BRASATEC.Data.Simulation.MBC
                 {
                     // The weight-variable index is one-based, with 0 meaning none, so it is
                     // shifted by one for the zero-based demographic lookup.
-                    reportgrid.Write(demoinfo.GetDemographicLabel(iRespWtVar - 1), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticText);
+                    reportgrid.Write(demoinfo.GetDemographicLabel(iRespWtVar - 1), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 }
                 else
                 {
-                    reportgrid.Write("None", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticText);
+                    reportgrid.Write("None", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 }
             }
             else
             {
-                reportgrid.Write("N/A", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticText);
+                reportgrid.Write("N/A", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
             }
             reportgrid.LineFeed(1);
 
@@ -1012,13 +1013,13 @@ namespace BRASATEC.Data.Simulation.MBC
                 {
                     if (bHBRuns)
                     {
-                        reportgrid.Write("Weighted Respondents:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.ColumnHeading_Normal);
-                        reportgrid.Write(this.dicSumRespWeights.Values.First(), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticText);
+                        reportgrid.Write("Weighted Respondents:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write(this.dicSumRespWeights.Values.First(), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                         reportgrid.LineFeed(1);
                     }
                     else
                     {
-                        reportgrid.Write("Warning: Respondent weights not applied within logit simulations.  Weights can be applied during Logit estimation.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.ColumnHeading_Normal);
+                        reportgrid.Write("Warning: Respondent weights not applied within logit simulations.  Weights can be applied during Logit estimation.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                         reportgrid.LineFeed(1);
                     }
                 }
@@ -1030,28 +1031,28 @@ namespace BRASATEC.Data.Simulation.MBC
                     {
                         if (this.dicSumRespWeights.Values.Where(v => !Double.IsNaN(v)).Distinct().Count() == 1)
                         {
-                            reportgrid.Write("Warning: Mixture of HB runs and Logit runs included.  Weighting only applied to HB runs.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.ColumnHeading_Normal);
+                            reportgrid.Write("Warning: Mixture of HB runs and Logit runs included.  Weighting only applied to HB runs.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                             reportgrid.LineFeed(1);
                         }
                         else
                         {
-                            reportgrid.Write("Warning: There are HB runs where the weighted number of respondents differ.  Please check the filters used in the models.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.ColumnHeading_Normal);
+                            reportgrid.Write("Warning: There are HB runs where the weighted number of respondents differ.  Please check the filters used in the models.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                             reportgrid.LineFeed(1);
                         }
                     }
                     else
                     {
-                        reportgrid.Write("Warning: There are HB runs where the weighted number of respondents differ.  Please check the filters used in the models.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.ColumnHeading_Normal);
+                        reportgrid.Write("Warning: There are HB runs where the weighted number of respondents differ.  Please check the filters used in the models.", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                         reportgrid.LineFeed(1);
                     }
                 }
             }
 
-            reportgrid.Write("Exponent:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.ColumnHeading_Normal);
-            reportgrid.Write(this.Scenario.Settings.Exponent, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticText);
+            reportgrid.Write("Exponent:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+            reportgrid.Write(this.Scenario.Settings.Exponent, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
             reportgrid.LineFeed(2);
 
-            reportgrid.Write("Independent Variable Specification:", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.ColumnHeading_Normal);
+            reportgrid.Write("Independent Variable Specification:", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
             reportgrid.LineFeed(1);
 
             // Uses the base menu length, which equals the variable count.
@@ -1063,30 +1064,30 @@ namespace BRASATEC.Data.Simulation.MBC
                 }
                 else if (this.Scenario.Option.Variables[iIndependentVariable].IsNotAvailable)
                 {
-                    reportgrid.Write(VariableInfo.GetVariableLabel(iIndependentVariable), StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.ColumnHeading_Normal);
-                    reportgrid.Write("N/A", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticText);
+                    reportgrid.Write(VariableInfo.GetVariableLabel(iIndependentVariable), StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                    reportgrid.Write("N/A", StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed(1);
                 }
                 else if (this.Scenario.Option.Variables[iIndependentVariable].IsNumber)
                 {
                     // We check that this is not a dependent variable because in this case all attribute values for dependent variables are NAd
                     // (so that they don't take on any other value for a menu) and we don't want to "confuse" users by putting this to screen...
-                    if (VariableInfo.GetVariableType(iIndependentVariable) != VariableType.Character)
+                    if (VariableInfo.GetVariableType(iIndependentVariable) != VariableType.Dependent)
                     {
-                        reportgrid.Write(VariableInfo.GetVariableLabel(iIndependentVariable), StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.ColumnHeading_Normal);
-                        reportgrid.Write(this.Scenario.Option.Variables[iIndependentVariable].Value, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticText);
+                        reportgrid.Write(VariableInfo.GetVariableLabel(iIndependentVariable), StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                        reportgrid.Write(this.Scenario.Option.Variables[iIndependentVariable].Value, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                         reportgrid.LineFeed(1);
                     }
                 }
             }
             reportgrid.LineFeed(1);
 
-            reportgrid.Write("Simulation Results:", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.ColumnHeading_Normal);
+            reportgrid.Write("Simulation Results:", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
             reportgrid.LineFeed(2);
 
             foreach (string strWarning in colWarnings)
             {
-                reportgrid.Write(strWarning, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.ColumnHeading_Normal);
+                reportgrid.Write(strWarning, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                 reportgrid.LineFeed(1);
             }
 
@@ -1094,7 +1095,7 @@ namespace BRASATEC.Data.Simulation.MBC
             SensitivityTable[] aTables = this.Scenario.Settings.SensitivityTables.Tables.ToArray();
             for (int iTableNumber = 0; iTableNumber < this.Scenario.Settings.SensitivityTables.TableCount; iTableNumber++)
             {
-                reportgrid.Write(string.Format("Table {0}", iTableNumber + 1), StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.ColumnHeading_Normal);
+                reportgrid.Write(string.Format("Table {0}", iTableNumber + 1), StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.None);
                 reportgrid.LineFeed(1);
 
                 // Two blank cells cover the variable-label column and the level column, so share
@@ -1110,13 +1111,13 @@ namespace BRASATEC.Data.Simulation.MBC
                             switch (this.Scenario.Settings.SensitivityTables.ColumnLabel)
                             {
                                 case SensitivityTableSet.ColumnLabels.IndependentVariable:
-                                    reportgrid.Write(VariableInfo.GetVariableLabel(ivinfo.Variable), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticText);
+                                    reportgrid.Write(VariableInfo.GetVariableLabel(ivinfo.Variable), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                                     break;
                                 case SensitivityTableSet.ColumnLabels.DependentVariable:
-                                    reportgrid.Write(item.NettedVariableLabel, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticText);
+                                    reportgrid.Write(item.NettedVariableLabel, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                                     break;
                                 case SensitivityTableSet.ColumnLabels.Both:
-                                    reportgrid.Write(string.Format("{0} on {1}", VariableInfo.GetVariableLabel(ivinfo.Variable), item.NettedVariableLabel), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticText);
+                                    reportgrid.Write(string.Format("{0} on {1}", VariableInfo.GetVariableLabel(ivinfo.Variable), item.NettedVariableLabel), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                                     break;
                             }
                         }
@@ -1127,13 +1128,13 @@ namespace BRASATEC.Data.Simulation.MBC
                                 switch (this.Scenario.Settings.SensitivityTables.ColumnLabel)
                                 {
                                     case SensitivityTableSet.ColumnLabels.IndependentVariable:
-                                        reportgrid.Write(VariableInfo.GetVariableLabel(ivinfo.Variable), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticText);
+                                        reportgrid.Write(VariableInfo.GetVariableLabel(ivinfo.Variable), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                                         break;
                                     case SensitivityTableSet.ColumnLabels.DependentVariable:
-                                        reportgrid.Write(VariableInfo.GetVariableCategoryLabel(item.DependentVariable, iDependentCategory), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticText);
+                                        reportgrid.Write(VariableInfo.GetVariableCategoryLabel(item.DependentVariable, iDependentCategory), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                                         break;
                                     case SensitivityTableSet.ColumnLabels.Both:
-                                        reportgrid.Write(string.Format("{0} on {1}", VariableInfo.GetVariableLabel(ivinfo.Variable), VariableInfo.GetVariableCategoryLabel(item.DependentVariable, iDependentCategory)), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticText);
+                                        reportgrid.Write(string.Format("{0} on {1}", VariableInfo.GetVariableLabel(ivinfo.Variable), VariableInfo.GetVariableCategoryLabel(item.DependentVariable, iDependentCategory)), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                                         break;
                                 }
                             }
@@ -1183,7 +1184,7 @@ namespace BRASATEC.Data.Simulation.MBC
                                 }
                                 break;
                             case SensitivityTableItem.InterpolationSteps.Custom:
-                                if (this.VariableInfo.GetVariableType(ivinfo.Variable) == BRASATEC.Data.MBC.VariableType.Categorical)
+                                if (this.VariableInfo.GetVariableType(ivinfo.Variable) == BRASATEC.Data.MBC.VariableType.Independent)
                                 {
                                     foreach (double dItem in ivinfo.CustomSteps)
                                     {
@@ -1207,7 +1208,7 @@ namespace BRASATEC.Data.Simulation.MBC
                             if (bEmptyColumn)
                             {
                                 bEmptyColumn = false;
-                                reportgrid.Write(VariableInfo.GetVariableLabel(ivinfo.Variable), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticText);
+                                reportgrid.Write(VariableInfo.GetVariableLabel(ivinfo.Variable), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                             }
                             else
                             {
@@ -1218,15 +1219,15 @@ namespace BRASATEC.Data.Simulation.MBC
                             // rounding having produced an exact integer.
                             if ((dItem % 1 == 0) && (this.Scenario.Settings.SensitivityTables.RowLabel == SensitivityTableSet.RowLabels.Labels))
                             {
-                                reportgrid.Write(VariableInfo.GetVariableCategoryLabel(ivinfo.Variable, Convert.ToInt32(dItem) - 1), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticText);
+                                reportgrid.Write(VariableInfo.GetVariableCategoryLabel(ivinfo.Variable, Convert.ToInt32(dItem) - 1), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                             }
-                            else if (VariableInfo.GetVariableType(ivinfo.Variable) == VariableType.Categorical)
+                            else if (VariableInfo.GetVariableType(ivinfo.Variable) == VariableType.Independent)
                             {
-                                reportgrid.Write(LevelValues.ToLevelValue(dItem, VariableInfo.GetVariableCategoryValues(ivinfo.Variable).ToArray()), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticText);
+                                reportgrid.Write(LevelValues.ToLevelValue(dItem, VariableInfo.GetVariableCategoryValues(ivinfo.Variable).ToArray()), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                             }
                             else
                             {
-                                reportgrid.Write(dItem, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.AutomaticText);
+                                reportgrid.Write(dItem, StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                             }
 
                             for (int i = 2; i < iCategoriesSoFar; i++)
@@ -1241,7 +1242,7 @@ namespace BRASATEC.Data.Simulation.MBC
                                 SimulationModel result = this.dicResults[adStepMenu][item.DependentVariable];
                                 foreach (int iDependentCategory in item.DependentCategories)
                                 {
-                                    reportgrid.Write(result.Shares[iDependentCategory], StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.ColumnHeading_Normal);
+                                    reportgrid.Write(result.Shares[iDependentCategory], StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                                 }
                             }
                             else
@@ -1249,7 +1250,7 @@ namespace BRASATEC.Data.Simulation.MBC
                                 NettedVariable nv = netinfo.GetVariable(item.NettedVariableLabel);
                                 if (nv == null || nv.Categories == null || nv.Categories.Length == 0)
                                 {
-                                    reportgrid.Write("N/A", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.ColumnHeading_Normal);
+                                    reportgrid.Write("N/A", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                                 }
                                 else
                                 {
@@ -1285,7 +1286,7 @@ namespace BRASATEC.Data.Simulation.MBC
                                                     dRespondentTotal += thisCode[vc.Category];
 
                                                     break;
-                                                case UtilityType.Individual_Draws:
+                                                case UtilityType.Draws:
                                                     if (result.IsRespondentAvailable(respondent))
                                                     {
                                                         double dDrawTotals = 0;
@@ -1312,7 +1313,7 @@ namespace BRASATEC.Data.Simulation.MBC
                                     }
                                     // If the weight total is 0, this gives NaN.
                                     dRunningPseudoWeightedTotal = dRunningPseudoWeightedTotal / dRunningPseudoWeightedCount;
-                                    reportgrid.Write(dRunningPseudoWeightedTotal, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.ColumnHeading_Normal);
+                                    reportgrid.Write(dRunningPseudoWeightedTotal, StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                                 }
                             }
                             reportgrid.LineFeed(1);

@@ -130,7 +130,7 @@ namespace BRASATEC.Data.Simulation.MBC
         /// <summary>
         /// On success, adMeanUtilities is always overwritten. The return value is the provider of
         /// per-respondent or aggregate utilities. For a non-Logit run, a UtilityType other than
-        /// RandomPoints or RandomDraws leaves the return value null.
+        /// Individual or Draws leaves the return value null.
         /// </summary>
         protected IUtilityDataProvider ReadUtilitySet(IUtilityManager utilinfo, string strArchive, UtilityType enumType, ref double[] adMeanUtilities)
         {
@@ -186,12 +186,12 @@ namespace BRASATEC.Data.Simulation.MBC
                     #endregion
 
                     #region Read the individual utilities
-                    if (enumType == UtilityType.RandomPoints)
+                    if (enumType == UtilityType.Individual)
                     {
                         db.ExtractFile("points.csv", strTempUtilFile, str => true);
                         res = RandomCSVUtilityProvider.Open(strTempUtilFile, CultureInfo.InvariantCulture);
                     }
-                    else if (enumType == UtilityType.RandomDraws)
+                    else if (enumType == UtilityType.Draws)
                     {
                         db.ExtractFile(utilinfo.DefaultUtilitiesFile, strTempUtilFile, str => true);
                         res = RandomCSVDrawUtilityProvider.Open(strTempUtilFile, CultureInfo.InvariantCulture);
@@ -263,7 +263,7 @@ namespace BRASATEC.Data.Simulation.MBC
                 VariableInfo.GetDependency(iVariable, ref iDependentVariable, ref aiDependencies);
                 // Task attributes are not simulated variables. A variable conditional on one can
                 // be placed right away, without checking that it is in columns.
-                if (VariableInfo.GetVariableType(iDependentVariable) == VariableType.TaskAttribute)
+                if (VariableInfo.GetVariableType(iDependentVariable) == VariableType.Independent)
                 {
                     lstToAdd.Add(iVariable);
                 }

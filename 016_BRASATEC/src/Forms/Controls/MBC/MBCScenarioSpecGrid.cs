@@ -75,7 +75,7 @@ namespace BRASATEC.Forms.Controls.MBC
                     int var = e.RowIndex;
                     // A category cell holds an option label; its position in GetOptionLabels picks
                     // the numeric value, e.g. the label at index 2 sends GetOptionValue(var, 2).
-                    if (Provider.GetVariableType(var) == VariableDataType.Category)
+                    if (Provider.GetVariableType(var) == VariableDataType.Categorical)
                     {
                         var labels = Provider.GetOptionLabels(var).ToList();
                         double value = Provider.GetOptionValue(var, labels.IndexOf(Convert.ToString(gridOptions[e.ColumnIndex, e.RowIndex].Value)));
@@ -99,7 +99,7 @@ namespace BRASATEC.Forms.Controls.MBC
             // Y is -1 when there is no current cell, for example with no rows.
             if (v == -1) return;
 
-            if (Provider.GetVariableType(v) != VariableDataType.User)
+            if (Provider.GetVariableType(v) != VariableDataType.UserSpecifiedContinuous)
             {
                 var labels = Provider.GetOptionLabels(v).ToArray();
                 var values = Provider.GetOptionValues(v).ToArray();
@@ -132,7 +132,7 @@ namespace BRASATEC.Forms.Controls.MBC
             int v = gridOptions.CurrentCellAddress.Y;
             if (v >= 0)
             {
-                if ((Provider.GetVariableType(v) != VariableDataType.User) && lvLevelValues.SelectedIndices.Count == 1)
+                if ((Provider.GetVariableType(v) != VariableDataType.UserSpecifiedContinuous) && lvLevelValues.SelectedIndices.Count == 1)
                 {
                     // The list holds options in index order, so the selected row is the option
                     // index.

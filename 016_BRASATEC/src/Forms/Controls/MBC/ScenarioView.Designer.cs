@@ -60,19 +60,19 @@ namespace BRASATEC.Forms.Controls.MBC
 		private void InitializeComponent()
 		{
 			this.components = new System.ComponentModel.Container();
-			this.panelDepVars = new BRASATEC.Forms.Controls.MBC.GroupPanel();
-			this.panelIndepVars = new BRASATEC.Forms.Controls.MBC.GroupPanel();
-			this.groupRespFilters = new BRASATEC.Forms.Controls.MBC.GroupPanel();
+			this.panelDepVars = new BRASATEC.Forms.Controls.GroupPanel();
+			this.panelIndepVars = new BRASATEC.Forms.Controls.GroupPanel();
+			this.groupRespFilters = new BRASATEC.Forms.Controls.GroupPanel();
 			this.panelRespFilters = new System.Windows.Forms.Panel();
-			this.viewRespondentFilters = new BRASATEC.Forms.Controls.MBC.RespondentFilterView();
+			this.viewRespondentFilters = new BRASATEC.Forms.Controls.RespondentFilterView();
 			this.ckUseRespondentFilters = new System.Windows.Forms.CheckBox();
-			this.groupRespWeights = new BRASATEC.Forms.Controls.MBC.GroupPanel();
-			this.viewRespondentWeights = new BRASATEC.Forms.Controls.MBC.RespondentWeightMiniView();
-			this.panelGeneral = new BRASATEC.Forms.Controls.MBC.GroupPanel();
-			this.rdpCombinatorials = new BRASATEC.Forms.Controls.MBC.RadioPanel();
+			this.groupRespWeights = new BRASATEC.Forms.Controls.GroupPanel();
+			this.viewRespondentWeights = new BRASATEC.Forms.Controls.RespondentWeightMiniView();
+			this.panelGeneral = new BRASATEC.Forms.Controls.GroupPanel();
+			this.rdpCombinatorials = new BRASATEC.Forms.Controls.RadioPanel();
 			this.cbComboDrawType = new System.Windows.Forms.ComboBox();
-			this.numTopNResults = new BRASATEC.Forms.Controls.MBC.NumberSetting();
-			this.rdpChoiceProbabilities = new BRASATEC.Forms.Controls.MBC.RadioPanel();
+			this.numTopNResults = new BRASATEC.Forms.Controls.NumberSetting();
+			this.rdpChoiceProbabilities = new BRASATEC.Forms.Controls.RadioPanel();
 			this.cbReportNets = new System.Windows.Forms.ComboBox();
 			this.ckSensitivity = new System.Windows.Forms.CheckBox();
 			this.btSensitivitySettings = new System.Windows.Forms.Button();
@@ -82,9 +82,9 @@ namespace BRASATEC.Forms.Controls.MBC
 			this.txtLabel = new System.Windows.Forms.TextBox();
 			this.gridMenu = new BRASATEC.Forms.Controls.MBC.MBCScenarioSpecGrid();
 			this.splitVarOptions = new System.Windows.Forms.SplitContainer();
-			this.groupExponent = new BRASATEC.Forms.Controls.MBC.GroupPanel();
+			this.groupExponent = new BRASATEC.Forms.Controls.GroupPanel();
 			this.btApplyExponent = new System.Windows.Forms.Button();
-			this.numExponent = new BRASATEC.Forms.Controls.MBC.NumberSetting();
+			this.numExponent = new BRASATEC.Forms.Controls.NumberSetting();
 			this.viewUtilitySelection = new BRASATEC.Forms.Controls.MBC.UtilitySelectionView();
 			this.tipScenario = new System.Windows.Forms.ToolTip(this.components);
 			this.tableGeneral = new System.Windows.Forms.TableLayoutPanel();
@@ -281,7 +281,7 @@ namespace BRASATEC.Forms.Controls.MBC
 			this.numTopNResults.Max = 1000D;
 			this.numTopNResults.Min = 1D;
 			this.numTopNResults.Name = "numTopNResults";
-			this.numTopNResults.NumberFieldAlign = BRASATEC.Forms.Controls.MBC.NumberSetting.NumberFieldAlignment.Right;
+			this.numTopNResults.NumberFieldAlign = BRASATEC.Forms.Controls.NumberSetting.NumberFieldAlignment.Right;
 			this.numTopNResults.NumberFieldWidth = 40;
 			this.numTopNResults.OutOfRangeText = "This value must be between {0} and {1}.";
 			this.numTopNResults.Size = new System.Drawing.Size(224, 20);
@@ -473,7 +473,7 @@ namespace BRASATEC.Forms.Controls.MBC
 			this.numExponent.Max = 100D;
 			this.numExponent.Min = 0D;
 			this.numExponent.Name = "numExponent";
-			this.numExponent.NumberFieldAlign = BRASATEC.Forms.Controls.MBC.NumberSetting.NumberFieldAlignment.Right;
+			this.numExponent.NumberFieldAlign = BRASATEC.Forms.Controls.NumberSetting.NumberFieldAlignment.Right;
 			this.numExponent.NumberFieldWidth = 40;
 			this.numExponent.OutOfRangeText = "This value must be between {0} and {1}.";
 			this.numExponent.Size = new System.Drawing.Size(120, 20);

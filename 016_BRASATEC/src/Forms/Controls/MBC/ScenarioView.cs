@@ -12,7 +12,6 @@ using BRASATEC.Forms;
 using BRASATEC.MBC.Utilities;
 
 using BRASATEC.Data.Simulation.MBC;
-using BRASATEC.MBC.Simulation;
 using BRASATEC.Forms.MBC;
 
 namespace BRASATEC.Forms.Controls.MBC
@@ -259,7 +258,7 @@ namespace BRASATEC.Forms.Controls.MBC
 			}
 
 			// Check the Respondent filters
-			ISupportErrorQueries respFilters = this.Scenario.Settings.RespondentFilterInfo;
+			ISupportErrorQueries respFilters = (ISupportErrorQueries)this.Scenario.Settings.RespondentFilterInfo;
 			infos.AddRange(respFilters.QueryErrors(null));
 
 			return infos;
@@ -387,7 +386,7 @@ namespace BRASATEC.Forms.Controls.MBC
 			// Centres the panel, with room for a visible vertical scrollbar. For example, a
 			// 496-wide group and 400-wide panel with no scrollbar gives Left 48; a group narrower
 			// than the panel gives 0.
-			this.panelRespFilters.Left = Math.Max((this.groupRespFilters.Width - this.panelRespFilters.Width + this.ScrollBarWidth) / 2, 0);
+			this.panelRespFilters.Left = System.Math.Max((this.groupRespFilters.Width - this.panelRespFilters.Width + this.ScrollBarWidth) / 2, 0);
 		}
 
 		private void groupRespFilters_HeightChanged(object sender, int iNumPixels)
@@ -401,7 +400,7 @@ namespace BRASATEC.Forms.Controls.MBC
 		{
 			if (this.DesignMode) return;
 
-			this.viewRespondentWeights.Left = Math.Max((this.groupRespWeights.Width -
+			this.viewRespondentWeights.Left = System.Math.Max((this.groupRespWeights.Width -
 				this.viewRespondentWeights.Width + this.ScrollBarWidth) / 2, 0);
 		}
 
@@ -491,7 +490,7 @@ namespace BRASATEC.Forms.Controls.MBC
 			}
 
 			/// <summary>
-			/// Only Attribute and Demographic variables produce entries; every other type is left
+			/// Only Independent and IndependentContinuous variables produce entries; every other type is left
 			/// out.
 			/// </summary>
 			public IEnumerable<VariableDataType> VariableTypes
@@ -503,11 +502,11 @@ namespace BRASATEC.Forms.Controls.MBC
 					{
 						switch (this.VariableInfo.GetVariableType(i))
 						{
-							case VariableType.Attribute:
-								types.Add(VariableDataType.Attribute);
+							case VariableType.Independent:
+								types.Add(VariableDataType.Continuous);
 								break;
-							case VariableType.Demographic:
-								types.Add(VariableDataType.Demographic);
+							case VariableType.IndependentContinuous:
+								types.Add(VariableDataType.UserSpecifiedContinuous);
 								break;
 						}
 					}
@@ -519,12 +518,12 @@ namespace BRASATEC.Forms.Controls.MBC
 			{
 				switch (VariableInfo.GetVariableType(dicVarIndex[var]))
 				{
-					case VariableType.Attribute:
-						return VariableDataType.Attribute;
-					case VariableType.Demographic:
-						return VariableDataType.Demographic;
+					case VariableType.Independent:
+						return VariableDataType.Continuous;
+					case VariableType.IndependentContinuous:
+						return VariableDataType.UserSpecifiedContinuous;
 					default:
-						// Any type other than Attribute or Demographic throws.
+						// Any type other than Independent or IndependentContinuous throws.
 						throw new Exception("An invalid variable type");
 				}
 			}

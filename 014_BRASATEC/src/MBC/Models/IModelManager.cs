@@ -1,0 +1,21 @@
+using BRASATEC.Data.MBC;
+
+namespace BRASATEC.MBC.Models
+{
+    /// <summary>
+    /// Keeps the model of each dependent variable.
+    /// </summary>
+    public interface IModelManager
+    {
+        /// <summary>
+        /// The stored model, created if missing; with bReadOnly, a detached copy, and a missing
+        /// model throws.
+        /// </summary>
+        IModel GetModel(int iVariable, IVariableInfo varinfo, bool bReadOnly);
+
+        /// <summary>
+        /// astrErrors receives the problems found; empty when the model is valid.
+        /// </summary>
+        bool IsModelValid(int iVariable, IVariableInfo varinfo, ref string[] astrErrors);
+    }
+}
