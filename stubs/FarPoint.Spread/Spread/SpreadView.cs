@@ -227,14 +227,17 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>
-        /// The indices from iFirst on that start inside iSize pixels.
+        /// The indices from iFirst on that start inside iSize pixels; hidden ones (size 0) left out.
         /// </summary>
         private static List<int> Shown(int iFirst, int iCount, int iSize, Func<int, int> size)
         {
             List<int> lst = new List<int>();
             for (int i = iFirst, iPos = 0; i < iCount && iPos < iSize; i++)
             {
-                lst.Add(i);
+                if (size(i) > 0)
+                {
+                    lst.Add(i);
+                }
                 iPos += size(i);
             }
             return lst;
@@ -926,14 +929,12 @@ namespace FarPoint.Win.Spread
                     combo.Text = Convert.ToString(cell.Value, CultureInfo.CurrentCulture);
                     combo.TextUpdate += (s, e) => EditorChanged(cell, combo.Text);
                 }
-                combo.SelectionChangeCommitted += (s, e) =>
+                combo.SelectedIndexChanged += (s, e) => EditorChanged(cell, combo.SelectedItem);
+                if (!comboType.Editable)
                 {
-                    EditorChanged(cell, combo.SelectedItem);
-                    if (!comboType.Editable)
-                    {
-                        BeginInvoke(new MethodInvoker(() => { if (m_editor == combo) EndEdit(false); }));
-                    }
-                };
+                    // A list that closes has done its work: the chosen item is in the cell.
+                    combo.DropDownClosed += (s, e) => BeginInvoke(new MethodInvoker(() => { if (m_editor == combo) EndEdit(false); }));
+                }
                 editor = combo;
             }
             else

@@ -15,7 +15,7 @@ namespace BRASATEC.Tests
                 var view = new ModelListView();
                 form.Controls.Add(view);
                 form.Show();
-                Application.DoEvents();
+                System.Windows.Forms.Application.DoEvents();
                 var button = view.Controls.OfType<ToolStrip>().Single().Items.OfType<ToolStripButton>().Single();
                 Assert.NotNull(button.Image);
             }
