@@ -130,9 +130,9 @@ namespace BRASATEC.Analysis.ACBC
                     // Unknown codes leave the property at its default.
                     switch (us)
                     {
-                        case 0: atts[iAidx].RankOrder = AttributeRankOrder.BestFirst; break;
-                        case 1: atts[iAidx].RankOrder = AttributeRankOrder.WorstFirst; break;
-                        case 2: atts[iAidx].RankOrder = AttributeRankOrder.Unranked; break;
+                        case 0: atts[iAidx].RankOrder = AttributeRankOrder.BestToWorst; break;
+                        case 1: atts[iAidx].RankOrder = AttributeRankOrder.WorstToBest; break;
+                        case 2: atts[iAidx].RankOrder = AttributeRankOrder.None; break;
                     }
 
                     // Attribute CodingMethod (16-bit integer)
@@ -140,12 +140,12 @@ namespace BRASATEC.Analysis.ACBC
                     iOffset += 2;
                     switch (us)
                     {
-                        case 0: atts[iAidx].CodingMethod = AttributeCodingMethod.Additive; break;
-                        case 1: atts[iAidx].CodingMethod = AttributeCodingMethod.Multiplicative; break;
-                        case 2: atts[iAidx].CodingMethod = AttributeCodingMethod.Effects; break;
-                        case 3: atts[iAidx].CodingMethod = AttributeCodingMethod.User; break;
-                        case 4: atts[iAidx].CodingMethod = AttributeCodingMethod.PartWorth; break;
-                        case 5: atts[iAidx].CodingMethod = AttributeCodingMethod.PriceMultiplicative; break;
+                        case 0: atts[iAidx].CodingMethod = AttributeCodingMethod.Attribute; break;
+                        case 1: atts[iAidx].CodingMethod = AttributeCodingMethod.Linear; break;
+                        case 2: atts[iAidx].CodingMethod = AttributeCodingMethod.OneIn; break;
+                        case 3: atts[iAidx].CodingMethod = AttributeCodingMethod.Piecewise; break;
+                        case 4: atts[iAidx].CodingMethod = AttributeCodingMethod.Quadratic; break;
+                        case 5: atts[iAidx].CodingMethod = AttributeCodingMethod.Square_Root; break;
                     }
 
                     // Attribute Omission Options (16-bit integer)

@@ -442,9 +442,9 @@ namespace BRASATEC.Analysis.ACBC
                 // method, omission option.
                 switch (AttributeInfo.GetAttributeRankOrder(i))
                 {
-                    case AttributeRankOrder.FixedOrder                :  writer.Write(Convert.ToInt16(0)); break;
-                    case AttributeRankOrder.FixedReverseOrder         :  writer.Write(Convert.ToInt16(1)); break;
-                    case AttributeRankOrder.PreferenceOrder           :  writer.Write(Convert.ToInt16(2)); break;
+                    case AttributeRankOrder.BestToWorst               :  writer.Write(Convert.ToInt16(0)); break;
+                    case AttributeRankOrder.WorstToBest               :  writer.Write(Convert.ToInt16(1)); break;
+                    case AttributeRankOrder.None                      :  writer.Write(Convert.ToInt16(2)); break;
                 }
                 switch (AttributeInfo.GetAttributeCodingMethod(i))
                 {

@@ -341,7 +341,7 @@ namespace BRASATEC.Analysis.ACBC
         {
             // A boundary term is needed only when a level-coded attribute has more-is-better order
             // and its worst levels were omitted.
-            return AttributeInfo.GetAttributeCodingMethod(att) != AttributeCodingMethod.NotLevelCoded && AttributeInfo.GetAttributeRankOrder(att) == AttributeRankOrder.MoreIsBetter && lstOmissions[att] == OmittedLevelOption.WorstLevelsOmitted;
+            return AttributeInfo.GetAttributeCodingMethod(att) != AttributeCodingMethod.NotLevelCoded && AttributeInfo.GetAttributeRankOrder(att) == AttributeRankOrder.WorstToBest && lstOmissions[att] == OmittedLevelOption.WorstLevelsOmitted;
         }
 
         /// <summary>

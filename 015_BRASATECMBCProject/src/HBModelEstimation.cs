@@ -211,7 +211,6 @@ namespace BRASATEC.MBC.Project
 
                         utilities.UpdateStatus();
                         progress.SetStatusMessage(string.Empty, 1.0);
-                        progress.Finished(EstimationResult.Success);
                     }
 
                     // This runs whatever the result. Empty paths are caught by the empty catch

@@ -148,7 +148,7 @@ namespace BRASATEC.MBC.Project
                         sbUtils.AppendLine(oLogit.Project.RespondentFilterInfo.GetFilterSummary(true, oLogit.Project.DemographicData));
                         // A weighting variable of 0 means no weighting, so the line is omitted.
                         if (oLogit.Project.RespondentWeightInfo.GetRespondentWeightingVariable() != 0)
-                            sbUtils.AppendLine("Respondent weighting variable: {0}", oLogit.Project.VariableInfo.GetVariableLabel(oLogit.Project.RespondentWeightInfo.GetRespondentWeightingVariable()));
+                            sbUtils.AppendLine("Respondent weighting variable: {0}", oLogit.Project.DemographicData.GetDemographicLabel(oLogit.Project.RespondentWeightInfo.GetRespondentWeightingVariable() - 1));
                         oArchive.AddFile("filters.txt", sbUtils.ToString(), Encoding.UTF8, str => true);
 
                         oArchive.Save();

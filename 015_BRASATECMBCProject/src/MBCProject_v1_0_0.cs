@@ -425,6 +425,29 @@ namespace BRASATEC.MBC.Project
             }
             return IsDirty;
         }
+
+        /// <summary>
+        /// Reads the data file again after it was changed or edited: rebuilds the variable table
+        /// (labels, types, categories and dependencies start anew) and the task list from it. The
+        /// file is read before anything is replaced, so a file with an error throws and changes
+        /// nothing. A name that is not an existing .csv file (e.g. while it is typed) is skipped.
+        /// </summary>
+        /// <returns>True if the file was read.</returns>
+        public bool ReadDataFile()
+        {
+            string strDataFile = DataInfo.GetDataFile();
+            if (!File.Exists(strDataFile) || string.Compare(Path.GetExtension(strDataFile), ".csv", true) != 0)
+                return false;
+
+            Parameters.VariableTable.BuildVariableTable(strDataFile, Parameters.MBCData.ApplicationSettings.CurrentCulture);
+            Parameters.MBCData.BuildTaskList();
+            return true;
+        }
+
+        private void MBCData_DataFileChanged(object sender, EventArgs e)
+        {
+            ReadDataFile();
+        }
         #endregion Loading and Saving
 
         #region Queries
@@ -513,6 +536,8 @@ namespace BRASATEC.MBC.Project
             if (project != null)
             {
                 project.Parameters.ConnectHooks(IAppSettings, null, project.Parameter_DirtyChanged);
+                project.DemographicData.DemographicFileChanged += project.DemographicData_DemographicFileChanged;
+                project.Parameters.MBCData.DataFileChanged += project.MBCData_DataFileChanged;
             }
         }
         #endregion Factories
@@ -630,6 +655,15 @@ namespace BRASATEC.MBC.Project
         }
 
         private event System.EventHandler eventCovariatesChanged;
+
+        /// <summary>
+        /// A new demographic file brings new covariates.
+        /// </summary>
+        private void DemographicData_DemographicFileChanged(object sender, EventArgs e)
+        {
+            if (eventCovariatesChanged != null)
+                eventCovariatesChanged(this, EventArgs.Empty);
+        }
 
         public event System.EventHandler CovariateDataChanged
         {

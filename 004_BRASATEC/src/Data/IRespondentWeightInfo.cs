@@ -8,7 +8,7 @@ namespace BRASATEC.Data
         /// <summary>
         /// Get the respondent weighting variable index.
         /// </summary>
-        /// <returns>The weighting variable index or -1 if no weighting is available.</returns>
+        /// <returns>The 1-based demographic variable (column 2 of the file is 1), or 0 for no weighting.</returns>
         int GetRespondentWeightingVariable();
 
         /// <summary>

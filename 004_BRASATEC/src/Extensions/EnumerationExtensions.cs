@@ -30,5 +30,20 @@ namespace BRASATEC
             }
             return value.ToString();
         }
+
+        /// <summary>
+        /// The member of enum T whose ToDescription text is the string; the inverse of ToDescription.
+        /// </summary>
+        public static T FromDescription<T>(this string description)
+        {
+            foreach (T value in GetValues<T>())
+            {
+                if (((Enum)(object)value).ToDescription() == description)
+                {
+                    return value;
+                }
+            }
+            throw new ArgumentException(string.Format("'{0}' is not a description of {1}.", description, typeof(T).Name));
+        }
     }
 }

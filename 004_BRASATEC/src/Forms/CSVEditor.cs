@@ -60,9 +60,7 @@ namespace BRASATEC.Forms
                 foreach (string item in items)
                 {
                     val = 0;
-                    // TryParse here uses the current thread culture, not the locale passed in, so
-                    // labels are detected by the machine's number format.
-                    if ((item.Trim().Length > 0) && !double.TryParse(item, out val))
+                    if ((item.Trim().Length > 0) && !double.TryParse(item, NumberStyles.Float | NumberStyles.AllowThousands, locale, out val))
                     {
                         bContainsLabels = true;
                         break;
@@ -117,7 +115,7 @@ namespace BRASATEC.Forms
                             string str = reader[i];
                             // Empty fields stay strings so blank cells are not turned into zero;
                             // each row is built with one value per field.
-                            if (!String.IsNullOrEmpty(str) && Double.TryParse(str, out val))
+                            if (!String.IsNullOrEmpty(str) && Double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, locale, out val))
                             {
                                 values.Add(val);
                             }
@@ -183,10 +181,10 @@ namespace BRASATEC.Forms
                 // without labels round-trips without one.
                 if (bContainsLabels && (viewData.ColumnCount >= 1))
                 {
-                    writer.Write(viewData.Columns[0].Name);
+                    writer.Write(CSVFile.FormatField(viewData.Columns[0].Name, locale));
                     for (int c = 1; c < viewData.ColumnCount; ++c)
                     {
-                        writer.Write("{0}{1}", locale.TextInfo.ListSeparator, viewData.Columns[c].Name);
+                        writer.Write("{0}{1}", locale.TextInfo.ListSeparator, CSVFile.FormatField(viewData.Columns[c].Name, locale));
                     }
                     writer.WriteLine();
                 }
@@ -214,12 +212,12 @@ namespace BRASATEC.Forms
 
                     for (int r = 0; r < count; ++r)
                     {
-                        // Values are written with their default string form and no quoting, so a
-                        // value holding the separator or a quote is not escaped here.
-                        writer.Write(viewData[0, r].Value);
+                        // Numbers are written in the file's culture and text is quoted where it
+                        // holds the separator or a quote, so the program reads the file back.
+                        writer.Write(CSVFile.FormatField(viewData[0, r].Value ?? string.Empty, locale));
                         for (int c = 1; c < viewData.ColumnCount; ++c)
                         {
-                            writer.Write("{0}{1}", locale.TextInfo.ListSeparator, viewData[c, r].Value);
+                            writer.Write("{0}{1}", locale.TextInfo.ListSeparator, CSVFile.FormatField(viewData[c, r].Value ?? string.Empty, locale));
                         }
                         writer.WriteLine();
                     }

@@ -343,12 +343,12 @@ namespace BRASATEC.Data.Conjoint
 							if (strLabel.StartsWith("/+"))
 							{
 								strLabel = strLabel.Remove(0, 2);
-								attfile.atttable[iAttribute].RankOrder = AttributeRankOrder.Pos;
+								attfile.atttable[iAttribute].RankOrder = AttributeRankOrder.WorstToBest;
 							}
 							else if (strLabel.StartsWith("/-"))
 							{
 								strLabel = strLabel.Remove(0, 2);
-								attfile.atttable[iAttribute].RankOrder = AttributeRankOrder.Neg;
+								attfile.atttable[iAttribute].RankOrder = AttributeRankOrder.BestToWorst;
 							}
 							else if (strLabel.StartsWith(":") && strLabel.Length > 1)
 							{
@@ -400,12 +400,12 @@ namespace BRASATEC.Data.Conjoint
 				if (strLabel.StartsWith("/+"))
 				{
 					strLabel = strLabel.Remove(0, 2);
-					attfile.atttable[iAttribute].RankOrder = AttributeRankOrder.Pos;
+					attfile.atttable[iAttribute].RankOrder = AttributeRankOrder.WorstToBest;
 				}
 				else if (strLabel.StartsWith("/-"))
 				{
 					strLabel = strLabel.Remove(0, 2);
-					attfile.atttable[iAttribute].RankOrder = AttributeRankOrder.Neg;
+					attfile.atttable[iAttribute].RankOrder = AttributeRankOrder.BestToWorst;
 				}
 				else if (strLabel.StartsWith(":") && strLabel.Length > 0)
 				{

@@ -80,7 +80,7 @@ namespace BRASATEC.Data.Legacy
 			{
 				for (int j = 0; j < iNumAttributes; j++)
 				{
-					int iNewValue = filData.GetInteger("effect");
+					int iNewValue = filData.GetInteger("effect", int.MaxValue);
 
 					if (iNewValue < -1 || iNewValue > 1)
 					{
@@ -178,7 +178,7 @@ namespace BRASATEC.Data.Legacy
 
 			#region Read fit statistic
 
-			int iTemp = filData.GetInteger("fit statistic");
+			int iTemp = filData.GetInteger("fit statistic", int.MaxValue);
 
 			if (iTemp == -1)
 			{
@@ -204,7 +204,7 @@ namespace BRASATEC.Data.Legacy
 
 			int iNumParams = filData.GetPositiveInteger("number of parameters");
 
-			int iNoneOption = filData.GetInteger("none option");
+			int iNoneOption = filData.GetInteger("none option", int.MaxValue);
 
 			// int.MaxValue is checked here as the end-of-file signal for GetInteger.
 			if (iNoneOption == int.MaxValue)

@@ -480,6 +480,10 @@ namespace FarPoint.Win.Spread
 
         private void PaintCellContent(Graphics g, int row, int column, Rectangle rect)
         {
+            if (m_editor != null && row == m_iEditRow && column == m_iEditColumn)
+            {
+                return;
+            }
             Cell cell = m_sheet.Data.FindCell(row, column);
             Column c = m_sheet.Data.FindColumn(column);
             object value = cell != null ? cell.Value : null;
@@ -955,7 +959,13 @@ namespace FarPoint.Win.Spread
             }
 
             editor.Font = m_sheet.Data.FontAt(cell);
-            editor.Bounds = Rectangle.Intersect(CellBounds(row, column), DataArea);
+            Rectangle rect = Rectangle.Intersect(CellBounds(row, column), DataArea);
+            if (combo == null)
+            {
+                // A borderless text box is one line high: it sits in the middle of the cell.
+                rect = new Rectangle(rect.Left + TextPadding, rect.Top + Math.Max(0, (rect.Height - editor.Height) / 2), rect.Width - 2 * TextPadding, Math.Min(rect.Height, editor.Height));
+            }
+            editor.Bounds = rect;
             editor.KeyDown += Editor_KeyDown;
             editor.Leave += (s, e) => BeginInvoke(new MethodInvoker(() => { if (m_editor == editor) EndEdit(false); }));
             m_editor = editor;

@@ -97,8 +97,8 @@ namespace BRASATEC.Forms.CBC {
 								ConstraintInfo.AddLevelConstraint(att - 1, lvl1 - 1, lvl2 - 1);
 							}
 						}
-						else if(cdMet == AttributeCodingMethod.Ordinal || cdMet == AttributeCodingMethod.Linear) {
-							// Ordinal and linear rows ignore the other level; only the sign of the
+						else if(cdMet == AttributeCodingMethod.Monotone || cdMet == AttributeCodingMethod.Linear) {
+							// Monotone and linear rows ignore the other level; only the sign of the
 							// preferred level matters, so -1 asks for a negative effect and 0 or
 							// any positive value asks for a positive one.
 							if(lvl1 < 0) {

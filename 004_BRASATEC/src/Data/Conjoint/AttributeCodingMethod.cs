@@ -23,5 +23,26 @@ namespace BRASATEC.Data.Conjoint
         Piecewise,
         [Description("Excluded")]
         Excluded,
+
+        // The ACBC build file's codes 0-5 (with Linear and Piecewise above), its level coding and
+        // its constraint coding.
+        Attribute,
+        OneIn,
+        Quadratic,
+        Square_Root,
+        Dummy,
+        Linear2,
+        NotLevelCoded,
+        CTE_FREE,
+        CTE_MONOTONE,
+        CTE_LINEAR,
+        MTE_LINEAR,
+        CTE_CATEGORICAL,
+
+        // The CBC data files and constraint forms.
+        Categorical,
+        Ignore,
+        Monotone,
+        Ratio,
     }
 }

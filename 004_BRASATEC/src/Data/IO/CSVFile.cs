@@ -81,15 +81,15 @@ namespace BRASATEC.Data.IO
         }
 
         /// <summary>
-        /// True if any token after the first does not parse as a number; the first token is never
-        /// checked.
+        /// True if any non-blank token after the first does not parse as a number in the culture;
+        /// the first token (the ID) is never checked.
         /// </summary>
-        public static bool IsNumericFileHeaderLine(string[] tokens)
+        public static bool IsNumericFileHeaderLine(string[] tokens, CultureInfo culture)
         {
             for (int i = 1; i < tokens.Length; ++i)
             {
                 double val = 0;
-                if (!double.TryParse(tokens[i], out val))
+                if (tokens[i].Trim().Length > 0 && !double.TryParse(tokens[i], NumberStyles.Float | NumberStyles.AllowThousands, culture, out val))
                 {
                     return true;
                 }

@@ -138,7 +138,7 @@ namespace BRASATEC.Data.IO
                     int iNumCols = flds.Length;
                     // A first row judged to be a header is skipped, but its column count is kept
                     // as the width every data row must match.
-                    if (CSVFile.IsNumericFileHeaderLine(flds))
+                    if (CSVFile.IsNumericFileHeaderLine(flds, locale))
                     {
                         ++iRow;
                         flds = cur.ReadLine();
@@ -164,7 +164,7 @@ namespace BRASATEC.Data.IO
                                 if (flds[i].Trim().Length == 0)
                                     adVars[i - 1] = double.NaN;
                                 else
-                                    adVars[i - 1] = double.Parse(flds[i]);
+                                    adVars[i - 1] = double.Parse(flds[i], locale);
                             }
                             // Dictionary.Add throws ArgumentException on a repeated id, which the
                             // handler below reports as a duplicate respondent.
@@ -260,25 +260,12 @@ namespace BRASATEC.Data.IO
         public static string[] GetVariableLabels(string strFile, CultureInfo locale)
         {
             string[] flds = CSVFileReader.GetFirstRow(strFile, locale);
-            bool hasLabels = false;
-            if (flds != null)
-            {
-                foreach (string fld in flds)
-                {
-                    double d = 0;
-                    // A single non-blank field that does not parse as a number marks the whole
-                    // first row as labels; a row of only numbers or blanks gets default names.
-                    if (fld.Trim().Length > 0 && !double.TryParse(fld, out d))
-                    {
-                        hasLabels = true;
-                        break;
-                    }
-                }
-            }
-            else
+            if (flds == null)
             {
                 return new string[0];
             }
+            // The same test that makes the reader skip the first row as a header.
+            bool hasLabels = CSVFile.IsNumericFileHeaderLine(flds, locale);
 
             // The first column is the respondent id, so the label array is one shorter than the
             // row.

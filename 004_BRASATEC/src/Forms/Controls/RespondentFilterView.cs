@@ -93,8 +93,8 @@ namespace BRASATEC.Forms.Controls
                         dCompareValue = 0.0;
                         RespondentFilterInfo.GetRespondentFilter( i, ref iVariable, ref comparator, ref dCompareValue );
 
-                        // -1, because demographic list has a 0 length entry
-                        if( iVariable >= 1 && iVariable <= lstDemoLabels.Count )
+                        // The list's first entry is the blank placeholder, so it holds Count - 1 variables
+                        if( iVariable >= 1 && iVariable < lstDemoLabels.Count )
                         {
                             // A stored variable 3 selects combo value 2; variable 0 or below
                             // leaves the cell blank.

@@ -14,11 +14,14 @@ namespace BRASATEC.Analysis {
 
         private AttributeTable table = new AttributeTable();
         private Dictionary<string, UtilityCase> dicCases = new Dictionary<string, UtilityCase>();
+        private string strDataFile;
+        private bool bNoneParameter;
 
         private LegacyUtilityFileDataProvider() { }
 
         public static LegacyUtilityFileDataProvider Open(string strFile) {
             LegacyUtilityFileDataProvider provider = new LegacyUtilityFileDataProvider();
+            provider.strDataFile = strFile;
             using(LegacyUtilityFileReader read = LegacyUtilityFileReader.Open(strFile)) {
                 int iNumAttributes = 0;
                 int[] aiNumLevels = null;
@@ -27,6 +30,7 @@ namespace BRASATEC.Analysis {
                 string[] astrLabels = null;
                 bool bNoneOption = false;
                 read.ReadHeader(ref iNumAttributes, ref aiNumLevels, ref aenumAttCodings, ref aaiInteractions, ref astrLabels, ref bNoneOption);
+                provider.bNoneParameter = bNoneOption;
 
                 IAttributeInfo info = provider.table;
                 // iToken walks astrLabels in file order; only part-worth levels and linear
@@ -141,6 +145,18 @@ namespace BRASATEC.Analysis {
 
         bool IUtilityAttributeInfoProvider.SupportsEffects {
             get { return true; }
+        }
+
+        bool IUtilityAttributeInfoProvider.ContainsNoneParameter {
+            get { return bNoneParameter; }
+        }
+
+        string IUtilityFileDataProvider.DataFile {
+            get { return strDataFile; }
+        }
+
+        IEnumerable<string> IIndividualUtilities.RespondentIDs {
+            get { return dicCases.Keys; }
         }
 
         IAttributeInfo IUtilityAttributeInfoProvider.GetAttributeInfo() {

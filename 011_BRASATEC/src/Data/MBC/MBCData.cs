@@ -20,6 +20,11 @@ namespace BRASATEC.Data.MBC
 		public string DataFile { get; set; }
 		public string FileFilter { get { return BRASATEC.Data.IO.CSVFile.FileFilter; } }
 
+		/// <summary>
+		/// Raised when SetDataFile changes the file name; the project then reads the file again.
+		/// </summary>
+		public event System.EventHandler DataFileChanged;
+
 		// IData for data file
 
 		public string GetDataFile()
@@ -36,6 +41,7 @@ namespace BRASATEC.Data.MBC
 			if (string.Compare(this.DataFile, strDataFile, true) != 0)
 			{
 				this.DataFile = strDataFile;
+				if (DataFileChanged != null) { DataFileChanged(this, System.EventArgs.Empty); }
 				SetDirty();
 			}
 			// Returns the overall dirty flag, which can already be true from an earlier change

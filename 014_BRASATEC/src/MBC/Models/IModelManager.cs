@@ -17,5 +17,20 @@ namespace BRASATEC.MBC.Models
         /// astrErrors receives the problems found; empty when the model is valid.
         /// </summary>
         bool IsModelValid(int iVariable, IVariableInfo varinfo, ref string[] astrErrors);
+
+        /// <summary>
+        /// Replaces the specs of the dependent variables that the file names with its rows.
+        /// </summary>
+        void ImportModels(ModelSpecificationFile file, IVariableInfo varinfo);
+
+        /// <summary>
+        /// Copies the logit settings of iVariable's model to the other dependent variables' models.
+        /// </summary>
+        void ApplyLogit(int iVariable, IVariableInfo varinfo);
+
+        /// <summary>
+        /// Copies the HB settings of iVariable's model to the other dependent variables' models.
+        /// </summary>
+        void ApplyHB(int iVariable, IVariableInfo varinfo);
     }
 }

@@ -197,7 +197,15 @@ namespace BRASATEC.MBC.Models
         }
 
         public int DependentVariable { get; set; }
-        public bool IncludeAlternativeSpecificConstant { get; set; }
+        /// <summary>
+        /// A change marks the model dirty, so the project sees the General tab's check box.
+        /// </summary>
+        public bool IncludeAlternativeSpecificConstant
+        {
+            get { return bIncludeAlternativeSpecificConstant; }
+            set { if (bIncludeAlternativeSpecificConstant != value) { bIncludeAlternativeSpecificConstant = value; SetDirty(); } }
+        }
+        private bool bIncludeAlternativeSpecificConstant;
         public int NumVariableSpecs { get { return lstVariables.Count; } }                
 
         public bool AddVariableSpec(int iNumToAdd)

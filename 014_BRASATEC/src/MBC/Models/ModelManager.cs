@@ -5,6 +5,9 @@ using BRASATEC.Data.MBC;
 using System.Xml.Serialization;
 using BRASATEC.Data;
 using BRASATEC.Application;
+using BRASATEC.Data.Conjoint;
+using BRASATEC.MBC.HB;
+using BRASATEC.MBC.Logit;
 
 namespace BRASATEC.MBC.Models
 {
@@ -145,6 +148,73 @@ namespace BRASATEC.MBC.Models
                 // The returned model is rebuilt from serialized text, not the stored instance, and
                 // has no handlers attached, so editing it never marks the manager dirty.
                 return XmlSerializer<Model>.ReadFromString(XmlSerializer<Model>.WriteToString(dicModels[iVariable], ""), "");
+            }
+        }
+
+        /// <summary>
+        /// Replaces the specs of each dependent variable the file names with the file's rows, in
+        /// file order. Each row is (dependent variable, independent variable, coding, predicted
+        /// categories): 0-based variable indexes, an AttributeCodingMethod value and one flag per
+        /// dependent category. The codings allowed are those the grid offers for the variable's
+        /// type. A row that does not fit the project's variables throws before any model changes.
+        /// </summary>
+        public void ImportModels(ModelSpecificationFile file, IVariableInfo varinfo)
+        {
+            Tuple<int, int, int, bool[]>[] specs = file.Specifications;
+            for (int i = 0; i < specs.Length; i++)
+            {
+                int iDV = specs[i].Item1, iIV = specs[i].Item2;
+                AttributeCodingMethod eCoding = (AttributeCodingMethod)specs[i].Item3;
+                bool bContinuous = iIV >= 0 && iIV < varinfo.VariableCount && varinfo.GetVariableType(iIV) == VariableType.IndependentContinuous;
+                if (iDV < 0 || iDV >= varinfo.VariableCount || varinfo.GetVariableType(iDV) != VariableType.Dependent ||
+                    iIV < 0 || iIV >= varinfo.VariableCount || varinfo.GetVariableType(iIV) == VariableType.Dependent ||
+                    specs[i].Item4.Length > varinfo.GetVariableCategoryCount(iDV) ||
+                    !(eCoding == AttributeCodingMethod.Excluded || (bContinuous ? eCoding == AttributeCodingMethod.UserSpecified :
+                        eCoding == AttributeCodingMethod.PartWorth || eCoding == AttributeCodingMethod.Linear || eCoding == AttributeCodingMethod.LogLinear)))
+                {
+                    throw new Exception(string.Format("Specification {0} in the file does not fit the project's variables.", i + 1));
+                }
+            }
+
+            foreach (int iDV in specs.Select(s => s.Item1).Distinct())
+            {
+                IModel model = GetModel(iDV, varinfo, false);
+                while (model.NumVariableSpecs > 0)
+                {
+                    model.RemoveVariableSpec(model.NumVariableSpecs - 1);
+                }
+                foreach (Tuple<int, int, int, bool[]> spec in specs.Where(s => s.Item1 == iDV))
+                {
+                    model.AddVariableSpec(spec.Item2, (AttributeCodingMethod)spec.Item3, spec.Item4.Select((b, c) => b ? c : -1).Where(c => c >= 0).ToArray());
+                }
+            }
+        }
+
+        /// <summary>
+        /// Copies the logit settings of iVariable's model to the models of the other dependent
+        /// variables, creating the models that are missing.
+        /// </summary>
+        public void ApplyLogit(int iVariable, IVariableInfo varinfo)
+        {
+            foreach (int iDV in varinfo.DependentVariables.Where(v => v != iVariable).ToList())
+            {
+                GetModel(iDV, varinfo, false);
+                dicModels[iDV].LogitSettings = XmlSerializer<LogitProjectSettings>.ReadFromString(XmlSerializer<LogitProjectSettings>.WriteToString(dicModels[iVariable].LogitSettings));
+                dicModels[iDV].SetDirty();
+            }
+        }
+
+        /// <summary>
+        /// Copies the HB settings, alpha matrix included, of iVariable's model to the models of the
+        /// other dependent variables, creating the models that are missing.
+        /// </summary>
+        public void ApplyHB(int iVariable, IVariableInfo varinfo)
+        {
+            foreach (int iDV in varinfo.DependentVariables.Where(v => v != iVariable).ToList())
+            {
+                GetModel(iDV, varinfo, false);
+                dicModels[iDV].HBSettings = XmlSerializer<HBProjectSettings>.ReadFromString(XmlSerializer<HBProjectSettings>.WriteToString(dicModels[iVariable].HBSettings));
+                dicModels[iDV].SetDirty();
             }
         }
 

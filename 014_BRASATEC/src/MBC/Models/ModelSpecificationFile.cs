@@ -8,8 +8,8 @@ using System.Globalization;
 namespace BRASATEC.MBC.Models
 {
     /// <summary>
-    /// Rows of a model specification CSV, each held as (respondent, task, alternative, selection
-    /// flags).
+    /// Rows of a model specification CSV, each held as (dependent variable, independent variable,
+    /// coding, predicted-category flags); ModelManager.ImportModels applies them to the models.
     /// </summary>
     public class ModelSpecificationFile
     {
@@ -82,11 +82,12 @@ namespace BRASATEC.MBC.Models
 
                         try
                         {
-                            // Respondent and task go from 1-based to 0-based, while the
-                            // alternative is kept as read. For example, "3,2,1" gives (2, 1, 1).
-                            int iRespondent = Convert.ToInt32(astrColumns[0]) - 1;
-                            int iTask = Convert.ToInt32(astrColumns[1]) - 1;
-                            int iAlt = Convert.ToInt32(astrColumns[2]);
+                            // The two variable numbers go from 1-based to 0-based, while the coding
+                            // (an AttributeCodingMethod value) is kept as read. For example, "3,2,1"
+                            // gives (2, 1, 1).
+                            int iDependentVariable = Convert.ToInt32(astrColumns[0]) - 1;
+                            int iIndependentVariable = Convert.ToInt32(astrColumns[1]) - 1;
+                            int iCoding = Convert.ToInt32(astrColumns[2]);
 
                             // get the list of selections
                             List<bool> selections = new List<bool>();
@@ -105,7 +106,7 @@ namespace BRASATEC.MBC.Models
                                 selections.Add(bIsChosen);
                             }
 
-                            specifications.Add(new Tuple<int, int, int, bool[]>(iRespondent, iTask, iAlt, selections.ToArray()));
+                            specifications.Add(new Tuple<int, int, int, bool[]>(iDependentVariable, iIndependentVariable, iCoding, selections.ToArray()));
                         }
                         catch
                         {

@@ -59,8 +59,16 @@ namespace BRASATEC.Forms.Controls.MBC
 
     private void browserDataFile_FileNameChanged(string strFileName)
     {
-      // Save the file name to data info
-      DataInfo.SetDataFile(strFileName);
+      // Save the file name to data info; the project reads a new file at once, and a file it
+      // cannot read shows why.
+      try
+      {
+        DataInfo.SetDataFile(strFileName);
+      }
+      catch (Exception ex)
+      {
+        MessageBox.Show(this, ex.Message, "Data File", MessageBoxButtons.OK, MessageBoxIcon.Error);
+      }
 
       // Send event to parent
       if (DataFileChanged != null)

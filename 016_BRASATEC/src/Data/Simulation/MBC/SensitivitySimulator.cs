@@ -471,10 +471,9 @@ namespace BRASATEC.Data.Simulation.MBC
                     {
                         string strLabel = string.Join(",", aiConditionalCategories.Select(c => { return this.VariableInfo.GetVariableCategoryLabel(iConditionalVariable, c); }));
                         this.dicFailureReason[model.DependentVariable] = string.Format("Dependency on '{0}' [categories {1}]", this.VariableInfo.GetVariableLabel(iConditionalVariable), strLabel);
-                        // Setting the model to null signals that this variable could not be
-                        // simulated. dicFailureReason records why. No result is stored for this
-                        // menu.
-                        this.dicModels[model.DependentVariable] = null;
+                        // A null result signals that this variable could not be simulated for
+                        // this menu. dicFailureReason records why.
+                        this.dicResults[adMenu][model.DependentVariable] = null;
                     }
                 }
                 else
@@ -564,12 +563,12 @@ namespace BRASATEC.Data.Simulation.MBC
             this.VariableInfo.GetDependency(model.DependentVariable, ref iConditionalVariable, ref aiConditionalCategories);
 
             // Looks up the conditional variable's result for this same menu. Calculation order
-            // guarantees it was attempted first. A variable whose simulation failed has no entry,
-            // and the dictionary indexer throws rather than returning null.
+            // guarantees it was attempted first. A variable whose simulation failed has a null
+            // entry.
             SimulationModel conditional = this.dicResults[adMenu][iConditionalVariable];
             if (conditional == null)
             {
-                this.dicModels[model.DependentVariable] = null;
+                this.dicResults[adMenu][model.DependentVariable] = null;
                 this.dicFailureReason[model.DependentVariable] = string.Format("Dependency on '{0}', which was not simulated.", this.VariableInfo.GetVariableLabel(iConditionalVariable));
                 return;
             }
@@ -656,7 +655,7 @@ namespace BRASATEC.Data.Simulation.MBC
                     {
                         string strLabel = string.Join(",", aiConditionalCategories.Select(c => { return this.VariableInfo.GetVariableCategoryLabel(iConditionalVariable, c); }));
                         this.dicFailureReason[model.DependentVariable] = string.Format("Dependency on '{0}' [categories {1}]", this.VariableInfo.GetVariableLabel(iConditionalVariable), strLabel);
-                        this.dicModels[model.DependentVariable] = null;
+                        this.dicResults[adMenu][model.DependentVariable] = null;
                     }
                 }
                 else
@@ -755,7 +754,7 @@ namespace BRASATEC.Data.Simulation.MBC
             SimulationModel conditional = this.dicResults[adMenu][iConditionalVariable];
             if (conditional == null)
             {
-                this.dicModels[model.DependentVariable] = null;
+                this.dicResults[adMenu][model.DependentVariable] = null;
                 this.dicFailureReason[model.DependentVariable] = string.Format("Dependency on '{0}', which was not simulated.", this.VariableInfo.GetVariableLabel(iConditionalVariable));
                 return;
             }
@@ -845,11 +844,10 @@ namespace BRASATEC.Data.Simulation.MBC
             {
                 double dConditionalProbability = GetConditionalProbability(adMenu, model.DependentVariable);
                 // NaN means the condition failed. The reason is recorded by
-                // GetConditionalProbability. The model is nulled, and no result is stored for this
-                // menu.
+                // GetConditionalProbability. The result for this menu is null.
                 if (Double.IsNaN(dConditionalProbability))
                 {
-                    this.dicModels[model.DependentVariable] = null;
+                    this.dicResults[adMenu][model.DependentVariable] = null;
                     return;
                 }
 
@@ -1237,18 +1235,22 @@ namespace BRASATEC.Data.Simulation.MBC
 
                             if (!item.IsNettedVariable)
                             {
-                                // Throws if this variable's simulation failed for this menu,
-                                // because no entry was stored for it.
+                                // A null result means this variable could not be simulated for
+                                // this menu.
                                 SimulationModel result = this.dicResults[adStepMenu][item.DependentVariable];
                                 foreach (int iDependentCategory in item.DependentCategories)
                                 {
-                                    reportgrid.Write(result.Shares[iDependentCategory], StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                                    if (result == null)
+                                        reportgrid.Write("N/A", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
+                                    else
+                                        reportgrid.Write(result.Shares[iDependentCategory], StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                                 }
                             }
                             else
                             {
                                 NettedVariable nv = netinfo.GetVariable(item.NettedVariableLabel);
-                                if (nv == null || nv.Categories == null || nv.Categories.Length == 0)
+                                if (nv == null || nv.Categories == null || nv.Categories.Length == 0 ||
+                                    nv.Categories.Any(vc => this.dicResults[adStepMenu][vc.Variable] == null))
                                 {
                                     reportgrid.Write("N/A", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
                                 }

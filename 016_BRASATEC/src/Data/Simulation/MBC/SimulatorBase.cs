@@ -189,12 +189,12 @@ namespace BRASATEC.Data.Simulation.MBC
                     if (enumType == UtilityType.Individual)
                     {
                         db.ExtractFile("points.csv", strTempUtilFile, str => true);
-                        res = RandomCSVUtilityProvider.Open(strTempUtilFile, CultureInfo.InvariantCulture);
+                        res = RandomCSVUtilityProvider.Open(strTempUtilFile, CultureInfo.InvariantCulture, null);
                     }
                     else if (enumType == UtilityType.Draws)
                     {
                         db.ExtractFile(utilinfo.DefaultUtilitiesFile, strTempUtilFile, str => true);
-                        res = RandomCSVDrawUtilityProvider.Open(strTempUtilFile, CultureInfo.InvariantCulture);
+                        res = RandomCSVDrawUtilityProvider.Open(strTempUtilFile, CultureInfo.InvariantCulture, null);
                     }
                     #endregion
                 }

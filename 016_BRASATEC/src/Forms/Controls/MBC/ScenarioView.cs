@@ -165,6 +165,15 @@ namespace BRASATEC.Forms.Controls.MBC
 				}
 			}
 
+			// A new scenario has no values yet: give it one empty value per variable, dependents
+			// included, so the grid and Check can index Option.Variables by variable.
+			if (this.Scenario.Option.Variables.Length < this.VariableInfo.VariableCount)
+			{
+				this.Scenario.Option.Variables = Enumerable.Range(0, this.VariableInfo.VariableCount)
+					.Select(i => (i < this.Scenario.Option.Variables.Length) ? this.Scenario.Option.Variables[i] : new ScenarioOptionValue())
+					.ToArray();
+			}
+
 			// Setup the menu grid
 			this.gridMenu.Initialize(new SpecGridHelper(this.VariableInfo));
 			if (this.Scenario.Option != null && this.Scenario.Option.Variables != null)

@@ -144,12 +144,12 @@ namespace BRASATEC.Forms.Controls.MBC
 
         private void workerGraph_DoWork(object sender, DoWorkEventArgs e)
         {
-            // Runs on the worker's thread, not the UI thread; a null bitmap leaves the previous
-            // graph showing.
+            // Runs on the worker's thread, not the UI thread, so the image is set on the UI thread;
+            // a null bitmap leaves the previous graph showing.
             Bitmap reportGraph = report.GetHBGraph(picHBGraph.Size);
             if (reportGraph != null)
             {
-                picHBGraph.Image = reportGraph;
+                picHBGraph.BeginInvoke((MethodInvoker)(() => picHBGraph.Image = reportGraph));
             }
         }
 

@@ -56,6 +56,11 @@ namespace BRASATEC.Forms.Controls.MBC
             this.viewTaskFilters.RefreshList();
         }
 
+        /// <summary>
+        /// Reloads the task list, e.g. after the data file was read again.
+        /// </summary>
+        public void RefreshTasks() => this.viewTaskFilters.RefreshList();
+
         private void ckUseRespondentFilters_CheckedChanged(object sender, EventArgs e)
         {
             this.Project.UseRespondentFilter = this.ckUseRespondentFilters.Checked;
