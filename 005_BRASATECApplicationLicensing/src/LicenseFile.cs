@@ -22,13 +22,27 @@ namespace BRASATEC.Application.Licensing
 
             try
             {
-                RegistrationRequestResponse response = RegistrationRequestResponse.FromXmlString(File.ReadAllText(strFile));
+                return IsLicensed(RegistrationRequestResponse.FromXmlString(File.ReadAllText(strFile)), strProductID);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
 
-                if (!response.Success || !response.Verify() || response.RegistrationResponses == null || response.SubscriptionResponses == null)
-                {
-                    return false;
-                }
+        /// <summary>
+        /// True only for a verified response with a signed, unexpired subscription to the product
+        /// whose serial a signed registration lists.
+        /// </summary>
+        public static bool IsLicensed(RegistrationRequestResponse response, string strProductID)
+        {
+            if (!response.Success || !response.Verify() || response.RegistrationResponses == null || response.SubscriptionResponses == null)
+            {
+                return false;
+            }
 
+            try
+            {
                 // IsValid is false for a missing, empty or wrong signature.
                 Registration.RegisteredSerialInfo[] aSerials = response.RegistrationResponses
                     .Select(Registration.FromString)

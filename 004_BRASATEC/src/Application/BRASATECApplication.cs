@@ -1,6 +1,8 @@
 using System;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
 using System.Windows.Forms;
 using BRASATEC.Application.Licensing;
 
@@ -14,7 +16,7 @@ namespace BRASATEC.Application
         where TLicense : ILicenseInfo, new()
         where TLicMgr : ILicenseManager, new()
         where TIface : class, IApplicationSettings
-        where TSettings : TIface, IPersistentSettings, new()
+        where TSettings : TIface, IPersistentSettings, IUpdateCheckSettings, new()
         where TForm : Form
     {
         private static readonly TAppInfo oAppInfo = new TAppInfo();
@@ -46,6 +48,14 @@ namespace BRASATEC.Application
         }
 
         /// <summary>
+        /// The program's version: that of the assembly holding the main window.
+        /// </summary>
+        public static Version Version
+        {
+            get { return typeof(TForm).Assembly.GetName().Version; }
+        }
+
+        /// <summary>
         /// Loads the settings and the licence, runs the main window and saves the settings when
         /// it closes. Returns 0, or 1 when the settings could not be saved.
         /// </summary>
@@ -73,38 +83,54 @@ namespace BRASATEC.Application
             TLicense license = new TLicense();
             license.Load(LicenseFileName, oAppInfo.ProductID);
             LicenseInfo = license;
+            LicenseManagerApp.Initialize(license, LicenseFileName, oAppInfo.ProductID);
         }
 
         #region Help
 
         public static void ShowHelpTopic(Form owner, string strTopic)
         {
-            Process.Start(string.Format(oAppInfo.HelpTopicAddress, strTopic));
+            OpenAddress(owner, string.Format(oAppInfo.HelpTopicAddress, strTopic));
         }
 
         public static void ShowManual()
         {
-            Process.Start(oAppInfo.ManualAddress);
+            OpenAddress(null, oAppInfo.ManualAddress);
         }
 
         public static void ShowWebsite()
         {
-            Process.Start(oAppInfo.WebsiteAddress);
+            OpenAddress(null, oAppInfo.WebsiteAddress);
         }
 
         public static void EmailSupport()
         {
-            Process.Start("mailto:" + oAppInfo.SupportEmail);
+            OpenAddress(null, "mailto:" + oAppInfo.SupportEmail);
         }
 
         public static void ShowVersionHistory()
         {
-            Process.Start(oAppInfo.VersionHistoryAddress);
+            OpenAddress(null, oAppInfo.VersionHistoryAddress);
         }
 
         public static void ShowAcademicUseRestriction()
         {
-            Process.Start(oAppInfo.AcademicUseAddress);
+            OpenAddress(null, oAppInfo.AcademicUseAddress);
+        }
+
+        /// <summary>
+        /// Opens the address with the system's handler; when there is none, tells the address.
+        /// </summary>
+        public static void OpenAddress(IWin32Window owner, string strAddress)
+        {
+            try
+            {
+                Process.Start(strAddress);
+            }
+            catch (Win32Exception ex)
+            {
+                MessageBox.Show(owner, string.Format("{0} could not be opened ({1}). Please open it yourself.", strAddress, ex.Message), ProductName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            }
         }
 
         public static void ShowLicenseManager()
@@ -113,15 +139,49 @@ namespace BRASATEC.Application
         }
 
         /// <summary>
-        /// No update service is set up yet: the start-up check does nothing, and a check the user
-        /// asks for says so.
+        /// Tells whether a newer version is available. At start (not asked by the user) it runs
+        /// only when the settings say so, and speaks only of a newer version.
         /// </summary>
         public static void CheckForUpdates(bool bUserRequested)
         {
-            if (bUserRequested)
+            if (!bUserRequested && oSettings.UpdateCheckOption != WebUpdateCheckOptions.AtStartup)
             {
-                MessageBox.Show("Checking for a newer version is not available.", ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                return;
             }
+
+            string strAnswer = GetUpdateAnswer(bUserRequested);
+            if (strAnswer != null)
+            {
+                MessageBox.Show(strAnswer, ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+            }
+        }
+
+        /// <summary>
+        /// Asks the update service for the newest version (a GET that answers the version number)
+        /// and returns what the check tells; null at start when this version is current or the
+        /// service could not be reached.
+        /// </summary>
+        public static string GetUpdateAnswer(bool bUserRequested)
+        {
+            Version newest;
+            try
+            {
+                using (WebClient client = new WebClient())
+                {
+                    newest = new Version(client.DownloadString(oSettings.UpdateServiceAddress).Trim());
+                }
+            }
+            catch (Exception ex)
+            {
+                return bUserRequested ? string.Format("The update service at {0} could not be reached: {1}", oSettings.UpdateServiceAddress, ex.Message) : null;
+            }
+
+            if (newest > Version)
+            {
+                return string.Format("A newer version of {0} is available: version {1}. This is version {2}.", ProductName, newest, Version);
+            }
+
+            return bUserRequested ? string.Format("This version of {0} ({1}) is current.", ProductName, Version) : null;
         }
 
         #endregion

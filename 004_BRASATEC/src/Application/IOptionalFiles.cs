@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace BRASATEC.Application
 {
     /// <summary>
@@ -5,6 +7,12 @@ namespace BRASATEC.Application
     /// </summary>
     public interface IOptionalFiles
     {
+        /// <summary>
+        /// The extensions that can be chosen.
+        /// </summary>
+        IEnumerable<string> Files { get; }
+
         bool GetFileOption(string strFile);
+        void SetFileOption(string strFile, bool bInclude);
     }
 }

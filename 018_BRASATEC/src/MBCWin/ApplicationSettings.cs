@@ -130,6 +130,9 @@ namespace BRASATEC.MBCWin
             /// <summary>Web update check option</summary>
             public WebUpdateCheckOptions UpdateCheckOption;
 
+            /// <summary>Update service address (the stand-in in stubs/UpdateService by default)</summary>
+            public string UpdateServiceAddress = "http://localhost:8765/";
+
             /// <summary>Form state manager</summary>
             public FormStateManager FormStateManager = new FormStateManager();
 
@@ -181,6 +184,18 @@ namespace BRASATEC.MBCWin
             set
             {
                 this.oParameters.UpdateCheckOption = value;
+            }
+        }
+
+        public string UpdateServiceAddress
+        {
+            get
+            {
+                return this.oParameters.UpdateServiceAddress;
+            }
+            set
+            {
+                this.oParameters.UpdateServiceAddress = value;
             }
         }
 

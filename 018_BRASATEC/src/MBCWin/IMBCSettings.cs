@@ -6,7 +6,7 @@ namespace BRASATEC.MBCWin
     /// <summary>
     /// The MBC program's settings, kept in the settings file.
     /// </summary>
-    public interface IMBCSettings : IApplicationSettings, IPersistentSettings
+    public interface IMBCSettings : IApplicationSettings, IPersistentSettings, IUpdateCheckSettings
     {
         /// <summary>
         /// The folder the project wizard starts in.

@@ -247,7 +247,8 @@ namespace BRASATEC.Analysis.HB
                 rectGraphArea.Height
                 );
 
-            Bitmap bitmapGraph = new Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+            // 32 bpp: Mono paints no 24 bpp bitmap whose rows are padded (widths not a multiple of 4).
+            Bitmap bitmapGraph = new Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format32bppRgb);
             Graphics graphics = System.Drawing.Graphics.FromImage(bitmapGraph);
             graphics.FillRectangle(Brushes.White, 0, 0, width, height);
 

@@ -26,6 +26,13 @@ namespace BRASATEC.Data.MBC {
         }
         protected List<VarInfo> lstVarInfo = new List<VarInfo>();
 
+        ///<summary>An item's text as an object of its own: Mono keeps check states by item, so two
+        ///categories with the same label would otherwise share one.</summary>
+        protected class ItemText {
+            public string Text { get; set; }
+            public override string ToString() { return Text; }
+        }
+
         public event EventHandler SelectionChanged;
 
         ///<summary>Overridden to ensure a valid DrawMode</summary>
@@ -73,9 +80,9 @@ namespace BRASATEC.Data.MBC {
             // Layout rule: a radio item is followed directly by its NumCategories checkbox items.
             // For example, "None" at 0 and then a variable with three categories gives a radio at
             // 1 and checkboxes at 2 to 4.
-            int iListIndex = Items.Add(RadioTag + strLabel);
+            int iListIndex = Items.Add(new ItemText() { Text = RadioTag + strLabel });
             foreach (string strCategory in astrCategories)
-                Items.Add(CheckTag + strCategory);
+                Items.Add(new ItemText() { Text = CheckTag + strCategory });
             lstVarInfo.Add(new VarInfo() { ListIndex = iListIndex, VariableIndex = iVarIdx, NumCategories = astrCategories.Length });
         }
 

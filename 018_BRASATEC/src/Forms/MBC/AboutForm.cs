@@ -14,6 +14,7 @@ namespace BRASATEC.Forms.MBC
         public AboutForm()
         {
             string strProduct = BRASATECApplication<MBCAppInfo, MBCv1License, LicenseManagerSingleton, IMBCSettings, ApplicationSettings, ApplicationForm>.ProductName;
+            System.Version version = BRASATECApplication<MBCAppInfo, MBCv1License, LicenseManagerSingleton, IMBCSettings, ApplicationSettings, ApplicationForm>.Version;
 
             this.Text = "About " + strProduct;
             this.ClientSize = new Size(320, 110);
@@ -24,7 +25,7 @@ namespace BRASATEC.Forms.MBC
             this.StartPosition = FormStartPosition.CenterParent;
 
             Label lblProduct = new Label { AutoSize = true, Location = new Point(12, 12) };
-            lblProduct.Text = strProduct + "\nVersion " + System.Windows.Forms.Application.ProductVersion;
+            lblProduct.Text = strProduct + "\nVersion " + version;
 
             Button btnOK = new Button { Text = "OK", Location = new Point(233, 75), DialogResult = DialogResult.OK };
 

@@ -37,10 +37,16 @@ namespace BRASATEC.Forms.Controls.MBC
         }
 
         /// <summary>
-        /// Reloads every variable, e.g. after the data file was read again.
+        /// Reloads every variable, e.g. after the data file was read again. Does nothing until
+        /// Initialize has supplied the variables.
         /// </summary>
         public void RefreshList()
         {
+            if (VariableInfo == null)
+            {
+                return;
+            }
+
             bLoading = true;
             gridVariables.Rows.Clear();
             for (int v = 0; v < VariableInfo.VariableCount; v++)
@@ -171,11 +177,13 @@ namespace BRASATEC.Forms.Controls.MBC
             else
             {
                 // A variable has one off-state, so checking a category clears the others.
+                bLoading = true;
                 for (int c = 0; c < VariableInfo.GetVariableCategoryCount(iVar); c++)
                 {
                     VariableInfo.SetVariableCategoryOffstate(iVar, c, c == e.RowIndex && Convert.ToBoolean(value));
+                    gridCategories[colOffstate.Index, c].Value = VariableInfo.GetVariableCategoryOffstate(iVar, c);
                 }
-                ShowVariable();
+                bLoading = false;
             }
         }
 
@@ -338,6 +346,7 @@ namespace BRASATEC.Forms.Controls.MBC
             // splitDetail: the categories above, the dependency below
             //
             this.splitDetail.Dock = DockStyle.Fill;
+            this.splitDetail.FixedPanel = FixedPanel.Panel1;
             this.splitDetail.Orientation = Orientation.Horizontal;
             this.splitDetail.Panel1.Controls.Add(this.gridCategories);
             this.splitDetail.Panel2.Controls.Add(this.selDependency);
@@ -346,6 +355,7 @@ namespace BRASATEC.Forms.Controls.MBC
             // splitMain: the variables left, the selected variable right
             //
             this.splitMain.Dock = DockStyle.Fill;
+            this.splitMain.FixedPanel = FixedPanel.Panel1;
             this.splitMain.Panel1.Controls.Add(this.gridVariables);
             this.splitMain.Panel2.Controls.Add(this.splitDetail);
             //
@@ -357,10 +367,11 @@ namespace BRASATEC.Forms.Controls.MBC
             this.Controls.Add(this.toolValues);
             this.Name = "VariablesView";
             this.Size = new System.Drawing.Size(760, 480);
-            this.splitMain.SplitterDistance = 360;
-            this.splitDetail.SplitterDistance = 220;
             this.ResumeLayout(false);
             this.PerformLayout();
+            // Set once the split containers have their docked size, which limits the distance.
+            this.splitMain.SplitterDistance = 360;
+            this.splitDetail.SplitterDistance = 200;
         }
     }
 }

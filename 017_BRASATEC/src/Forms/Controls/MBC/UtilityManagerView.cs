@@ -124,8 +124,9 @@ namespace BRASATEC.Forms.Controls.MBC
 			tsbtRename.Enabled = lvRuns.SelectedItems.Count == 1;
 			tsbtDelete.Enabled = lvRuns.SelectedItems.Count > 0;
 
-			// Saves the outgoing run's scroll position before its page is replaced.
-			if (!string.IsNullOrEmpty(strLastSelected))
+			// Saves the outgoing run's scroll position before its page is replaced. A browser with
+			// no page engine (Mono) has no Document.
+			if (!string.IsNullOrEmpty(strLastSelected) && browserReport.Document != null)
 			{
 				dicScrollPositions[strLastSelected] = browserReport.Document.Body.ScrollTop;
 			}

@@ -1,18 +1,34 @@
+using System;
+using System.IO;
 using System.Windows.Forms;
 using BRASATEC.Application;
 using BRASATEC.Application.Licensing;
-using BRASATEC.Forms.MBC;
+using BRASATEC.Data;
 using BRASATEC.MBC.Project;
 using BRASATEC.MBCWin;
+using App = BRASATEC.Application.BRASATECApplication<BRASATEC.MBCWin.MBCAppInfo, BRASATEC.MBCWin.MBCv1License, BRASATEC.Application.Licensing.LicenseManagerSingleton, BRASATEC.MBCWin.IMBCSettings, BRASATEC.MBCWin.ApplicationSettings, BRASATEC.Forms.MBC.ApplicationForm>;
 
 namespace BRASATEC.Forms.Controls.MBC
 {
     /// <summary>
-    /// The main window's workspace: opens, creates, saves and closes the project.
+    /// The main window's workspace: opens, creates, saves and closes the project, and shows one
+    /// tab per view of it. The views are made anew for each project.
     /// </summary>
-    public class ProjectView : UserControl
+    public partial class ProjectView : UserControl
     {
         private IMBCProject oProject;
+        private IProgressMeter oProgress;
+        private TabControl tabsProject;
+
+        private DataFileView viewDataFile;
+        private DemographicDataView viewDemographics;
+        private VariablesView viewVariables;
+        private FilterWeightsView viewFilterWeights;
+        private CountsView viewCounts;
+        private ModelListView viewModelList;
+        private ModelSettingsView viewModelSettings;
+        private EstimationView viewEstimation;
+        private UtilityManagerView viewUtilities;
 
         /// <summary>
         /// The open project, or null.
@@ -30,6 +46,21 @@ namespace BRASATEC.Forms.Controls.MBC
             get { return this.oProject == null ? null : ((MBCProject)this.oProject).GetProjectFileName(); }
         }
 
+        private static IMBCSettings Settings
+        {
+            get { return App.AppSettings; }
+        }
+
+        private static ILicense License
+        {
+            get { return App.LicenseInfo; }
+        }
+
+        private string ProjectFolder
+        {
+            get { return Path.GetDirectoryName(this.ProjectFileName); }
+        }
+
         /// <summary>
         /// Closes the current project (false when the user cancels), then opens the file.
         /// </summary>
@@ -40,7 +71,8 @@ namespace BRASATEC.Forms.Controls.MBC
                 return false;
             }
 
-            return this.SetProject(MBCProject.OpenProject(strProjectFile, status, request, BRASATECApplication<MBCAppInfo, MBCv1License, LicenseManagerSingleton, IMBCSettings, ApplicationSettings, ApplicationForm>.AppSettings));
+            this.oProgress = status as IProgressMeter;
+            return this.SetProject(MBCProject.OpenProject(strProjectFile, status, request, Settings));
         }
 
         /// <summary>
@@ -54,23 +86,32 @@ namespace BRASATEC.Forms.Controls.MBC
                 return false;
             }
 
-            IMBCProject project = MBCProject.Create(strDataFile, strDemographicsFile, status, request, BRASATECApplication<MBCAppInfo, MBCv1License, LicenseManagerSingleton, IMBCSettings, ApplicationSettings, ApplicationForm>.AppSettings);
+            IMBCProject project = MBCProject.Create(strDataFile, strDemographicsFile, status, request, Settings);
 
-            // Save writes only a dirty project, and a new one is not yet dirty.
+            // Save writes only a dirty project.
             project.SetDirty();
             ((MBCProject)project).Save();
 
+            this.oProgress = status as IProgressMeter;
             return this.SetProject(project);
         }
 
         /// <summary>
-        /// Asks whether to save a changed project; Cancel keeps it open.
+        /// Asks whether to stop running estimations and whether to save a changed project; Cancel
+        /// keeps it open.
         /// </summary>
         public DialogResult Close(IInterfaceRequest request)
         {
             if (this.oProject == null)
             {
                 return DialogResult.OK;
+            }
+
+            if (this.viewEstimation.NumEstimatingRuns > 0 &&
+                request.Request("Estimations are still running.  Closing the project stops them.  Would you like to close it?", "Close Project",
+                    MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+            {
+                return DialogResult.Cancel;
             }
 
             DialogResult result = ((MBCProject)this.oProject).Save(request);
@@ -84,9 +125,104 @@ namespace BRASATEC.Forms.Controls.MBC
 
         private bool SetProject(IMBCProject project)
         {
+            if (this.tabsProject != null)
+            {
+                // Stops the runs of the closed project before its views go.
+                this.viewEstimation.Initialize(null);
+                this.Controls.Remove(this.tabsProject);
+                this.tabsProject.Dispose();
+                this.tabsProject = null;
+            }
+
             this.oProject = project;
             this.Enabled = project != null;
+            if (project != null)
+            {
+                this.SuspendLayout();
+                this.CreateViews();
+                this.InitializingUI(this.InitializeViews);
+                this.ResumeLayout();
+            }
+
             return project != null;
+        }
+
+        /// <summary>
+        /// Runs the action with the project's InitializingUI set, so that the values the views
+        /// write back while they fill do not mark the project dirty.
+        /// </summary>
+        private void InitializingUI(Action action)
+        {
+            bool bWas = this.oProject.InitializingUI;
+            this.oProject.InitializingUI = true;
+            try
+            {
+                action();
+            }
+            finally
+            {
+                this.oProject.InitializingUI = bWas;
+            }
+        }
+
+        private TabPage AddTab(string strText, params Control[] controls)
+        {
+            TabPage page = new TabPage(strText) { AutoScroll = true };
+            // Docked controls are laid out in reverse order of adding; the fill control comes first.
+            for (int i = controls.Length - 1; i >= 0; i--)
+            {
+                page.Controls.Add(controls[i]);
+            }
+            this.tabsProject.TabPages.Add(page);
+            return page;
+        }
+
+        private void CreateViews()
+        {
+            this.tabsProject = new TabControl() { Dock = DockStyle.Fill };
+
+            this.viewDataFile = new DataFileView() { Dock = DockStyle.Top };
+            this.viewDemographics = new DemographicDataView() { Dock = DockStyle.Top };
+            this.viewVariables = new VariablesView() { Dock = DockStyle.Fill };
+            this.AddTab("Data", this.viewDataFile, this.viewDemographics, this.viewVariables);
+
+            this.viewFilterWeights = new FilterWeightsView() { Dock = DockStyle.Top };
+            this.AddTab("Filters and Weights", this.viewFilterWeights);
+
+            this.viewCounts = new CountsView() { Dock = DockStyle.Fill };
+            this.viewCounts.RunCounts += this.viewCounts_RunCounts;
+            this.viewCounts.SaveResultsClicked += (o, e) => this.viewCounts.SaveResults(this.ProjectFolder);
+            this.AddTab("Counts", this.viewCounts);
+
+            this.viewModelList = new ModelListView() { Dock = DockStyle.Left };
+            this.viewModelSettings = new ModelSettingsView() { Dock = DockStyle.Fill };
+            this.WireModelViews();
+            this.AddTab("Models", this.viewModelList, this.viewModelSettings);
+
+            this.viewEstimation = new EstimationView() { Dock = DockStyle.Fill };
+            this.WireEstimationView();
+            this.AddTab("Estimation", this.viewEstimation);
+
+            this.CreateUtilityViews();
+
+            this.CreateScenarioViews();
+
+            this.Controls.Add(this.tabsProject);
+        }
+
+        private void InitializeViews()
+        {
+            IMBCProject p = this.oProject;
+
+            this.viewDataFile.Initialize(p.DataInfo, this.ProjectFolder);
+            this.viewDemographics.Initialize(p.DemographicData, this.ProjectFolder);
+            this.viewVariables.Initialize(p.VariableInfo, Settings);
+            this.viewFilterWeights.Initialize(p);
+            this.viewCounts.Initialize(p.CountsSettingsInfo, p.VariableInfo);
+            this.viewModelList.Initialize(p.VariableInfo);
+            this.viewEstimation.Initialize(p.VariableInfo);
+            this.viewUtilities.Initialize(p.UtilityManager, Settings.CurrentCulture);
+            this.InitializeScenarioViews();
         }
     }
 }
