@@ -32,10 +32,11 @@ namespace BRASATEC.Forms.Controls.MBC
         {
             this.lbScenarios = new ListBox() { Dock = DockStyle.Fill, IntegralHeight = false };
             this.lbScenarios.DoubleClick += (o, e) => this.OpenScenario();
-            this.panelScenarioButtons = new FlowLayoutPanel() { Dock = DockStyle.Bottom, Height = 62 };
+            this.panelScenarioButtons = new FlowLayoutPanel() { Dock = DockStyle.Bottom, Height = 92 };
             this.panelScenarioButtons.Controls.AddRange(new Control[] {
                 ScenarioButton("New", this.NewScenario), ScenarioButton("Open", this.OpenScenario),
-                ScenarioButton("Save", this.SaveScenario), ScenarioButton("Run", this.RunScenario) });
+                ScenarioButton("Save", this.SaveScenario), ScenarioButton("Run", this.RunScenario),
+                ScenarioButton("Spreadsheet Simulator...", this.ExportSimulator, 164) });
             Panel panelList = new Panel() { Dock = DockStyle.Left, Width = 180 };
             panelList.Controls.Add(this.lbScenarios);
             panelList.Controls.Add(this.panelScenarioButtons);
@@ -52,9 +53,9 @@ namespace BRASATEC.Forms.Controls.MBC
             this.AddTab("Nets", this.viewNets);
         }
 
-        private static Button ScenarioButton(string strText, Action action)
+        private static Button ScenarioButton(string strText, Action action, int iWidth = 80)
         {
-            Button button = new Button() { Text = strText, Width = 80 };
+            Button button = new Button() { Text = strText, Width = iWidth };
             button.Click += (o, e) => action();
             return button;
         }
@@ -164,6 +165,17 @@ namespace BRASATEC.Forms.Controls.MBC
                 reportGrid.Dispose();
                 MessageBox.Show(this, ex.Message, "Run Scenario", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
+        }
+
+        /// <summary>
+        /// Writes a spreadsheet simulator of the project's utility runs; its dialog keeps its own
+        /// settings.
+        /// </summary>
+        private void ExportSimulator()
+        {
+            IMBCProject p = this.oProject;
+            ExcelExporter.Export(this.FindForm(), this.ProjectFolder, p.DataInfo, p.VariableInfo, p.UtilityManager, p.DemographicData,
+                (o, e) => App.ShowHelpTopic(this.FindForm(), "UsingtheMBCHBSystem"), this.oProgress);
         }
     }
 }
