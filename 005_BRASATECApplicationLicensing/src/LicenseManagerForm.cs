@@ -15,19 +15,19 @@ namespace BRASATEC.Application.Licensing
         public LicenseManagerForm()
         {
             this.Text = "License Information";
-            this.ClientSize = new Size(460, 150);
+            this.ClientSize = new Size(460, 100);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.ShowInTaskbar = false;
-            this.StartPosition = FormStartPosition.CenterParent;
+            this.StartPosition = FormStartPosition.CenterScreen;
 
-            this.lblState = new Label { Location = new Point(12, 12), Size = new Size(436, 90) };
+            this.lblState = new Label { Location = new Point(12, 12), Size = new Size(436, 50) };
 
-            Button btnRegister = new Button { Text = "Register...", Location = new Point(12, 115), Size = new Size(100, 23) };
+            Button btnRegister = new Button { Text = "Register...", Location = new Point(12, 65), Size = new Size(100, 23) };
             btnRegister.Click += new EventHandler(this.btnRegister_Click);
 
-            Button btnClose = new Button { Text = "Close", Location = new Point(373, 115), DialogResult = DialogResult.OK };
+            Button btnClose = new Button { Text = "Close", Location = new Point(373, 65), DialogResult = DialogResult.OK };
 
             this.Controls.AddRange(new Control[] { this.lblState, btnRegister, btnClose });
             this.AcceptButton = btnClose;

@@ -47,7 +47,7 @@ namespace BRASATEC.Forms.Controls.MBC
             Panel panelScenario = new Panel() { Dock = DockStyle.Fill, AutoScroll = true };
             panelScenario.Controls.Add(this.viewScenario);
 
-            this.AddTab("Scenarios", panelScenario, panelList).AutoScroll = false;
+            this.AddTab("Scenarios", panelList, panelScenario).AutoScroll = false;
 
             this.viewNets = new NettedVariableView() { Dock = DockStyle.Fill };
             this.AddTab("Nets", this.viewNets);

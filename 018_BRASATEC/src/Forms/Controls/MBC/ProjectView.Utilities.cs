@@ -19,7 +19,7 @@ namespace BRASATEC.Forms.Controls.MBC
             this.viewUtilities = new UtilityManagerView() { Dock = DockStyle.Fill };
             this.txtRunSettings = new TextBox() { Dock = DockStyle.Bottom, Height = 220, Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, WordWrap = false };
             this.viewUtilities.ViewSettings += this.viewUtilities_ViewSettings;
-            this.AddTab("Utility Runs", this.viewUtilities, this.txtRunSettings);
+            this.AddTab("Utility Runs", this.txtRunSettings, this.viewUtilities);
         }
 
         /// <summary>

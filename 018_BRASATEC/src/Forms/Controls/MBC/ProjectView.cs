@@ -168,7 +168,8 @@ namespace BRASATEC.Forms.Controls.MBC
         private TabPage AddTab(string strText, params Control[] controls)
         {
             TabPage page = new TabPage(strText) { AutoScroll = true };
-            // Docked controls are laid out in reverse order of adding; the fill control comes first.
+            // The control added last is docked first: the docked controls are given outermost
+            // first and the fill control last, and are added in reverse.
             for (int i = controls.Length - 1; i >= 0; i--)
             {
                 page.Controls.Add(controls[i]);
