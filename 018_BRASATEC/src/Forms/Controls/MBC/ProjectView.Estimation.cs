@@ -10,8 +10,8 @@ namespace BRASATEC.Forms.Controls.MBC
     public partial class ProjectView
     {
         /// <summary>
-        /// The queue raises a run's event on its own thread; the run estimates there and reports
-        /// to the progress it is given. A build size of 0 (the build failed) is left to the
+        /// The queue raises a run's event on its own thread; the run estimates a copy of the model
+        /// there and reports to the progress it is given. A build size of 0 (the build failed) is left to the
         /// estimation to report.
         /// </summary>
         private void WireEstimationView()
@@ -19,13 +19,13 @@ namespace BRASATEC.Forms.Controls.MBC
             this.viewEstimation.LogitEstimationItemClicked += (dv, progress) =>
             {
                 IMBCProject p = this.oProject;
-                IModel m = p.ModelManager.GetModel(dv, p.VariableInfo, false);
+                IModel m = p.ModelManager.GetModel(dv, p.VariableInfo, true);
                 LogitModelEstimation.Estimate(m, p, p.UtilityManager, License, this.EstimateBuildSize(p, m, null, new LogitProgressAdapter(progress)), progress);
             };
             this.viewEstimation.HBEstimationItemClicked += (dv, progress) =>
             {
                 IMBCProject p = this.oProject;
-                IModel m = p.ModelManager.GetModel(dv, p.VariableInfo, false);
+                IModel m = p.ModelManager.GetModel(dv, p.VariableInfo, true);
                 long lBuildSize = this.EstimateBuildSize(p, m, m.HBSettings.AlphaMatrixInfo, new HBProgressAdapter(progress));
                 HBModelEstimation.Estimate(m, p, p.UtilityManager, License, Settings, new Dictionary<string, long> { { "build", lBuildSize } }, progress);
             };

@@ -182,13 +182,7 @@ namespace BRASATEC.Forms.Controls.MBC
         {
             this.tabsProject = new TabControl() { Dock = DockStyle.Fill };
 
-            this.viewDataFile = new DataFileView() { Dock = DockStyle.Top };
-            this.viewDemographics = new DemographicDataView() { Dock = DockStyle.Top };
-            this.viewVariables = new VariablesView() { Dock = DockStyle.Fill };
-            this.AddTab("Data", this.viewDataFile, this.viewDemographics, this.viewVariables);
-
-            this.viewFilterWeights = new FilterWeightsView() { Dock = DockStyle.Top };
-            this.AddTab("Filters and Weights", this.viewFilterWeights);
+            this.CreateDataViews();
 
             this.viewCounts = new CountsView() { Dock = DockStyle.Fill };
             this.viewCounts.RunCounts += this.viewCounts_RunCounts;
@@ -215,10 +209,7 @@ namespace BRASATEC.Forms.Controls.MBC
         {
             IMBCProject p = this.oProject;
 
-            this.viewDataFile.Initialize(p.DataInfo, this.ProjectFolder);
-            this.viewDemographics.Initialize(p.DemographicData, this.ProjectFolder);
-            this.viewVariables.Initialize(p.VariableInfo, Settings);
-            this.viewFilterWeights.Initialize(p);
+            this.InitializeDataViews();
             this.viewCounts.Initialize(p.CountsSettingsInfo, p.VariableInfo);
             this.viewModelList.Initialize(p.VariableInfo);
             this.viewEstimation.Initialize(p.VariableInfo);
