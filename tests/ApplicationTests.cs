@@ -1,10 +1,6 @@
 using System.Drawing;
-using System.IO;
-using System.Linq;
-using System.Windows.Forms;
 using System.Xml.Serialization;
 using BRASATEC.Application;
-using Xunit;
 
 namespace BRASATEC.Tests
 {

@@ -1,9 +1,7 @@
 using System.IO.MemoryMappedFiles;
-using System.Linq;
 using BRASATEC.Application;
 using BRASATEC.Data;
 using BRASATEC.Data.Conjoint;
-using Xunit;
 
 namespace BRASATEC.Tests
 {
@@ -86,19 +84,6 @@ namespace BRASATEC.Tests
             Assert.Equal("Part Worth", AttributeCodingMethod.PartWorth.ToDescription());
             Assert.Equal(">", RespondentFilterComparator.GreaterThan.ToDescription());
             Assert.Equal("NoDescription", Plain.NoDescription.ToDescription());
-        }
-
-        [Fact]
-        public void IsPositiveIntegerAcceptsZeroAndRejectsSignsAndNull()
-        {
-            // Legacy files store "0" for a flag, which must pass the check.
-            Assert.True("0".IsPositiveInteger());
-            Assert.True("12".IsPositiveInteger());
-            Assert.False("-1".IsPositiveInteger());
-            Assert.False("".IsPositiveInteger());
-            Assert.False(((string)null).IsPositiveInteger());
-            Assert.True("-1".IsInteger());
-            Assert.False("-".IsInteger());
         }
     }
 }

@@ -1,10 +1,4 @@
-using System;
-using System.Collections.Generic;
-using System.Globalization;
-using System.IO;
-using System.Windows.Forms;
 using BRASATEC.Forms.Controls;
-using Xunit;
 
 namespace BRASATEC.Tests
 {
@@ -31,14 +25,11 @@ namespace BRASATEC.Tests
         [Fact]
         public void FileBrowserIsValidOnlyForAnExistingFileWithAFilteredExtension()
         {
-            string strFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(strFolder);
+            string strFolder = Study.NewFolder();
             try
             {
-                string strCsv = Path.Combine(strFolder, "data.csv");
-                string strTxt = Path.Combine(strFolder, "data.txt");
-                File.WriteAllText(strCsv, "1");
-                File.WriteAllText(strTxt, "1");
+                string strCsv = Study.Write(strFolder, "data.csv", "1");
+                string strTxt = Study.Write(strFolder, "data.txt", "1");
                 using (var browser = new FileBrowser { FileFilter = "CSV Files (*.csv)|*.csv", FileMustExist = true })
                 {
                     var validAtEvent = new List<bool>();

@@ -1,6 +1,4 @@
-using System.Globalization;
-using BRASATEC.Data.IO;
-using Xunit;
+using CSVFile = BRASATEC.Data.IO.CSVFile;
 
 namespace BRASATEC.Tests
 {

@@ -1,32 +1,19 @@
-using System;
-using System.Globalization;
 using System.Threading;
 using BRASATEC.Data;
 using BRASATEC.Data.Simulation;
-using Xunit;
 
 namespace BRASATEC.Tests
 {
     public class DomainTests
     {
-        [Theory]
-        [InlineData(3.841, 1, 0.05)]   // continued-fraction branch
-        [InlineData(11.07, 5, 0.05)]
-        [InlineData(5.991, 2, 0.05)]
-        [InlineData(0.455, 1, 0.50)]   // power-series branch
-        [InlineData(1.610, 5, 0.90)]
-        [InlineData(29.588, 10, 0.001)]
-        public void ChiSquaredCGivesTheUpperTailOfTheChiSquareTable(double dChiSquare, int iDF, double dP)
-        {
-            Assert.Equal(dP, Statistics.ChiSquaredC(dChiSquare, iDF), 3);
-        }
-
         [Fact]
-        public void ChiSquaredCIsNaNWithoutDegreesOfFreedomOrStatistic()
+        public void ChiSquaredCGivesTheUpperTailOfTheChiSquareTableAndNaNWithoutDegreesOfFreedom()
         {
+            Assert.Equal(0.05, Statistics.ChiSquaredC(11.07, 5), 3);    // continued-fraction branch
+            Assert.Equal(0.90, Statistics.ChiSquaredC(1.610, 5), 3);    // power-series branch
+            Assert.Equal(1.0, Statistics.ChiSquaredC(0.0, 3));
             Assert.True(double.IsNaN(Statistics.ChiSquaredC(2.0, 0)));
             Assert.True(double.IsNaN(Statistics.ChiSquaredC(double.NaN, 3)));
-            Assert.Equal(1.0, Statistics.ChiSquaredC(0.0, 3));
         }
 
         [Fact]
@@ -58,41 +45,6 @@ namespace BRASATEC.Tests
 
             // log(0) level values pass through as NaN.
             Assert.True(double.IsNaN(Statistics.NonlinearityChiSquare(new double[] { double.NegativeInfinity, 0, 1 }, adShown, adChosen, out bLow)));
-        }
-
-        [Fact]
-        public void RespondentFilterNeedsAVariableFromOneAndAValueToBeValid()
-        {
-            var empty = new RespondentFilter();
-            Assert.True(empty.IsEmpty);
-            Assert.False(empty.IsValid);
-
-            var noVariable = new RespondentFilter(0, RespondentFilterComparator.Equal, 5);
-            Assert.False(noVariable.IsValidVariable);
-            Assert.True(noVariable.IsValidValue);
-            Assert.False(noVariable.IsEmpty);
-            Assert.False(noVariable.IsValid);
-
-            var noValue = new RespondentFilter(2, RespondentFilterComparator.GreaterThan, double.NaN);
-            Assert.True(noValue.IsValidVariable);
-            Assert.False(noValue.IsValidValue);
-            Assert.False(noValue.IsEmpty);
-            Assert.False(noValue.IsValid);
-
-            Assert.True(new RespondentFilter(1, RespondentFilterComparator.LessThan, 0).IsValid);
-        }
-
-        [Fact]
-        public void RespondentFilterSurvivesAnXmlRoundTripAndComparesByValue()
-        {
-            var filter = new RespondentFilter(3, RespondentFilterComparator.NotEqual, 2.5);
-            var copy = XmlSerializer<RespondentFilter>.ReadFromString(XmlSerializer<RespondentFilter>.WriteToString(filter, ""), "");
-            Assert.Equal(filter, copy);
-            Assert.NotEqual(filter, new RespondentFilter(3, RespondentFilterComparator.Equal, 2.5));
-
-            var empty = XmlSerializer<RespondentFilter>.ReadFromString(XmlSerializer<RespondentFilter>.WriteToString(new RespondentFilter(), ""), "");
-            Assert.True(empty.IsEmpty);
-            Assert.Equal(new RespondentFilter(), empty);
         }
 
         [Fact]

@@ -1,85 +1,49 @@
-using System;
-using System.Collections.Generic;
-using System.Diagnostics;
 using System.Drawing;
-using System.Globalization;
-using System.Linq;
-using System.Reflection;
-using System.Threading;
-using BRASATEC.Application;
 using BRASATEC.Data.Conjoint;
-using BRASATEC.Data.HB;
-using BRASATEC.Data.MBC;
-using BRASATEC.Forms.Controls.MBC;
 using BRASATEC.MBC.HB;
-using BRASATEC.MBC.Logit;
 using BRASATEC.MBC.Models;
-using BRASATEC.MBC.Project;
 using BRASATEC.MBC.Utilities;
-using BRASATEC.MBCWin;
-using Xunit;
 
 namespace BRASATEC.Tests
 {
     /// <summary>
-    /// Runs go through EstimationView's queue, with the handlers ProjectView gives it.
+    /// Runs started from the workspace's estimation queue, and the utility runs they leave, on the
+    /// study's project with Choice as the dependent variable ("none" its off state), predicted by
+    /// Price and Size, part-worth coded. The CSV culture is German: ';' between fields, ',' for
+    /// decimals.
     /// </summary>
     public class EstimationTests : IDisposable
     {
-        // ProjectTests' study: buying falls with Price (16/20, 10/20, 4/20 tasks); Size does nothing.
-        readonly ProjectTests study = new ProjectTests();
-        readonly ApplicationSettings settings = new ApplicationSettings { CurrentCulture = CultureInfo.InvariantCulture };
-        // No licence file: a Demo licence, with its respondent limit.
-        readonly MBCv1License license = new MBCv1License();
-        readonly IMBCProject project;
+        readonly string strFolder = Study.NewFolder();
+        readonly CultureInfo de = new CultureInfo("de-DE");
+        readonly ProjectView view;
+        readonly IMBCProject p;
         readonly IModel model;
-        readonly EstimationView view = new EstimationView();
         readonly EstimationQueue queue;
 
         public EstimationTests()
         {
-            object[] args = { null };
-            string strDataFile = (string)typeof(ProjectTests).GetMethod("WriteStudy", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(study, args);
-            project = MBCProject.Create(strDataFile, (string)args[0], null, null, settings);
-            ((MBCProject)project).Save();
-            project.VariableInfo.SetVariableType(2, VariableType.Dependent);
-            project.VariableInfo.SetVariableCategoryOffstate(2, 0, true);
-            model = project.ModelManager.GetModel(2, project.VariableInfo, false);
-            model.AddVariableSpec(0, AttributeCodingMethod.PartWorth, new[] { 1 });
-            model.AddVariableSpec(1, AttributeCodingMethod.PartWorth, new[] { 1 });
+            view = Study.Show(strFolder, de);
+            p = view.Project;
+            p.VariableInfo.SetVariableType(Study.Choice, VariableType.Dependent);
+            p.VariableInfo.SetVariableCategoryOffstate(Study.Choice, 0, true);
+            model = p.ModelManager.GetModel(Study.Choice, p.VariableInfo, false);
+            model.AddVariableSpec(Study.Price, AttributeCodingMethod.PartWorth, new[] { 1 });
+            model.AddVariableSpec(Study.Size, AttributeCodingMethod.PartWorth, new[] { 1 });
             model.HBSettings.BurnInIterations = 300;
             model.HBSettings.SavedDraws = 100;
             model.HBSettings.SkipDraws = 1;
             model.HBSettings.SkipGraph = 10;
             model.HBSettings.RandomSeed = 7;
-
-            // ProjectView's part.
-            view.Initialize(project.VariableInfo);
-            view.LogitEstimationItemClicked += (var, progress) =>
-            {
-                IModel m = project.ModelManager.GetModel(var, project.VariableInfo, true);
-                LogitModelEstimation.Estimate(m, project, project.UtilityManager, license, BuildSize(m, null, new LogitProgressAdapter(progress)), progress);
-            };
-            view.HBEstimationItemClicked += (var, progress) =>
-            {
-                IModel m = project.ModelManager.GetModel(var, project.VariableInfo, true);
-                HBModelEstimation.Estimate(m, project, project.UtilityManager, license, settings, new Dictionary<string, long> { { "build", BuildSize(m, m.HBSettings.AlphaMatrixInfo, new HBProgressAdapter(progress)) } }, progress);
-            };
-            queue = (EstimationQueue)view.Controls.Find("viewEstimationQueue", true).Single();
-        }
-
-        long BuildSize(IModel m, IAlphaMatrixInfo alpha, IProgressMeter progress)
-        {
-            int iNumVariables = 0, iNumRespondents = 0;
-            return BRASATEC.MBC.Build.Build.EstimateBuildSize(project.DataInfo, project.DemographicData, project.TaskListInfo, project.RespondentFilterInfo, project.RespondentWeightInfo, alpha, project.VariableInfo, m, license, progress, ref iNumVariables, ref iNumRespondents);
+            queue = Study.Find<EstimationQueue>(view, "viewEstimationQueue");
         }
 
         public void Dispose()
         {
-            // As ProjectView.Close does: the runs still going are cancelled.
-            view.Initialize(null);
-            view.Dispose();
-            study.Dispose();
+            // As closing the project does: the runs still going are cancelled.
+            Study.Find<EstimationView>(view).Initialize(null);
+            view.FindForm().Dispose();
+            Directory.Delete(strFolder, true);
         }
 
         int IndexOf(EstimationType type)
@@ -92,23 +56,9 @@ namespace BRASATEC.Tests
             return (EstimationRun)queue.GetReport(idx);
         }
 
-        void WaitUntil(Func<bool> done)
-        {
-            Stopwatch sw = Stopwatch.StartNew();
-            while (!done())
-            {
-                Assert.True(sw.Elapsed < TimeSpan.FromMinutes(3), "timed out");
-                Thread.Sleep(20);
-            }
-        }
-
         double[] ReadUtilities(string strRun, string strFile)
         {
-            using (var archive = project.UtilityManager.OpenArchive(strRun))
-            {
-                string[] astrLines = archive.ExtractFile(strFile).Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries);
-                return astrLines[1].Split(',').Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray();
-            }
+            return Study.ReadRun(p.UtilityManager, strRun, strFile)[1].Split(',').Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray();
         }
 
         [Fact]
@@ -121,21 +71,21 @@ namespace BRASATEC.Tests
 
             queue.Estimate(iHB);
             queue.Estimate(iLogit);
-            Assert.Equal(2, view.NumEstimatingRuns);
-            WaitUntil(() => view.NumEstimatingRuns == 0);
+            Assert.Equal(2, queue.NumEstimatingRuns);
+            Study.WaitUntil(() => queue.NumEstimatingRuns == 0);
             Assert.Equal("Finished", Run(iLogit).Status);
             Assert.Equal("Finished", Run(iHB).Status);
 
-            string[] astrRuns = project.UtilityManager.ArchiveList.ToArray();
+            string[] astrRuns = p.UtilityManager.ArchiveList.ToArray();
             Assert.Equal(2, astrRuns.Length);
-            string strLogit = astrRuns.Single(s => project.UtilityManager.GetArchiveInfo(s).Generator == "Logit");
-            string strHB = astrRuns.Single(s => project.UtilityManager.GetArchiveInfo(s).Generator == "HB");
+            string strLogit = astrRuns.Single(s => p.UtilityManager.GetArchiveInfo(s).Generator == "Logit");
+            string strHB = astrRuns.Single(s => p.UtilityManager.GetArchiveInfo(s).Generator == "HB");
+            Assert.Equal(Study.Choice, p.UtilityManager.GetArchiveInfo(strLogit).DependentVariable);
 
-            // ASC, Price 2, Price 3, Size 2: buying falls with price, size does nothing.
-            double[] adLogit = ReadUtilities(strLogit, project.UtilityManager.DefaultUtilitiesFile);
-            Assert.Equal(-Math.Log(4), adLogit[1], 1);
-            Assert.Equal(-2 * Math.Log(4), adLogit[2], 1);
-            Assert.Equal(0, adLogit[3], 1);
+            // ASC, Price 2, Price 3, Size 2 as log-odds of buying: ln(16/4) at price 1, 0 at
+            // price 2, ln(4/16) at price 3; size has none.
+            double[] adLogit = ReadUtilities(strLogit, p.UtilityManager.DefaultUtilitiesFile);
+            Assert.Equal(new[] { Math.Log(4), -Math.Log(4), -2 * Math.Log(4), 0 }.Select(d => Math.Round(d, 3)), adLogit.Select(d => Math.Round(d, 3)));
             Assert.Contains("Percent Certainty", queue.GetReport(iLogit).LogitReport);
 
             double[] adHB = ReadUtilities(strHB, "meanbeta.csv");
@@ -162,44 +112,77 @@ namespace BRASATEC.Tests
 
             queue.Estimate(iHB);
             queue.Estimate(iLogit);
-            WaitUntil(() => Run(iHB).Status.StartsWith("Iteration"));
+            Study.WaitUntil(() => Run(iHB).Status.StartsWith("Iteration"));
 
             // A queued run is dropped at once; the running one stops at its next cancel check.
             queue.Cancel(iLogit);
             Assert.Equal("Cancelled", Run(iLogit).Status);
-            Assert.Equal(1, view.NumEstimatingRuns);
+            Assert.Equal(1, queue.NumEstimatingRuns);
             queue.Cancel(iHB);
-            WaitUntil(() => view.NumEstimatingRuns == 0);
+            Study.WaitUntil(() => queue.NumEstimatingRuns == 0);
 
             Assert.Equal("Cancelled", Run(iHB).Status);
-            Assert.Empty(project.UtilityManager.ArchiveList);
+            Assert.Empty(p.UtilityManager.ArchiveList);
         }
 
         [Fact]
         public void ALaterDependentVariableIsListedAndItsRunFailsWithTheEstimationError()
         {
-            project.VariableInfo.SetVariableType(1, VariableType.Dependent);
+            p.VariableInfo.SetVariableType(Study.Size, VariableType.Dependent);
             Assert.Equal(4, queue.Items.Count);
-            int idx = Enumerable.Range(0, 4).Single(i => Run(i).Variable == 1 && Run(i).Type == EstimationType.Logit);
+            int idx = Enumerable.Range(0, 4).Single(i => Run(i).Variable == Study.Size && Run(i).Type == EstimationType.Logit);
             Assert.Equal("Size", Run(idx).Model);
 
-            // Size has no model: the host's handler throws.
-            queue.Estimate(idx);
-            WaitUntil(() => view.NumEstimatingRuns == 0);
-
-            Assert.Equal("Failed: The model could not be found.", Run(idx).Status);
+            // Size has no model: the workspace's handler throws.
+            Assert.Equal("Failed: The model could not be found.", Study.Estimate(view, Study.Size, EstimationType.Logit).Status);
             Assert.Contains("Error: The model could not be found.", queue.GetReport(idx).LogitReport);
-            Assert.Empty(project.UtilityManager.ArchiveList);
+            Assert.Empty(p.UtilityManager.ArchiveList);
         }
 
         [Fact]
         public void ANewDemographicFileTellsTheHBSettingsThatTheCovariatesChanged()
         {
             int iRaised = 0;
-            project.CovariateInfoProvider.CovariateDataChanged += (sender, e) => iRaised++;
-            project.DemographicData.SetDemographicFile(string.Empty);
+            p.CovariateInfoProvider.CovariateDataChanged += (sender, e) => iRaised++;
+            p.DemographicData.SetDemographicFile(string.Empty);
             Assert.Equal(1, iRaised);
-            Assert.False(project.CovariateInfoProvider.IsCovariateDataAvailable);
+            Assert.False(p.CovariateInfoProvider.IsCovariateDataAvailable);
+        }
+
+        [Fact]
+        public void UtilityRunsAreListedRenamedExportedInTheCsvCultureAndDeleted()
+        {
+            Study.Estimate(view, Study.Choice, EstimationType.Logit);
+            Study.Estimate(view, Study.Choice, EstimationType.Logit);
+            IUtilityManager um = p.UtilityManager;
+            Study.ShowTab(view, "Utility Runs");
+            var utilities = Study.Find<UtilityManagerView>(view);
+            var list = Study.Find<ListView>(utilities, "lvRuns");
+            Func<string[]> listed = () => list.Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(s => s).ToArray();
+            string[] astrRuns = um.ArchiveList.OrderBy(s => s).ToArray();
+            Assert.Equal(2, astrRuns.Distinct().Count());
+            Assert.Equal(astrRuns, listed());
+
+            // A free label is taken; one in use is refused.
+            Assert.True(um.RenameArchive(astrRuns[1], "Second"));
+            Assert.False(um.RenameArchive("Second", astrRuns[0]));
+            Assert.Equal(new[] { astrRuns[0], "Second" }, listed());
+
+            // A selected run shows the settings it was estimated with.
+            list.Items.Cast<ListViewItem>().Single(i => i.Text == astrRuns[0]).Selected = true;
+            Assert.Contains("Price", Study.Field<TextBox>(view, "txtRunSettings").Text);
+
+            // Export: the file offered beside the project, in the settings' culture.
+            Assert.Equal(new[] { "Save Utilities" }, Study.Answering(Study.Item<ToolStripButton>(utilities, "tsbtExportLogit").PerformClick, f => "Save"));
+            string[] astrRun = Study.ReadRun(um, astrRuns[0], um.DefaultUtilitiesFile);
+            string[] astrExported = File.ReadAllLines(Path.Combine(strFolder, "Logit Utilities.csv"));
+            Assert.Equal(astrRun[0].Split(','), astrExported[0].Split(';'));
+            Assert.Equal(astrRun[1].Split(',').Select(s => double.Parse(s, CultureInfo.InvariantCulture)), astrExported[1].Split(';').Select(s => double.Parse(s, de)));
+
+            // Delete, confirmed: the run's file goes.
+            Assert.Equal(new[] { "Delete" }, Study.Answering(Study.Item<ToolStripButton>(utilities, "tsbtDelete").PerformClick, f => "Yes"));
+            Assert.Equal(new[] { "Second" }, um.ArchiveList);
+            Assert.Equal(new[] { "Second" }, listed());
         }
     }
 }

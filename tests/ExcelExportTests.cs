@@ -1,62 +1,22 @@
-using System;
-using System.Collections.Generic;
-using System.Globalization;
-using System.IO;
-using System.Linq;
-using System.Text;
-using System.Windows.Forms;
-using BRASATEC.Analysis.HB;
-using BRASATEC.Application.Licensing;
 using BRASATEC.Data.Conjoint;
-using BRASATEC.Data.HB;
-using BRASATEC.Data.MBC;
 using BRASATEC.Data.Simulation.MBC;
 using BRASATEC.MBC.HB;
-using BRASATEC.MBC.Logit;
 using BRASATEC.MBC.Models;
-using BRASATEC.MBC.Project;
-using BRASATEC.MBCWin;
 using DocumentFormat.OpenXml.Packaging;
-using Xunit;
 using X = DocumentFormat.OpenXml.Spreadsheet;
 
 namespace BRASATEC.Tests
 {
     /// <summary>
-    /// Price (10/20/30), Size, Choice (None/Buy) with a logit run, Addon (No/Yes) with an HB run,
-    /// and Gender in the demographics file; the simulator workbook is made through the export
-    /// dialog as a user makes it.
+    /// The study named by Study.Name, Choice with a logit run and Addon with an HB run, both from
+    /// the estimation queue; the simulator workbook is made through the export dialog as a user
+    /// makes it.
     /// </summary>
     public class ExcelExportTests : IDisposable
     {
-        class License : ILicense
-        {
-            public int GetLimit(string strLimit) { return int.MaxValue; }
-        }
-
-        class Progress : ILogitProgress, IHBProgress
-        {
-            public void Abort(string strReason) { throw new Exception(strReason); }
-            public void ShowProgress() { }
-            public void AddMessage(string strText, double dProgress) { }
-            public bool CheckForCancel() { return false; }
-            public void SetFinalReport(bool bCompleted, string strReport) { }
-            public void Start() { }
-            public void SetGraphLegendText(string strLegend, string strHorzAxis, string strVertAxis) { }
-            public void SetGraphXScale(int iXConvergence, int iTotalIters) { }
-            public void SetGraphingSkipFactor(int iSkipFactor) { }
-            public void SetStatusMessage(string strMsg, double dProgress) { }
-            public void SetGraphStatistics(string strStats) { }
-            public void SetVariableLabels(string[] astrLabels) { }
-            public void SetGraphUtilities(int iIteration, double[] adGraphUtils, double[] adDisplayUtils) { }
-            public void Finished(EstimationResult result) { }
-        }
-
-        const int N = 30;
-        const int Price = 0, Size = 1, Choice = 2, Addon = 3;
-        readonly string strFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-        readonly ApplicationSettings settings = new ApplicationSettings { CurrentCulture = CultureInfo.InvariantCulture };
-        readonly License license = new License();
+        const int N = Study.Respondents;
+        readonly string strFolder = Study.NewFolder();
+        readonly ProjectView view;
         readonly IMBCProject p;
         readonly string strLogit, strHB;
         // The program reads Template.xlsm beside the running executable, here the test runner.
@@ -65,50 +25,20 @@ namespace BRASATEC.Tests
 
         public ExcelExportTests()
         {
-            Directory.CreateDirectory(strFolder);
-            int[] aiBuyers = { 16, 10, 4 };
-            var sbData = new StringBuilder("Resp,Price,Size,Choice,Addon\n");
-            var sbDemo = new StringBuilder("Resp,Gender\n");
-            for (int r = 0; r < N; r++)
-            {
-                for (int t = 0; t < 2; t++)
-                {
-                    int k = 2 * r + t, iPrice = k % 3, j = k / 3;
-                    sbData.AppendFormat("{0},{1},{2},{3},{4}\n", 1001 + r, iPrice + 1, j % 2 + 1, j < aiBuyers[iPrice] ? 2 : 1, (r + t) % 2 + 1);
-                }
-                sbDemo.AppendFormat("{0},{1}\n", 1001 + r, r % 2 + 1);
-            }
-            File.WriteAllText(Path.Combine(strFolder, "study.csv"), sbData.ToString());
-            File.WriteAllText(Path.Combine(strFolder, "demo.csv"), sbDemo.ToString());
-            p = MBCProject.Create(Path.Combine(strFolder, "study.csv"), Path.Combine(strFolder, "demo.csv"), null, null, settings);
-            ((MBCProject)p).Save();
-
-            IVariableInfo vars = p.VariableInfo;
-            for (int c = 0; c < 3; c++) vars.SetVariableCategoryValue(Price, c, 10 * (c + 1));
-            for (int c = 0; c < 2; c++) vars.SetVariableCategoryValue(Size, c, c + 1);
-            foreach (int dv in new[] { Choice, Addon })
-            {
-                vars.SetVariableType(dv, VariableType.Dependent);
-                vars.SetVariableCategoryOffstate(dv, 0, true);
-            }
-            vars.SetVariableCategoryLabel(Choice, 0, "None");
-            vars.SetVariableCategoryLabel(Choice, 1, "Buy");
-            vars.SetVariableCategoryLabel(Addon, 0, "No");
-            vars.SetVariableCategoryLabel(Addon, 1, "Yes");
-
-            var progress = new Progress();
-            IModel choice = p.ModelManager.GetModel(Choice, vars, false);
-            choice.AddVariableSpec(Price, AttributeCodingMethod.PartWorth, new[] { 1 });
-            LogitModelEstimation.Estimate(choice, p, p.UtilityManager, license, BuildSize(choice, null, new LogitProgressAdapter(progress)), progress);
+            view = Study.Show(strFolder);
+            p = view.Project;
+            Study.Name(p.VariableInfo);
+            p.ModelManager.GetModel(Study.Choice, p.VariableInfo, false).AddVariableSpec(Study.Price, AttributeCodingMethod.PartWorth, new[] { 1 });
+            Assert.Equal("Finished", Study.Estimate(view, Study.Choice, EstimationType.Logit).Status);
             strLogit = p.UtilityManager.ArchiveList.Single();
 
-            IModel addon = p.ModelManager.GetModel(Addon, vars, false);
-            addon.AddVariableSpec(Size, AttributeCodingMethod.PartWorth, new[] { 1 });
+            IModel addon = p.ModelManager.GetModel(Study.Addon, p.VariableInfo, false);
+            addon.AddVariableSpec(Study.Size, AttributeCodingMethod.PartWorth, new[] { 1 });
             addon.HBSettings.BurnInIterations = 100;
             addon.HBSettings.SavedDraws = 20;
             addon.HBSettings.SkipDraws = 1;
             addon.HBSettings.RandomSeed = 7;
-            HBModelEstimation.Estimate(addon, p, p.UtilityManager, license, settings, new Dictionary<string, long> { { "build", BuildSize(addon, addon.HBSettings.AlphaMatrixInfo, new HBProgressAdapter(progress)) } }, progress);
+            Assert.Equal("Finished", Study.Estimate(view, Study.Addon, EstimationType.HB).Status);
             strHB = p.UtilityManager.ArchiveList.Single(s => s != strLogit);
 
             if (!File.Exists(strTemplate))
@@ -119,84 +49,34 @@ namespace BRASATEC.Tests
             }
         }
 
-        long BuildSize(IModel m, IAlphaMatrixInfo alpha, BRASATEC.Application.IProgressMeter progress)
-        {
-            int iNumVariables = 0, iNumRespondents = 0;
-            return BRASATEC.MBC.Build.Build.EstimateBuildSize(p.DataInfo, p.DemographicData, p.TaskListInfo, p.RespondentFilterInfo, p.RespondentWeightInfo, alpha, p.VariableInfo, m, license, progress, ref iNumVariables, ref iNumRespondents);
-        }
-
         public void Dispose()
         {
             if (bTemplateCopied)
                 File.Delete(strTemplate);
+            view.FindForm().Dispose();
             Directory.Delete(strFolder, true);
         }
 
-        static IEnumerable<Control> All(Control parent)
-        {
-            foreach (Control c in parent.Controls)
-            {
-                yield return c;
-                foreach (Control d in All(c)) yield return d;
-            }
-        }
-
-        static T Find<T>(Control parent, string strName) where T : Control
-        {
-            return (T)parent.Controls.Find(strName, true).Single();
-        }
-
-        static Button ButtonIn(Form form, string strText)
-        {
-            return All(form).OfType<Button>().Single(b => b.Text.Replace("&", "") == strText);
-        }
-
         /// <summary>
-        /// Runs the export as the user does: in the dialog the most recent run per dependent
-        /// variable, Gender as the segmentation and as the weight variable, then Create; the save
-        /// dialog accepted as offered; "open it?" answered No. Returns the captions of the
-        /// dialogs met, with the text of any other message box (closed).
+        /// Runs the export from the workspace as the user does: in the dialog the most recent run
+        /// per dependent variable, Gender as the segmentation and as the weight variable, then
+        /// Create; the save dialog accepted as offered; "open it?" answered No. Returns the
+        /// captions of the dialogs met.
         /// </summary>
         List<string> Export()
         {
-            var dialogs = new List<string>();
-            var handled = new HashSet<Form>();
-            var timer = new Timer { Interval = 50 };
-            timer.Tick += (o, e) =>
+            return Study.Answering(() => Study.Press(view, "Spreadsheet Simulator..."), f =>
             {
-                foreach (Form f in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal && !handled.Contains(f)).ToArray())
+                if (f is ExcelExportForm)
                 {
-                    handled.Add(f);
-                    dialogs.Add(f.Text);
-                    if (f is ExcelExportForm)
-                    {
-                        var grid = Find<DataGridView>(f, "gridUtilSelection");
-                        grid.ContextMenuStrip.Items["menuItemSelectMostRecent"].PerformClick();
-                        Find<DataGridView>(f, "gridVariables")[0, 0].Value = true;
-                        Find<ComboBox>(f, "cbVariable").SelectedIndex = 1;
-                        // Create runs the whole export; it starts after this tick.
-                        f.BeginInvoke((Action)ButtonIn(f, "Create...").PerformClick);
-                    }
-                    else if (f.Text == "Save As")
-                    {
-                        ButtonIn(f, "Save").PerformClick();
-                    }
-                    else if (f.Text == "Export successful")
-                    {
-                        ButtonIn(f, "No").PerformClick();
-                    }
-                    else if (f.GetType().Name == "MessageBoxForm")
-                    {
-                        var text = f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-                        dialogs[dialogs.Count - 1] += ": " + (text != null ? text.GetValue(f) : null);
-                        f.Close();
-                    }
+                    var grid = Study.Find<DataGridView>(f, "gridUtilSelection");
+                    grid.ContextMenuStrip.Items["menuItemSelectMostRecent"].PerformClick();
+                    Study.Find<DataGridView>(f, "gridVariables")[0, 0].Value = true;
+                    Study.Find<ComboBox>(f, "cbVariable").SelectedIndex = 1;
+                    return "Create...";
                 }
-            };
-            timer.Start();
-            ExcelExporter.Export(null, strFolder, p.DataInfo, p.VariableInfo, p.UtilityManager, p.DemographicData, null, new LogitProgressAdapter(new Progress()));
-            timer.Stop();
-            return dialogs;
+                return f.Text == "Save As" ? "Save" : f.Text == "Export successful" ? "No" : null;
+            });
         }
 
         /// <summary>
@@ -210,12 +90,6 @@ namespace BRASATEC.Tests
             return ((WorksheetPart)wb.GetPartById(sheet.Id)).Worksheet.Descendants<X.Cell>().ToDictionary(c => c.CellReference.Value,
                 c => c.CellFormula != null ? "=" + c.CellFormula.Text
                     : c.DataType != null && c.DataType.Value == X.CellValues.SharedString ? strings[int.Parse(c.CellValue.Text)] : c.CellValue.Text);
-        }
-
-        string[] ReadRun(string strRun, string strFile)
-        {
-            using (var archive = p.UtilityManager.OpenArchive(strRun))
-                return archive.ExtractFile(strFile).Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         static double Number(string s)
@@ -260,7 +134,7 @@ namespace BRASATEC.Tests
                 Assert.Equal(new[] { "1030", "=Demographics!B31", "=IF(OR(FrontPage!B2=0, FrontPage!B3=0, FrontPage!B3=B31),1,0)*D31" }, new[] { "A31", "C31", "E31" }.Select(r => segwts[r]).ToArray());
 
                 // Logit: the run's one row of utilities; the summary shares layout.
-                string[] astrLogit = ReadRun(strLogit, p.UtilityManager.DefaultUtilitiesFile);
+                string[] astrLogit = Study.ReadRun(p.UtilityManager, strLogit, p.UtilityManager.DefaultUtilitiesFile);
                 var utils3 = ReadSheet(wb, "DV3_Utilities");
                 Assert.Equal(astrLogit[0].Split(','), new[] { "A1", "B1", "C1" }.Select(r => utils3[r]).ToArray());
                 Assert.Equal(astrLogit[1].Split(',').Select(Number).ToArray(), new[] { "A2", "B2", "C2" }.Select(r => Number(utils3[r])).ToArray());
@@ -269,7 +143,7 @@ namespace BRASATEC.Tests
 
                 // HB: each respondent's point estimates in data-file order; shares weighted per
                 // respondent from Segments_Weights.
-                string[] astrPoints = ReadRun(strHB, "points.csv");
+                string[] astrPoints = Study.ReadRun(p.UtilityManager, strHB, "points.csv");
                 var utils4 = ReadSheet(wb, "DV4_Utilities");
                 Assert.Equal(N + 1, astrPoints.Length);
                 for (int r = 1; r <= N; r++)

@@ -1,17 +1,11 @@
-using System;
 using System.Diagnostics;
-using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
-using System.Windows.Forms;
 using BRASATEC.Application;
 using BRASATEC.Application.Licensing;
 using BRASATEC.Forms.MBC;
 using BRASATEC.MBCWin;
-using Xunit;
-using App = BRASATEC.Application.BRASATECApplication<BRASATEC.MBCWin.MBCAppInfo, BRASATEC.MBCWin.MBCv1License, BRASATEC.Application.Licensing.LicenseManagerSingleton, BRASATEC.MBCWin.IMBCSettings, BRASATEC.MBCWin.ApplicationSettings, BRASATEC.Forms.MBC.ApplicationForm>;
 
 namespace BRASATEC.Tests
 {

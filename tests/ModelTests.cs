@@ -1,34 +1,22 @@
-using System;
-using System.Collections.Generic;
-using System.Globalization;
-using System.IO;
-using System.Linq;
-using System.Reflection;
-using System.Windows.Forms;
 using BRASATEC.Data;
 using BRASATEC.Data.Conjoint;
-using BRASATEC.Data.MBC;
 using BRASATEC.Forms.Controls;
-using BRASATEC.Forms.Controls.MBC;
 using BRASATEC.Forms.MBC;
 using BRASATEC.MBC.Build;
 using BRASATEC.MBC.Models;
-using BRASATEC.MBC.Project;
 using BRASATEC.MBCWin;
-using Xunit;
 
 namespace BRASATEC.Tests
 {
     /// <summary>
-    /// Models specified through Model as the model-settings views change it, on ProjectTests' study:
-    /// Price (3 levels), Size (2), Choice (1 = none, 2 = buy) over 30 respondents x 2 tasks.
-    /// Respondent 1002 buys in both tasks: task 1 at Price 3, Size 1; task 2 at Price 1, Size 2.
+    /// Models specified through Model as the model-settings views change it, on the study's project
+    /// with Choice dependent and Price valued 10/20/30.
     /// </summary>
     public class ModelTests : IDisposable
     {
-        const int Price = 0, Size = 1, Choice = 2;
-        readonly ProjectTests study = new ProjectTests();
-        readonly ApplicationSettings settings = new ApplicationSettings { CurrentCulture = CultureInfo.InvariantCulture };
+        const int Price = Study.Price, Size = Study.Size, Choice = Study.Choice;
+        readonly string strFolder = Study.NewFolder();
+        readonly ApplicationSettings settings = Study.Settings();
         // No licence file: a Demo licence, whose limit (50) covers the 30 respondents.
         readonly MBCv1License license = new MBCv1License();
         readonly IMBCProject p;
@@ -37,10 +25,7 @@ namespace BRASATEC.Tests
 
         public ModelTests()
         {
-            // ProjectTests' study writer is private to it.
-            object[] args = { null };
-            string strDataFile = (string)typeof(ProjectTests).GetMethod("WriteStudy", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(study, args);
-            p = MBCProject.Create(strDataFile, (string)args[0], null, null, settings);
+            p = Study.Create(strFolder, settings);
             vars = p.VariableInfo;
             vars.SetVariableType(Choice, VariableType.Dependent);
             for (int c = 0; c < 3; c++) vars.SetVariableCategoryValue(Price, c, 10 * (c + 1));
@@ -60,17 +45,7 @@ namespace BRASATEC.Tests
 
         public void Dispose()
         {
-            study.Dispose();
-        }
-
-        static T Find<T>(Control parent, string strName) where T : Control
-        {
-            return (T)parent.Controls.Find(strName, true).Single();
-        }
-
-        static T Field<T>(object obj, string strName)
-        {
-            return (T)obj.GetType().GetField(strName, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(obj);
+            Directory.Delete(strFolder, true);
         }
 
         Dictionary<string, double[,]> BuildAll()
@@ -88,9 +63,9 @@ namespace BRASATEC.Tests
         /// <summary>AddConstraintForm: pick a variable spec and a first option, then Add.</summary>
         static void AddConstraint(AddConstraintForm form, int iSpec, int iOption)
         {
-            Find<ListBox>(form, "lbVariable").SelectedIndex = iSpec;
-            Find<ListBox>(form, "lbFirstOption").SelectedIndex = iOption;
-            typeof(Button).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Find<Button>(form, "btAdd"), new object[] { EventArgs.Empty });
+            Study.Find<ListBox>(form, "lbVariable").SelectedIndex = iSpec;
+            Study.Find<ListBox>(form, "lbFirstOption").SelectedIndex = iOption;
+            Study.Click(Study.Find<Button>(form, "btAdd"));
         }
 
         [Fact]
@@ -107,7 +82,7 @@ namespace BRASATEC.Tests
             model.SetVariableSpecCoding(0, AttributeCodingMethod.Excluded);
             Assert.Equal(new double[,] { { 0, 0, 0 }, { 1, 3, 1 }, { 0, 0, 0 }, { 1, 1, 1 } }, BuildAll()["1002"]);
 
-            string strFile = Path.Combine(Path.GetDirectoryName(p.DataInfo.GetDataFile()), "build.csv");
+            string strFile = Path.Combine(strFolder, "build.csv");
             Assert.True(BuildExport.Export(strFile, p.DataInfo, p.DemographicData, p.TaskListInfo, p.RespondentFilterInfo, p.RespondentWeightInfo, vars, model, license, settings, null));
             string[] astrLines = File.ReadAllLines(strFile);
             Assert.Equal("Respondent,Task,Concept,ASC (Category 2),Price [User-specified],Response", astrLines[0]);
@@ -120,7 +95,7 @@ namespace BRASATEC.Tests
         {
             var view = new ModelSettingsView();
             view.Initialize(model, vars, p.CovariateInfoProvider, settings);
-            Find<CheckBoxPanel>(view, "ckpUseConstraints").Checked = true;
+            Study.Find<CheckBoxPanel>(view, "ckpUseConstraints").Checked = true;
             var form = new AddConstraintForm();
             form.Initialize(model.ConstraintInfo, model, vars);
             AddConstraint(form, 0, 0);   // Size [Part Worth]: best-to-worst, Size 1 > Size 2
@@ -149,12 +124,12 @@ namespace BRASATEC.Tests
             p.InitializingUI = false;
             Assert.False(p.IsDirty);
 
-            Find<CheckBoxPanel>(view, "ckpIncludeASC").Checked = false;
+            Study.Find<CheckBoxPanel>(view, "ckpIncludeASC").Checked = false;
             Assert.False(model.IncludeAlternativeSpecificConstant);
             Assert.True(p.IsDirty);
 
-            Find<NumberSetting>(view, "numMaxIterations").Value = 50;
-            Find<NumberSetting>(view, "numBurnInIterations").Value = 1000;
+            Study.Find<NumberSetting>(view, "numMaxIterations").Value = 50;
+            Study.Find<NumberSetting>(view, "numBurnInIterations").Value = 1000;
             p.ModelManager.ApplyLogit(Choice, vars);
             IModel other = p.ModelManager.GetModel(Size, vars, false);
             Assert.Equal(50, other.LogitSettings.MaxIterations);
@@ -164,7 +139,7 @@ namespace BRASATEC.Tests
 
             // Restoring the defaults on the other model leaves the first model's settings alone.
             view.Initialize(other, vars, p.CovariateInfoProvider, settings);
-            Find<LogitSettingsView>(view, "viewLogitSettings").RestoreDefaultSettings(false);
+            Study.Find<LogitSettingsView>(view, "viewLogitSettings").RestoreDefaultSettings(false);
             Assert.Equal(100, other.LogitSettings.MaxIterations);
             Assert.Equal(50, model.LogitSettings.MaxIterations);
         }
@@ -194,7 +169,7 @@ namespace BRASATEC.Tests
         [Fact]
         public void ImportedSpecificationsReplaceTheModelsTheyName()
         {
-            string strFile = Path.Combine(Path.GetDirectoryName(p.DataInfo.GetDataFile()), "models.csv");
+            string strFile = Path.Combine(strFolder, "models.csv");
             // Choice (3): Size (2) part-worth (0) predicting buy; Price (1) linear (1) predicting both.
             File.WriteAllText(strFile, "DV,IV,Coding,None,Buy\n3,2,0,0,1\n3,1,1,1,1\n");
             p.ModelManager.ImportModels(ModelSpecificationFile.OpenFile(strFile, CultureInfo.InvariantCulture), vars);
@@ -217,13 +192,13 @@ namespace BRASATEC.Tests
             p.RespondentFilterInfo.Enabled = true;
             var form = new BuildPreviewForm();
             Assert.True(form.Initialize(license, model, p.DataInfo, vars, p.DemographicData, p.TaskListInfo, p.RespondentFilterInfo, p.RespondentWeightInfo));
-            ToolStripLabel label = Field<ToolStripLabel>(form, "tslRespondent");
+            ToolStripLabel label = Study.Item<ToolStripLabel>(form, "tslRespondent");
             Assert.Equal("Respondent: 1002", label.Text);
-            FarPoint.Win.Spread.SheetView sheet = Field<FarPoint.Win.Spread.SheetView>(form, "sheetData");
+            FarPoint.Win.Spread.SheetView sheet = Study.Find<FarPoint.Win.Spread.FpSpread>(form).Sheets[0];
             Assert.Equal(4, sheet.RowCount);
             Assert.Equal(-0.5, sheet.Cells[3, 2].Value);
 
-            Field<ToolStripButton>(form, "tsbtNext").PerformClick();
+            Study.Item<ToolStripButton>(form, "tsbtNext").PerformClick();
             Assert.Equal("Respondent: 1004", label.Text);
         }
     }

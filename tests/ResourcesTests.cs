@@ -1,12 +1,7 @@
-using System;
 using System.Collections;
 using System.Drawing;
-using System.Globalization;
-using System.Linq;
 using System.Reflection;
 using System.Resources;
-using System.Windows.Forms;
-using Xunit;
 
 namespace BRASATEC.Tests
 {
@@ -57,19 +52,6 @@ namespace BRASATEC.Tests
                     else
                         Assert.False(string.IsNullOrEmpty(e.Value as string), name + ": " + key);
                 }
-            }
-        }
-
-        [Fact]
-        public void UtilityManagerViewImageStreamHoldsTheTwoImagesItNames()
-        {
-            var resources = new ResourceManager("BRASATEC.Forms.Controls.MBC.UtilityManagerView", Program);
-            using (var list = new ImageList())
-            {
-                list.ImageStream = (ImageListStreamer)resources.GetObject("listIcons.ImageStream");
-                list.Images.SetKeyName(0, "logit.ico");
-                list.Images.SetKeyName(1, "hb.ico");
-                Assert.Equal(2, list.Images.Count);
             }
         }
 

@@ -1,52 +1,24 @@
-using System;
-using System.Collections.Generic;
 using System.Drawing;
-using System.Globalization;
-using System.IO;
-using System.Linq;
 using System.Text;
-using System.Windows.Forms;
 using BRASATEC.Analysis;
-using BRASATEC.Application.Licensing;
 using BRASATEC.Data.Conjoint;
-using BRASATEC.Data.MBC;
-using BRASATEC.Data.Simulation;
 using BRASATEC.Data.Simulation.MBC;
 using BRASATEC.Forms.Analysis;
 using BRASATEC.Forms.Controls;
 using BRASATEC.Forms.Controls.Analysis;
-using BRASATEC.Forms.Controls.MBC;
 using BRASATEC.Forms.MBC;
-using BRASATEC.MBC.Build;
-using BRASATEC.MBC.Logit;
+using BRASATEC.MBC.HB;
 using BRASATEC.MBC.Models;
-using BRASATEC.MBC.Project;
 using BRASATEC.MBC.Utilities;
-using BRASATEC.MBCWin;
-using Xunit;
 
 namespace BRASATEC.Tests
 {
     /// <summary>
-    /// A project with Price (10/20/30), Size, Choice (None/Buy) and Addon (No/Yes); scenarios are made
-    /// in ScenarioView and run as the host runs them.
+    /// Scenarios made in the workspace's scenario view and simulated as it runs them, on the study
+    /// named by Study.Name, with a logit run for Choice and HB-style runs written here.
     /// </summary>
     public class SimulationTests : IDisposable
     {
-        class License : ILicense
-        {
-            public int GetLimit(string strLimit) { return int.MaxValue; }
-        }
-
-        class Progress : ILogitProgress
-        {
-            public void Abort(string strReason) { throw new Exception(strReason); }
-            public void ShowProgress() { }
-            public void AddMessage(string strText, double dProgress) { }
-            public bool CheckForCancel() { return false; }
-            public void SetFinalReport(bool bCompleted, string strReport) { }
-        }
-
         /// <summary>Keeps what the simulator writes, row by row; Write() leaves a null cell.</summary>
         class Grid : IReportGrid
         {
@@ -67,68 +39,37 @@ namespace BRASATEC.Tests
             }
         }
 
-        const int N = 30;
-        const int Price = 0, Choice = 2, Addon = 3;
-        readonly string strFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-        readonly ApplicationSettings settings = new ApplicationSettings { CurrentCulture = CultureInfo.InvariantCulture };
+        const int N = Study.Respondents, Price = Study.Price, Choice = Study.Choice, Addon = Study.Addon;
+        readonly string strFolder = Study.NewFolder();
+        readonly ProjectView view;
         readonly IMBCProject p;
         readonly string strLogitChoice, strHBChoice, strHBAddon;
 
         /// <summary>
-        /// Logit on Choice (as ProjectTests: buying falls from 16/20 to 10/20 to 4/20 tasks as the price
-        /// rises, so the Buy share is 0.8, 0.5, 0.2). HB-style runs written here: Choice buys at
-        /// price 10 with 0.8 for even respondents and 0.2 for odd ones; Addon is Yes with 0.9 for every
-        /// third respondent and 0.1 for the rest (mean 11/30).
+        /// Logit on Choice from the estimation queue (buying falls from 16/20 to 10/20 to 4/20 tasks
+        /// as the price rises, so the Buy share is 0.8, 0.5, 0.2). HB-style runs written here: Choice
+        /// buys at price 10 with 0.8 for even respondents and 0.2 for odd ones; Addon is Yes with
+        /// 0.9 for every third respondent and 0.1 for the rest (mean 11/30).
         /// </summary>
         public SimulationTests()
         {
-            Directory.CreateDirectory(strFolder);
-            int[] aiBuyers = { 16, 10, 4 };
-            var sbData = new StringBuilder("Resp,Price,Size,Choice,Addon\n");
-            var sbDemo = new StringBuilder("Resp,Gender\n");
-            for (int r = 0; r < N; r++)
-            {
-                for (int t = 0; t < 2; t++)
-                {
-                    int k = 2 * r + t, iPrice = k % 3, j = k / 3;
-                    sbData.AppendFormat("{0},{1},{2},{3},{4}\n", 1001 + r, iPrice + 1, j % 2 + 1, j < aiBuyers[iPrice] ? 2 : 1, t + 1);
-                }
-                sbDemo.AppendFormat("{0},{1}\n", 1001 + r, r % 2 + 1);
-            }
-            File.WriteAllText(Path.Combine(strFolder, "study.csv"), sbData.ToString());
-            File.WriteAllText(Path.Combine(strFolder, "demo.csv"), sbDemo.ToString());
-            p = MBCProject.Create(Path.Combine(strFolder, "study.csv"), Path.Combine(strFolder, "demo.csv"), null, null, settings);
-            ((MBCProject)p).Save();
-
-            IVariableInfo vars = p.VariableInfo;
-            for (int c = 0; c < 3; c++) vars.SetVariableCategoryValue(Price, c, 10 * (c + 1));
-            for (int c = 0; c < 2; c++) vars.SetVariableCategoryValue(1, c, c + 1);
-            foreach (int dv in new[] { Choice, Addon })
-            {
-                vars.SetVariableType(dv, VariableType.Dependent);
-                vars.SetVariableCategoryOffstate(dv, 0, true);
-            }
-            vars.SetVariableCategoryLabel(Choice, 0, "None");
-            vars.SetVariableCategoryLabel(Choice, 1, "Buy");
-            vars.SetVariableCategoryLabel(Addon, 0, "No");
-            vars.SetVariableCategoryLabel(Addon, 1, "Yes");
-
-            IModel model = p.ModelManager.GetModel(Choice, vars, false);
+            view = Study.Show(strFolder);
+            p = view.Project;
+            Study.Name(p.VariableInfo);
+            IModel model = p.ModelManager.GetModel(Choice, p.VariableInfo, false);
             model.AddVariableSpec(Price, AttributeCodingMethod.PartWorth, new[] { 1 });
-            model.AddVariableSpec(1, AttributeCodingMethod.PartWorth, new[] { 1 });
-            var progress = new Progress();
-            int iNumVariables = 0, iNumBuilt = 0;
-            long lBuildSize = Build.EstimateBuildSize(p.DataInfo, p.DemographicData, p.TaskListInfo, p.RespondentFilterInfo, p.RespondentWeightInfo, null, vars, model, new License(), new LogitProgressAdapter(progress), ref iNumVariables, ref iNumBuilt);
-            LogitModelEstimation.Estimate(model, p, p.UtilityManager, new License(), lBuildSize, progress);
+            model.AddVariableSpec(Study.Size, AttributeCodingMethod.PartWorth, new[] { 1 });
+            Assert.Equal("Finished", Study.Estimate(view, Choice, EstimationType.Logit).Status);
             strLogitChoice = p.UtilityManager.ArchiveList.Single();
 
             double l4 = System.Math.Log(4), l9 = System.Math.Log(9);
             strHBChoice = WriteHBRun(model, r => r % 2 == 0 ? new[] { l4, -l4, -2 * l4, 0 } : new[] { -l4, 0, 0, 0 });
-            strHBAddon = WriteHBRun(p.ModelManager.GetModel(Addon, vars, false), r => new[] { r % 3 == 0 ? l9 : -l9 });
+            strHBAddon = WriteHBRun(p.ModelManager.GetModel(Addon, p.VariableInfo, false), r => new[] { r % 3 == 0 ? l9 : -l9 });
         }
 
         public void Dispose()
         {
+            view.FindForm().Dispose();
             Directory.Delete(strFolder, true);
         }
 
@@ -167,86 +108,68 @@ namespace BRASATEC.Tests
             return strLabel;
         }
 
-        static T Find<T>(Control parent, string strName) where T : Control
-        {
-            return (T)parent.Controls.Find(strName, true).Single();
-        }
-
-        static void Click(Control parent, string strName)
-        {
-            typeof(Button).GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .Invoke(Find<Button>(parent, strName), new object[] { EventArgs.Empty });
-        }
-
         /// <summary>
-        /// A new scenario as ScenarioView makes it: the price typed into the menu grid (row 0) and a
-        /// utility run chosen per dependent variable. Check() must pass before the scenario is added.
+        /// A new scenario as the scenario view makes it: the price typed into the menu grid (row 0)
+        /// and a utility run chosen per dependent variable. Check() must pass before it runs.
         /// </summary>
-        MBCScenario NewScenario(ScenarioView view, string strPrice, params string[] astrRuns)
+        MBCScenario NewScenario(string strPrice, params string[] astrRuns)
         {
-            var sc = new MBCScenario { Label = "Scenario " + (p.ScenarioManager.ScenarioCount + 1) };
-            view.Initialize(true, sc, p.ScenarioManager, p.VariableInfo, p.NettedVariableManager, p.DemographicData, p.UtilityManager, settings);
-            var grid = Find<MBCScenarioSpecGrid>(view, "gridMenu");
+            Study.Press(view, "New");
+            var grid = Study.Find<MBCScenarioSpecGrid>(view, "gridMenu");
             grid[0] = strPrice;
             grid[1] = "1";
+            var sc = Study.Field<MBCScenario>(view, "oScenario");
             sc.Settings.SetUtilitySet(Choice, astrRuns[0]);
             if (astrRuns.Length > 1) sc.Settings.SetUtilitySet(Addon, astrRuns[1]);
-            Assert.Empty(view.Check());
-            ((ScenarioManagerBase)p.ScenarioManager).AddScenario(sc);
+            Assert.Empty(Study.Find<ScenarioView>(view).Check());
             return sc;
         }
 
-        T Run<T>(MBCScenario sc, T grid) where T : IReportGrid
-        {
-            grid.BeginWriting(false);
-            SimulatorFactory.Create(sc.Settings.Type, settings.CurrentCulture).Simulate(new License(), sc, p.VariableInfo, p.NettedVariableManager,
-                p.DataInfo, p.DemographicData, p.TaskListInfo, p.UtilityManager, grid, settings, new LogitProgressAdapter(new Progress()));
-            grid.FinishedWriting();
-            return grid;
-        }
-
+        /// <summary>
+        /// Simulates the scenario as the workspace's Run does, into a grid that keeps the numbers.
+        /// </summary>
         Grid Run(MBCScenario sc)
         {
-            return Run(sc, new Grid());
+            var grid = new Grid();
+            SimulatorFactory.Create(sc.Settings.Type, App.AppSettings.CurrentCulture).Simulate(App.LicenseInfo, sc, p.VariableInfo, p.NettedVariableManager,
+                p.DataInfo, p.DemographicData, p.TaskListInfo, p.UtilityManager, grid, App.AppSettings, Study.Find<MultiStatusStrip>(view.FindForm()));
+            return grid;
         }
 
         [Fact]
         public void ANewScenarioWithAnEmptyOptionIsReportedByCheck()
         {
-            var view = new ScenarioView();
-            var sc = new MBCScenario { Label = "Empty" };
-            view.Initialize(true, sc, p.ScenarioManager, p.VariableInfo, p.NettedVariableManager, p.DemographicData, p.UtilityManager, settings);
-
+            Study.Press(view, "New");
+            var sc = Study.Field<MBCScenario>(view, "oScenario");
             Assert.Equal(p.VariableInfo.VariableCount, sc.Option.Variables.Length);
-            string[] astrErrors = view.Check().Select(e => e.Text).ToArray();
+            string[] astrErrors = Study.Find<ScenarioView>(view).Check().Select(e => e.Text).ToArray();
             Assert.Contains(astrErrors, s => s.Contains("does not have a value specified"));
             Assert.Contains(astrErrors, s => s.Contains("No utility runs"));
 
             // The grid writes row 0 (Price) into variable 0, and row 1 (Size) into variable 1.
-            Find<MBCScenarioSpecGrid>(view, "gridMenu")[1] = "2";
+            Study.Find<MBCScenarioSpecGrid>(view, "gridMenu")[1] = "2";
             Assert.Equal("2", sc.Option.Variables[1].Value);
         }
 
         [Fact]
         public void ChoiceProbabilitySharesFollowTheUtilitiesAndANetAddsItsCategories()
         {
-            // The net Buy + Yes, made in the simulation tab's net list.
-            var nets = new NettedVariableView();
-            nets.Initialize(p.NettedVariableManager, p.VariableInfo);
-            Click(nets, "btAdd");
-            var clb = Find<CheckedListBox>(nets, "clbCategories");
-            Assert.Equal(new[] { "Choice: None", "Choice: Buy", "Addon: No", "Addon: Yes" }, clb.Items.Cast<string>().ToArray());
+            // The net Buy + Yes, made in the net list.
+            Study.ShowTab(view, "Nets");
+            var nets = Study.Find<NettedVariableView>(view);
+            Study.Click(Study.Find<Button>(nets, "btAdd"));
+            var clb = Study.Find<CheckedListBox>(nets, "clbCategories");
+            Assert.Equal(new[] { "Choice: None", "Choice: Buy", "Addon: No", "Addon: Yes" }, clb.Items.Cast<string>());
             clb.SetItemChecked(1, true);
             clb.SetItemChecked(3, true);
             NettedVariable net = p.NettedVariableManager.GetVariable("Net 1");
-            Assert.Equal(new[] { Choice, Addon }, net.Categories.Select(c => c.Variable).ToArray());
-            Assert.Equal(new[] { 1, 1 }, net.Categories.Select(c => c.Category).ToArray());
+            Assert.Equal(new[] { Choice, Addon }, net.Categories.Select(c => c.Variable));
+            Assert.Equal(new[] { 1, 1 }, net.Categories.Select(c => c.Category));
 
-            var view = new ScenarioView();
             foreach (bool bPoints in new[] { true, false })
             {
                 // Logit run for Choice (aggregate), HB run for Addon (points, then draws).
-                MBCScenario sc = NewScenario(view, "10", strLogitChoice, strHBAddon);
+                MBCScenario sc = NewScenario("10", strLogitChoice, strHBAddon);
                 sc.Settings.UsePointEstimates = bPoints;
                 Grid grid = Run(sc);
                 double dBuy = grid.Share("Buy"), dYes = grid.Share("Yes");
@@ -257,27 +180,30 @@ namespace BRASATEC.Tests
                 Assert.Equal(dBuy + dYes, grid.Share("Net 1"), 9);
             }
 
-            Assert.InRange(Run(NewScenario(view, "30", strLogitChoice)).Share("Buy"), 0.18, 0.22);
+            Assert.InRange(Run(NewScenario("30", strLogitChoice)).Share("Buy"), 0.18, 0.22);
             // HB points: half the respondents buy with 0.8, half with 0.2.
-            Assert.Equal(0.5, Run(NewScenario(view, "10", strHBChoice)).Share("Buy"), 9);
+            Assert.Equal(0.5, Run(NewScenario("10", strHBChoice)).Share("Buy"), 9);
 
-            // The host shows a run in the report window.
-            var form = Run(NewScenario(view, "20", strLogitChoice), new ReportGridForm());
-            Assert.Equal(1, form.Controls.OfType<ReportGrid>().Single().TabCount);
+            // The workspace's Run shows the scenario shown in a report window.
+            NewScenario("20", strLogitChoice);
+            Assert.Empty(Study.Answering(() => Study.Press(view, "Run"), f => null));
+            using (var form = System.Windows.Forms.Application.OpenForms.OfType<ReportGridForm>().Single())
+            {
+                Assert.Equal(1, form.Controls.OfType<ReportGrid>().Single().TabCount);
+            }
 
-            Click(nets, "btRemove");
+            Study.Click(Study.Find<Button>(nets, "btRemove"));
             Assert.Empty(p.NettedVariableManager.VariableLabels);
         }
 
         [Fact]
         public void CombinatorialChoicesReportEachRespondentsFirstChoiceCombination()
         {
-            var view = new ScenarioView();
             foreach (int iDrawType in new[] { 2, 0 })   // point estimates, weighted draws
             {
-                MBCScenario sc = NewScenario(view, "10", strHBChoice, strHBAddon);
-                Find<RadioPanel>(view, "rdpCombinatorials").Checked = true;
-                Find<ComboBox>(view, "cbComboDrawType").SelectedIndex = iDrawType;
+                MBCScenario sc = NewScenario("10", strHBChoice, strHBAddon);
+                Study.Find<RadioPanel>(view, "rdpCombinatorials").Checked = true;
+                Study.Find<ComboBox>(view, "cbComboDrawType").SelectedIndex = iDrawType;
                 Assert.Equal(SimulatorType.CombinatorialChoices, sc.Settings.Type);
 
                 // Rows: "[Choice] x", probability; then "[Addon] y".
@@ -300,26 +226,25 @@ namespace BRASATEC.Tests
             // Addon is offered at price 10 only, so its later menus cannot be simulated.
             p.VariableInfo.SetDependency(Addon, Price, new[] { 0 });
 
-            var view = new ScenarioView();
-            MBCScenario sc = NewScenario(view, "20", strLogitChoice, strHBAddon);
-            Find<CheckBox>(view, "ckSensitivity").Checked = true;
+            MBCScenario sc = NewScenario("20", strLogitChoice, strHBAddon);
+            Study.Find<CheckBox>(view, "ckSensitivity").Checked = true;
             Assert.Equal(SimulatorType.Sensitivity, sc.Settings.Type);
 
             // The table, made in the dialog ScenarioView opens: Buy on Price and Yes on Price.
             var form = new SensitivitySpecForm();
-            form.Initialize(sc.Settings.SensitivityTables.Clone(), p.VariableInfo, p.NettedVariableManager, settings);
+            form.Initialize(sc.Settings.SensitivityTables.Clone(), p.VariableInfo, p.NettedVariableManager, App.AppSettings);
             foreach (int iDV in new[] { 0, 1 })
             {
-                Find<ComboBox>(form, "cbDependent").SelectedIndex = iDV;
-                Find<CheckedListBox>(form, "clbCategories").SetItemChecked(1, true);
-                Find<ComboBox>(form, "cbIndependent").SelectedIndex = 0;
-                Click(form, "btAdd");
+                Study.Find<ComboBox>(form, "cbDependent").SelectedIndex = iDV;
+                Study.Find<CheckedListBox>(form, "clbCategories").SetItemChecked(1, true);
+                Study.Find<ComboBox>(form, "cbIndependent").SelectedIndex = 0;
+                Study.Click(Study.Find<Button>(form, "btAdd"));
             }
-            Click(form, "btOK");
+            Study.Click(Study.Find<Button>(form, "btOK"));
             Assert.Equal(DialogResult.OK, form.DialogResult);
             sc.Settings.SensitivityTables = form.Tables;
             Assert.Equal(new[] { "Table 1: Choice [Buy] on Price (No interpolation)", "Table 1: Addon [Yes] on Price (No interpolation)" },
-                Find<ListBox>(form, "lbItems").Items.Cast<string>().ToArray());
+                Study.Find<ListBox>(form, "lbItems").Items.Cast<string>().ToArray());
 
             // Rows per item: variable label (first row only), price, blanks for earlier items, shares.
             Grid grid = Run(sc);

@@ -1,15 +1,7 @@
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
-using System.Linq;
-using System.Threading;
-using System.Windows.Forms;
 using BRASATEC.Application;
 using BRASATEC.Application.Licensing;
 using BRASATEC.Forms.MBC;
 using BRASATEC.MBCWin;
-using Xunit;
-using App = BRASATEC.Application.BRASATECApplication<BRASATEC.MBCWin.MBCAppInfo, BRASATEC.MBCWin.MBCv1License, BRASATEC.Application.Licensing.LicenseManagerSingleton, BRASATEC.MBCWin.IMBCSettings, BRASATEC.MBCWin.ApplicationSettings, BRASATEC.Forms.MBC.ApplicationForm>;
 
 namespace BRASATEC.Tests
 {
@@ -28,31 +20,12 @@ namespace BRASATEC.Tests
         }
 
         /// <summary>
-        /// Shows the window and runs its deferred start-up work, closing every dialog it raises;
-        /// returns those dialogs' captions.
+        /// Shows the window and runs its start-up work, which Load posts to follow it, closing
+        /// every dialog it raises; returns those dialogs' captions.
         /// </summary>
         private static List<string> Show(ApplicationForm form)
         {
-            var captions = new List<string>();
-            var closer = new System.Windows.Forms.Timer { Interval = 50 };
-            closer.Tick += (o, e) =>
-            {
-                foreach (Form f in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f != form && f.Visible).ToArray())
-                {
-                    captions.Add(f.Text);
-                    f.Close();
-                }
-            };
-            closer.Start();
-            form.Show();
-            var sw = Stopwatch.StartNew();
-            while (sw.ElapsedMilliseconds < 1500)
-            {
-                System.Windows.Forms.Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            closer.Stop();
-            return captions;
+            return Study.Answering(() => { form.Show(); System.Windows.Forms.Application.DoEvents(); }, f => null);
         }
 
         private static string[] Recent(ApplicationForm form)
@@ -68,7 +41,10 @@ namespace BRASATEC.Tests
             Assert.False(File.Exists(App.LicenseFileName));
             using (ApplicationForm form = Start(StartupOption.LoadLastUsed, new string[0]))
             {
+                string strDesigned = form.Text;
                 Assert.Empty(Show(form));
+                // The title is rebuilt on the window's timer.
+                Study.WaitUntil(() => form.Text != strDesigned);
                 Assert.Equal("MBC (Demonstration)", form.Text);
             }
             Assert.Equal(50, App.LicenseInfo.GetLimit("MaxRespondents"));

@@ -40,6 +40,9 @@ namespace BRASATEC.Forms
             InitializeComponent();
             ParseNumericData = true;
             AllowColumnSort = false;
+            // Creating the grid's window removes and re-adds its new-row line (RowsRemoved under
+            // Mono), which is no change to the file.
+            Shown += delegate { bNeedsSave = false; };
         }
 
         /// <summary>

@@ -22,6 +22,7 @@ namespace BRASATEC.Forms.Controls
 
         public static void CreateHelpers(ref DataGridViewComboBoxColumn column, IEnumerable<T> values)
         {
+            column.CellTemplate = new DataGridViewComboBoxMemberCell { FlatStyle = column.FlatStyle };
             column.ValueType = typeof(T);
             column.ValueMember = "Value";
             column.DisplayMember = "Display";

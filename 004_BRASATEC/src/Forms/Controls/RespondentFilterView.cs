@@ -37,6 +37,7 @@ namespace BRASATEC.Forms.Controls
         {
             InitializeComponent();
 
+            colVariable.CellTemplate = new DataGridViewComboBoxMemberCell { FlatStyle = colVariable.FlatStyle };
             DataGridViewComboBoxHelper<RespondentFilterComparator>.CreateHelpers( ref colOperator, EnumerationExtensions.GetValues<RespondentFilterComparator>() );
         }
 

@@ -797,6 +797,8 @@ namespace BRASATEC.Data.MBC
 				// variable.
 				AddVariable(var);
 			}
+			// The views that list variables (counts, models, estimation) rebuild on a label change.
+			if (eventVariableLabelChanged != null) { eventVariableLabelChanged(this, EventArgs.Empty); }
 		}
 		
 

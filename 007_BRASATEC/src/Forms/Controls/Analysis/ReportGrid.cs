@@ -122,6 +122,7 @@ namespace BRASATEC.Forms.Controls.Analysis
                 gridReport.Sheets.Add(clone);
             }
 
+            gridReport.AllowCellOverflow = grid.gridReport.AllowCellOverflow;
             gridReport.ActiveSheetIndex = 0;
             gridReport.Visible = true;
         }

@@ -67,20 +67,38 @@ namespace BRASATEC.Forms.Controls.MBC
         {
             NettedVarInfo = netinfo;
             VariableInfo = varinfo;
+            FillCategories();
+            FillNets(null);
+        }
 
+        /// <summary>
+        /// Lists every category of every dependent variable. Filled again each time the view is
+        /// shown, since the variables view may have changed them since.
+        /// </summary>
+        private void FillCategories()
+        {
             lstPairs.Clear();
             bFilling = true;
             clbCategories.Items.Clear();
-            foreach (int dv in varinfo.DependentVariables)
+            foreach (int dv in VariableInfo.DependentVariables)
             {
-                for (int c = 0; c < varinfo.GetVariableCategoryCount(dv); c++)
+                for (int c = 0; c < VariableInfo.GetVariableCategoryCount(dv); c++)
                 {
                     lstPairs.Add(new NettedVariable.VariableCategoryPair() { Variable = dv, Category = c });
-                    clbCategories.Items.Add(string.Format("{0}: {1}", varinfo.GetVariableLabel(dv), varinfo.GetVariableCategoryLabel(dv, c)));
+                    clbCategories.Items.Add(string.Format("{0}: {1}", VariableInfo.GetVariableLabel(dv), VariableInfo.GetVariableCategoryLabel(dv, c)));
                 }
             }
             bFilling = false;
-            FillNets(null);
+        }
+
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (Visible && VariableInfo != null)
+            {
+                FillCategories();
+                FillNets(SelectedLabel);
+            }
         }
 
         /// <summary>

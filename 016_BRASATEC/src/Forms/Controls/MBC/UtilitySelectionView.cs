@@ -92,6 +92,8 @@ namespace BRASATEC.Forms.Controls.MBC
                 // select-most-recent menu relies on this.
                 lstLabels.AddRange(lstRuns.Where(run => run.DependentVariable == lstDependentVariables[iRow].Index).OrderByDescending(run => run.GenerationTime).Select(run => run.Label));
                 
+                // A row kept from an earlier Initialize still holds its items.
+                cboRuns.Items.Clear();
                 cboRuns.Items.AddRange(lstLabels.ToArray());
             }
         }
