@@ -12,8 +12,9 @@ namespace FarPoint.Win.Spread
     /// <summary>
     /// Draws a sheet (headers, cells with their values, spans, fonts, alignments, colours and
     /// borders, the selection and the active cell), scrolls it, hosts the controls placed on it,
-    /// and edits cells: a click toggles a check box or opens a combo box, a double click or typing
-    /// edits text and numbers.
+    /// lets a column be resized by dragging its right edge in the column header, and edits cells:
+    /// a click toggles a check box or opens a combo box, a double click or typing edits text and
+    /// numbers.
     /// </summary>
     internal sealed class SpreadView : Control
     {
@@ -43,6 +44,10 @@ namespace FarPoint.Win.Spread
         /// The edited cell's value before editing, put back when the edit is cancelled.
         /// </summary>
         private object m_editValue;
+        /// <summary>
+        /// The column whose width the user is dragging in the column header, or -1.
+        /// </summary>
+        private int m_iSizingColumn = -1;
 
         internal SpreadView(FpSpread spread)
         {
@@ -725,11 +730,42 @@ namespace FarPoint.Win.Spread
             return HitCell;
         }
 
+        /// <summary>
+        /// The resizable column whose right edge in the column header lies within 3 pixels of
+        /// point, or -1.
+        /// </summary>
+        private int EdgeAt(Point point)
+        {
+            Rectangle area = DataArea;
+            if (m_sheet == null || point.Y >= area.Top || point.X < area.Left)
+            {
+                return -1;
+            }
+            for (int c = m_iLeftColumn, x = area.Left; c < m_sheet.ColumnCount && x <= point.X + 3; c++)
+            {
+                x += ColumnWidth(c);
+                if (ColumnWidth(c) > 0 && Math.Abs(point.X - x) <= 3)
+                {
+                    Column column = m_sheet.Data.FindColumn(c);
+                    return m_sheet.Data.DefaultColumn.Resizable && (column == null || column.Resizable) ? c : -1;
+                }
+            }
+            return -1;
+        }
+
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
             Focus();
             EndEdit(false);
+
+            // A left press on a column's right edge in the column header starts widening it.
+            m_iSizingColumn = e.Button == MouseButtons.Left ? EdgeAt(e.Location) : -1;
+            if (m_iSizingColumn >= 0)
+            {
+                Capture = true;
+                return;
+            }
 
             int row;
             int column;
@@ -797,6 +833,23 @@ namespace FarPoint.Win.Spread
                     }
                 }
             }
+        }
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+            if (m_iSizingColumn >= 0)
+            {
+                m_sheet.Columns[m_iSizingColumn].Width = Math.Max(1, e.X - ColumnLeft(m_iSizingColumn));
+            }
+            Cursor = m_iSizingColumn >= 0 || EdgeAt(e.Location) >= 0 ? Cursors.VSplit : null;
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            base.OnMouseUp(e);
+            m_iSizingColumn = -1;
+            Capture = false;
         }
 
         protected override void OnMouseDoubleClick(MouseEventArgs e)

@@ -371,6 +371,7 @@ namespace BRASATEC.Forms.Controls.MBC
 			this.lvRuns.TabIndex = 0;
 			this.lvRuns.TileSize = new Size(300, 50);
 			this.lvRuns.UseCompatibleStateImageBehavior = false;
+			this.lvRuns.View = View.Details;
 			this.lvRuns.AfterLabelEdit += new LabelEditEventHandler(this.lvRuns_AfterLabelEdit);
 			this.lvRuns.BeforeLabelEdit += new LabelEditEventHandler(this.lvRuns_BeforeLabelEdit);
 			this.lvRuns.SelectedIndexChanged += new EventHandler(this.lvRuns_SelectedIndexChanged);
