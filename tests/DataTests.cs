@@ -68,6 +68,19 @@ namespace BRASATEC.Tests
             Assert.Equal(new[] { 0.0, 1.0 }, vars.GetVariableCategoryValues(Study.Choice));
             Assert.Equal(VariableType.Dependent, vars.GetVariableType(Study.Choice));
             Assert.True(p.IsDirty);
+
+            // In a window, the type cell opens on the variable's type and takes a type back by its text.
+            using (var form = new Form { Controls = { view } })
+            {
+                form.Show();
+                var grid = Study.Field<System.Windows.Forms.DataGridView>(view, "gridVariables");
+                grid.CurrentCell = grid[1, Study.Choice];
+                grid.BeginEdit(false);
+                Assert.Equal("Dependent", grid.EditingControl.Text);
+                grid.EditingControl.Text = "Independent (Categorical)";
+                grid.EndEdit();
+                Assert.Equal(VariableType.Independent, vars.GetVariableType(Study.Choice));
+            }
         }
 
         [Fact]

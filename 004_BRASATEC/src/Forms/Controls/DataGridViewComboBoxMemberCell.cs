@@ -31,6 +31,17 @@ namespace BRASATEC.Forms.Controls
         }
 
         /// <summary>
+        /// Mono's cell selects the shown item only among Items: with a DataSource the editing combo
+        /// box opens on the item last picked in the column. It opens on this cell's item instead.
+        /// </summary>
+        public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
+        {
+            ComboBox combo = (ComboBox)DataGridView.EditingControl;
+            base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
+            combo.SelectedItem = FindItem(DisplayMember, Convert.ToString(initialFormattedValue));
+        }
+
+        /// <summary>
         /// The first item of the DataSource whose member (as text for the DisplayMember) equals the
         /// value, or null.
         /// </summary>

@@ -199,6 +199,25 @@ namespace BRASATEC.Forms.Controls.MBC
             }
         }
 
+        /// <summary>
+        /// Mono's combo box editing control never raises CurrentCellDirtyStateChanged, so a type
+        /// picked from the list is committed here.
+        /// </summary>
+        private void gridVariables_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
+        {
+            ComboBox combo = e.Control as ComboBox;
+            if (combo != null)
+            {
+                combo.SelectionChangeCommitted -= this.combo_SelectionChangeCommitted;
+                combo.SelectionChangeCommitted += this.combo_SelectionChangeCommitted;
+            }
+        }
+
+        private void combo_SelectionChangeCommitted(object sender, EventArgs e)
+        {
+            gridVariables.CommitEdit(DataGridViewDataErrorContexts.Commit);
+        }
+
         private void gridCategories_DataError(object sender, DataGridViewDataErrorEventArgs e)
         {
             MessageBox.Show(this, "The value must be a number.", "Category Value", MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -315,6 +334,7 @@ namespace BRASATEC.Forms.Controls.MBC
             this.gridVariables.RowHeadersVisible = false;
             this.gridVariables.CellValueChanged += new DataGridViewCellEventHandler(this.gridVariables_CellValueChanged);
             this.gridVariables.CurrentCellDirtyStateChanged += new EventHandler(this.grid_CurrentCellDirtyStateChanged);
+            this.gridVariables.EditingControlShowing += new DataGridViewEditingControlShowingEventHandler(this.gridVariables_EditingControlShowing);
             this.gridVariables.SelectionChanged += delegate { if (!bLoading) ShowVariable(); };
             //
             // gridCategories

@@ -14,11 +14,19 @@ namespace BRASATEC.Forms.Controls.MBC
         /// </summary>
         private TextBox txtRunSettings;
 
+        /// <summary>
+        /// The view's run list, which the settings follow.
+        /// </summary>
+        private ListView lvUtilityRuns;
+
         private void CreateUtilityViews()
         {
             this.viewUtilities = new UtilityManagerView() { Dock = DockStyle.Fill };
             this.txtRunSettings = new TextBox() { Dock = DockStyle.Bottom, Height = 220, Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, WordWrap = false };
             this.viewUtilities.ViewSettings += this.viewUtilities_ViewSettings;
+            this.lvUtilityRuns = (ListView)this.viewUtilities.Controls.Find("lvRuns", true)[0];
+            this.lvUtilityRuns.SelectedIndexChanged += delegate { if (this.lvUtilityRuns.SelectedItems.Count != 1) this.txtRunSettings.Clear(); };
+            ((ToolStrip)this.viewUtilities.Controls.Find("toolbar", true)[0]).Items["tsbtRefresh"].Click += delegate { this.ShowRunSettings(); };
             this.AddTab("Utility Runs", this.txtRunSettings, this.viewUtilities);
         }
 
@@ -36,6 +44,22 @@ namespace BRASATEC.Forms.Controls.MBC
 
             this.txtRunSettings.Text = HtmlToText(strHtml);
             return strHtml;
+        }
+
+        /// <summary>
+        /// Shows the settings of the run selected once the list is reloaded or a deletion, rename or
+        /// new run has reached it (posted, so an edited label is in place), or none.
+        /// </summary>
+        private void ShowRunSettings()
+        {
+            if (this.lvUtilityRuns.SelectedItems.Count == 1)
+            {
+                this.viewUtilities_ViewSettings(this.lvUtilityRuns.SelectedItems[0].Text);
+            }
+            else
+            {
+                this.txtRunSettings.Clear();
+            }
         }
 
         /// <summary>

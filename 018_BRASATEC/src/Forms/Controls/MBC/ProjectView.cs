@@ -214,6 +214,7 @@ namespace BRASATEC.Forms.Controls.MBC
             this.viewModelList.Initialize(p.VariableInfo);
             this.viewEstimation.Initialize(p.VariableInfo);
             this.viewUtilities.Initialize(p.UtilityManager, Settings.CurrentCulture);
+            p.UtilityManager.UtilitiesChanged += delegate { this.BeginInvoke((MethodInvoker)this.ShowRunSettings); };
             this.InitializeScenarioViews();
         }
     }
