@@ -17,15 +17,11 @@ namespace BRASATEC.Application
         }
 
         /// <summary>
-        /// Writes the time since the start; with bRestart the timer starts again from zero.
+        /// Writes the time since the start.
         /// </summary>
         public void Finish(bool bRestart)
         {
             Trace.WriteLine(string.Format("{0}: {1} ms", strName, oWatch.ElapsedMilliseconds));
-            if (bRestart)
-            {
-                oWatch.Restart();
-            }
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using LumenWorks.Framework.IO.Csv;
-using BRASATEC.Application;
 
 namespace BRASATEC.Analysis
 {
@@ -17,15 +16,8 @@ namespace BRASATEC.Analysis
         /// </summary>
         /// <param name="strFile">The file to open</param>
         /// <param name="locale">The culture in which to interpret numbers in the file</param>
-        /// <param name="progress">A progress meter for the operation, or null</param>
-        public static CSVAggregateUtilityProvider Open(string strFile, CultureInfo locale, IProgressMeter progress = null)
+        public static CSVAggregateUtilityProvider Open(string strFile, CultureInfo locale)
         {
-            if (progress != null)
-            {
-                progress.EnableVisualProgress(false);
-                progress.Begin();
-            }
-
             CSVAggregateUtilityProvider provider = new CSVAggregateUtilityProvider();
 
             using (CsvReader reader = new CsvReader(new StreamReader(strFile), true, locale))
@@ -42,11 +34,6 @@ namespace BRASATEC.Analysis
                 {
                     provider.Utilities[i] = string.IsNullOrWhiteSpace(reader[i]) ? double.NaN : double.Parse(reader[i], locale);
                 }
-            }
-
-            if (progress != null)
-            {
-                progress.End();
             }
 
             return provider;

@@ -18,9 +18,7 @@ namespace FarPoint.Win.Spread
         private BaseCellType m_cellType;
         private bool m_bLocked = true;
         private CellHorizontalAlignment m_enumHorizontal;
-        private CellVerticalAlignment m_enumVertical;
         private int m_iColumnSpan = 1;
-        private int m_iRowSpan = 1;
 
         internal Cell(CellArea area, int row, int column)
         {
@@ -104,11 +102,7 @@ namespace FarPoint.Win.Spread
             set { m_enumHorizontal = value; Written(); }
         }
 
-        public CellVerticalAlignment VerticalAlignment
-        {
-            get { return m_enumVertical; }
-            set { m_enumVertical = value; Written(); }
-        }
+        public CellVerticalAlignment VerticalAlignment { get; set; }
 
         /// <summary>
         /// Number of columns the cell covers, itself included.
@@ -117,12 +111,6 @@ namespace FarPoint.Win.Spread
         {
             get { return m_iColumnSpan; }
             set { m_iColumnSpan = value; Written(); }
-        }
-
-        internal int RowSpan
-        {
-            get { return m_iRowSpan; }
-            set { m_iRowSpan = value; Written(); }
         }
 
         /// <summary>
@@ -143,9 +131,8 @@ namespace FarPoint.Win.Spread
             cell.m_cellType = m_cellType;
             cell.m_bLocked = m_bLocked;
             cell.m_enumHorizontal = m_enumHorizontal;
-            cell.m_enumVertical = m_enumVertical;
+            cell.VerticalAlignment = VerticalAlignment;
             cell.m_iColumnSpan = m_iColumnSpan;
-            cell.m_iRowSpan = m_iRowSpan;
             cell.StyleIndex = StyleIndex;
             cell.Dirty = true;
             return cell;

@@ -21,7 +21,7 @@ namespace FarPoint.Win.Spread
         private readonly Dictionary<int, Row> m_dicRows = new Dictionary<int, Row>();
         private readonly Dictionary<int, Column> m_dicColumns = new Dictionary<int, Column>();
         /// <summary>
-        /// Cells that span more than one row or column.
+        /// Cells that span more than one column.
         /// </summary>
         private readonly List<Cell> m_lstSpans = new List<Cell>();
 
@@ -67,56 +67,32 @@ namespace FarPoint.Win.Spread
 
         internal Cell GetCell(int row, int column)
         {
-            Cell cell;
-            if (!m_dicCells.TryGetValue(Key(row, column), out cell))
-            {
-                cell = new Cell(this, row, column);
-                m_dicCells[Key(row, column)] = cell;
-            }
-            return cell;
+            return FindCell(row, column) ?? (m_dicCells[Key(row, column)] = new Cell(this, row, column));
         }
 
         internal Cell FindCell(int row, int column)
         {
-            Cell cell;
-            m_dicCells.TryGetValue(Key(row, column), out cell);
-            return cell;
+            return Find(m_dicCells, Key(row, column));
         }
 
         internal Row GetRow(int row)
         {
-            Row r;
-            if (!m_dicRows.TryGetValue(row, out r))
-            {
-                r = new Row(this, row);
-                m_dicRows[row] = r;
-            }
-            return r;
+            return FindRow(row) ?? (m_dicRows[row] = new Row(this, row));
         }
 
         internal Row FindRow(int row)
         {
-            Row r;
-            m_dicRows.TryGetValue(row, out r);
-            return r;
+            return Find(m_dicRows, row);
         }
 
         internal Column GetColumn(int column)
         {
-            Column c;
-            if (!m_dicColumns.TryGetValue(column, out c))
-            {
-                c = new Column(this, column);
-                m_dicColumns[column] = c;
-            }
-            return c;
+            return FindColumn(column) ?? (m_dicColumns[column] = new Column(this, column));
         }
 
         internal Column FindColumn(int column)
         {
-            Column c;
-            m_dicColumns.TryGetValue(column, out c);
-            return c;
+            return Find(m_dicColumns, column);
         }
 
         internal float RowHeight(int row)
@@ -165,7 +141,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         internal void CellWritten(Cell cell)
         {
-            if (cell.RowSpan > 1 || cell.ColumnSpan > 1)
+            if (cell.ColumnSpan > 1)
             {
                 if (!m_lstSpans.Contains(cell))
                 {
@@ -185,13 +161,13 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>
-        /// The cell whose span covers (row, column), or null when no span does.
+        /// The cell whose span covers (row, column), or null when no span does. A span is one row high.
         /// </summary>
         internal Cell SpanAt(int row, int column)
         {
             foreach (Cell cell in m_lstSpans)
             {
-                if (row >= cell.RowIndex && row < cell.RowIndex + cell.RowSpan && column >= cell.ColumnIndex && column < cell.ColumnIndex + cell.ColumnSpan)
+                if (row == cell.RowIndex && column >= cell.ColumnIndex && column < cell.ColumnIndex + cell.ColumnSpan)
                 {
                     return cell;
                 }
@@ -256,7 +232,7 @@ namespace FarPoint.Win.Spread
         internal float PreferredRowHeight(int row)
         {
             int iHeight = Sheet.OwnerFont.Height + CellPadding;
-            foreach (Cell cell in m_dicCells.Values.Where(c => c.RowIndex == row && c.RowSpan == 1).ToList())
+            foreach (Cell cell in m_dicCells.Values.Where(c => c.RowIndex == row).ToList())
             {
                 iHeight = System.Math.Max(iHeight, PreferredSize(row, cell.ColumnIndex).Height);
             }
@@ -296,7 +272,7 @@ namespace FarPoint.Win.Spread
             {
                 Cell copy = cell.CopyTo(area);
                 area.m_dicCells[Key(cell.RowIndex, cell.ColumnIndex)] = copy;
-                if (copy.RowSpan > 1 || copy.ColumnSpan > 1)
+                if (copy.ColumnSpan > 1)
                 {
                     area.m_lstSpans.Add(copy);
                 }
@@ -319,6 +295,13 @@ namespace FarPoint.Win.Spread
                 m_dicCells.Remove(Key(cell.RowIndex, cell.ColumnIndex));
                 m_lstSpans.Remove(cell);
             }
+        }
+
+        private static T Find<TKey, T>(Dictionary<TKey, T> dic, TKey key)
+        {
+            T value;
+            dic.TryGetValue(key, out value);
+            return value;
         }
 
         private static long Key(int row, int column)

@@ -12,12 +12,8 @@ namespace FarPoint.Win.Spread
     {
         private readonly CellArea m_area;
         private float? m_fWidth;
-        private bool m_bVisible = true;
-        private string m_strLabel;
         private BaseCellType m_cellType;
         private CellHorizontalAlignment m_enumHorizontal;
-        private CellVerticalAlignment m_enumVertical;
-        private Color m_backColor;
         private LineBorder m_border;
 
         internal Column(CellArea area, int index)
@@ -45,20 +41,11 @@ namespace FarPoint.Win.Spread
             set { m_fWidth = value; WidthDirty = true; Changed(); }
         }
 
-        public bool Visible
-        {
-            get { return m_bVisible; }
-            set { m_bVisible = value; Changed(); }
-        }
-
+        public bool Visible { get; set; } = true;
         /// <summary>
         /// Text of the column's cell in the last column header row when that cell has no value.
         /// </summary>
-        public string Label
-        {
-            get { return m_strLabel; }
-            set { m_strLabel = value; Changed(); }
-        }
+        public string Label { get; set; }
 
         public BaseCellType CellType
         {
@@ -72,20 +59,12 @@ namespace FarPoint.Win.Spread
             set { m_enumHorizontal = value; Changed(); }
         }
 
-        public CellVerticalAlignment VerticalAlignment
-        {
-            get { return m_enumVertical; }
-            set { m_enumVertical = value; Changed(); }
-        }
+        public CellVerticalAlignment VerticalAlignment { get; set; }
 
         /// <summary>
         /// Background of the column's cells; Color.Empty leaves the default.
         /// </summary>
-        public Color BackColor
-        {
-            get { return m_backColor; }
-            set { m_backColor = value; Changed(); }
-        }
+        public Color BackColor { get; set; }
 
         /// <summary>
         /// Border of the column's cells that have none of their own.
@@ -111,12 +90,12 @@ namespace FarPoint.Win.Spread
         {
             Column column = new Column(area, Index);
             column.m_fWidth = m_fWidth;
-            column.m_bVisible = m_bVisible;
-            column.m_strLabel = m_strLabel;
+            column.Visible = Visible;
+            column.Label = Label;
             column.m_cellType = m_cellType;
             column.m_enumHorizontal = m_enumHorizontal;
-            column.m_enumVertical = m_enumVertical;
-            column.m_backColor = m_backColor;
+            column.VerticalAlignment = VerticalAlignment;
+            column.BackColor = BackColor;
             column.m_border = m_border;
             column.VisualStyles = VisualStyles;
             column.Resizable = Resizable;

@@ -8,7 +8,7 @@ namespace FarPoint.Win.Spread
     {
         public static SheetSkin Classic
         {
-            get { return new SheetSkin { Name = "Classic" }; }
+            get { return new SheetSkin(); }
         }
     }
 }

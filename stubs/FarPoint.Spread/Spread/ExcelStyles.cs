@@ -107,7 +107,7 @@ namespace FarPoint.Win.Spread
             T side = new T();
             if (bOn)
             {
-                side.Style = border.Thickness <= 1 ? X.BorderStyleValues.Thin : (border.Thickness == 2 ? X.BorderStyleValues.Medium : X.BorderStyleValues.Thick);
+                side.Style = X.BorderStyleValues.Thin;
                 side.Color = new X.Color { Rgb = border.Color.ToArgb().ToString("X8") };
             }
             return side;

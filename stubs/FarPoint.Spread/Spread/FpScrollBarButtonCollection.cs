@@ -2,21 +2,13 @@
 namespace FarPoint.Win.Spread
 {
     /// <summary>
-    /// The buttons a scroll bar shows, as a comma-separated list of names; kept, the stand-in
+    /// The buttons a scroll bar shows, as a comma-separated list of names; ignored, the stand-in
     /// uses standard scroll bars.
     /// </summary>
     public class FpScrollBarButtonCollection
     {
-        private readonly string m_strButtons;
-
         public FpScrollBarButtonCollection(string buttons)
         {
-            m_strButtons = buttons;
-        }
-
-        public override string ToString()
-        {
-            return m_strButtons;
         }
     }
 }

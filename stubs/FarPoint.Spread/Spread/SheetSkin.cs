@@ -6,6 +6,5 @@ namespace FarPoint.Win.Spread
     /// </summary>
     public class SheetSkin
     {
-        public string Name { get; set; }
     }
 }

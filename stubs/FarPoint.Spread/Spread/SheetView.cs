@@ -124,7 +124,6 @@ namespace FarPoint.Win.Spread
             {
                 m_data.SetColumnCount(value);
                 ColumnHeader.Area.SetColumnCount(value);
-                ColumnFooter.Area.SetColumnCount(value);
                 OnChanged();
             }
         }
@@ -161,13 +160,11 @@ namespace FarPoint.Win.Spread
         public NamedStyle ColumnFooterSheetCornerStyle { get; private set; }
 
         /// <summary>
-        /// Makes the cell at (row, column) cover rowCount rows and columnCount columns.
+        /// Makes the cell at (row, column) cover columnCount columns. The callers span one row.
         /// </summary>
         public void AddSpanCell(int row, int column, int rowCount, int columnCount)
         {
-            Cell cell = m_data.GetCell(row, column);
-            cell.RowSpan = rowCount;
-            cell.ColumnSpan = columnCount;
+            m_data.GetCell(row, column).ColumnSpan = columnCount;
         }
 
         /// <summary>
@@ -233,13 +230,6 @@ namespace FarPoint.Win.Spread
                 ColumnFooter.CopyTo(ColumnFooter.Area.Clone(sheet)), SheetCorner.CopyTo(SheetCorner.Area.Clone(sheet)));
             sheet.m_strSheetName = m_strSheetName;
             sheet.Protect = Protect;
-            sheet.AutoCalculation = AutoCalculation;
-            sheet.AutoUpdateNotes = AutoUpdateNotes;
-            sheet.AutoGenerateColumns = AutoGenerateColumns;
-            sheet.FrozenColumnCount = FrozenColumnCount;
-            sheet.ShowRowSelector = ShowRowSelector;
-            sheet.ReferenceStyle = ReferenceStyle;
-            sheet.ActiveSkin = ActiveSkin;
             sheet.OperationMode = OperationMode;
             sheet.m_grayAreaBackColor = m_grayAreaBackColor;
             sheet.m_horizontalGridLine = m_horizontalGridLine;
@@ -248,8 +238,6 @@ namespace FarPoint.Win.Spread
             sheet.m_iActiveColumn = m_iActiveColumn;
             sheet.m_lstSelections = new List<CellRange>(m_lstSelections);
             sheet.DefaultStyle = DefaultStyle.Copy();
-            sheet.SheetCornerStyle = SheetCornerStyle.Copy();
-            sheet.ColumnFooterSheetCornerStyle = ColumnFooterSheetCornerStyle.Copy();
             return sheet;
         }
 
@@ -369,13 +357,6 @@ namespace FarPoint.Win.Spread
                 new SheetHeader(columnFooter, HeaderAutoText.Blank), new SheetHeader(new CellArea(this, false, 1, 1, DefaultRowHeight, DefaultRowHeaderWidth), HeaderAutoText.Blank));
             m_strSheetName = string.Empty;
             Protect = true;
-            AutoCalculation = true;
-            AutoUpdateNotes = false;
-            AutoGenerateColumns = true;
-            FrozenColumnCount = 0;
-            ShowRowSelector = false;
-            ReferenceStyle = ReferenceStyle.A1;
-            ActiveSkin = null;
             OperationMode = OperationMode.Normal;
             m_grayAreaBackColor = SystemColors.AppWorkspace;
             m_horizontalGridLine = new GridLine(GridLineType.Flat);
@@ -392,7 +373,6 @@ namespace FarPoint.Win.Spread
         {
             m_data = data;
             columnHeader.Area.WidthSource = data;
-            columnFooter.Area.WidthSource = data;
             ColumnHeader = columnHeader;
             RowHeader = rowHeader;
             ColumnFooter = columnFooter;

@@ -51,21 +51,6 @@ namespace FarPoint.Win.Spread
             m_owner.OnSheetsChanged();
         }
 
-        protected override void SetItem(int index, SheetView item)
-        {
-            Items[index].Owner = null;
-            base.SetItem(index, item);
-            item.Owner = m_owner;
-            m_owner.OnSheetsChanged();
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            Items[index].Owner = null;
-            base.RemoveItem(index);
-            m_owner.OnSheetsChanged();
-        }
-
         protected override void ClearItems()
         {
             foreach (SheetView sheet in Items)

@@ -207,14 +207,11 @@ namespace FarPoint.Win.Spread
         /// </summary>
         private Rectangle CellBounds(int row, int column)
         {
-            int iRowSpan = 1;
             int iColumnSpan = 1;
             Cell span = m_sheet.Data.SpanAt(row, column);
             if (span != null)
             {
-                row = span.RowIndex;
                 column = span.ColumnIndex;
-                iRowSpan = span.RowSpan;
                 iColumnSpan = span.ColumnSpan;
             }
 
@@ -223,12 +220,7 @@ namespace FarPoint.Win.Spread
             {
                 iWidth += ColumnWidth(c);
             }
-            int iHeight = 0;
-            for (int r = row; r < Math.Min(row + iRowSpan, m_sheet.RowCount); r++)
-            {
-                iHeight += RowHeight(r);
-            }
-            return new Rectangle(ColumnLeft(column), RowTop(row), iWidth, iHeight);
+            return new Rectangle(ColumnLeft(column), RowTop(row), iWidth, RowHeight(row));
         }
 
         /// <summary>
@@ -496,8 +488,6 @@ namespace FarPoint.Win.Spread
             CellHorizontalAlignment horizontal = cell != null ? cell.HorizontalAlignment : CellHorizontalAlignment.General;
             horizontal = horizontal != CellHorizontalAlignment.General ? horizontal : (c != null ? c.HorizontalAlignment : CellHorizontalAlignment.General);
             horizontal = horizontal != CellHorizontalAlignment.General ? horizontal : m_sheet.DefaultStyle.HorizontalAlignment;
-            CellVerticalAlignment vertical = cell != null ? cell.VerticalAlignment : CellVerticalAlignment.General;
-            vertical = vertical != CellVerticalAlignment.General ? vertical : (c != null ? c.VerticalAlignment : CellVerticalAlignment.General);
 
             if (type is CheckBoxCellType)
             {
@@ -724,7 +714,6 @@ namespace FarPoint.Win.Spread
             Cell span = m_sheet.Data.SpanAt(row, column);
             if (span != null)
             {
-                row = span.RowIndex;
                 column = span.ColumnIndex;
             }
             return HitCell;

@@ -29,7 +29,7 @@ namespace BRASATEC.Forms.Controls
             column.DataSource = values.Select(v => new DataGridViewComboBoxHelper<T>
             {
                 Value = v,
-                Display = (v is Enum) ? ((Enum)(object)v).ToDescription() : Convert.ToString(v)
+                Display = ((Enum)(object)v).ToDescription()
             }).ToList();
         }
     }

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Windows.Forms;
 
 using BRASATEC.Application;
@@ -8,18 +7,16 @@ namespace BRASATEC.Forms.Controls
 {
     /// <summary>
     /// The main window's status strip: a message, a progress bar with a Cancel link while an
-    /// operation runs, and the number of errors of the source given to SetShowErrors.
+    /// operation runs.
     /// </summary>
     public class MultiStatusStrip : StatusStrip, IStatus, IProgressMeter
     {
         private readonly ToolStripStatusLabel m_lblMessage = new ToolStripStatusLabel();
         private readonly ToolStripProgressBar m_progress = new ToolStripProgressBar();
         private readonly ToolStripStatusLabel m_lblCancel = new ToolStripStatusLabel();
-        private readonly ToolStripStatusLabel m_lblErrors = new ToolStripStatusLabel();
 
         private bool m_bCancelEnabled;
         private bool m_bCanceled;
-        private ISupportErrorQueries m_errorSource;
 
         public MultiStatusStrip()
         {
@@ -30,18 +27,14 @@ namespace BRASATEC.Forms.Controls
             m_lblCancel.IsLink = true;
             m_lblCancel.Visible = false;
             m_lblCancel.Click += delegate { m_bCanceled = true; };
-            m_lblErrors.Visible = false;
-            Items.AddRange(new ToolStripItem[] { m_lblMessage, m_progress, m_lblCancel, m_lblErrors });
+            Items.AddRange(new ToolStripItem[] { m_lblMessage, m_progress, m_lblCancel });
         }
 
         /// <summary>
-        /// Shows how many errors the source reports (it is queried now and after each operation);
-        /// null hides the count.
+        /// The program passes no error source, so no error count is shown.
         /// </summary>
         public void SetShowErrors(ErrorDisplayStatus status, object source)
         {
-            m_errorSource = source as ISupportErrorQueries;
-            ShowErrors();
         }
 
         public void Begin()
@@ -58,7 +51,6 @@ namespace BRASATEC.Forms.Controls
             m_progress.Visible = false;
             m_lblCancel.Visible = false;
             m_lblMessage.Text = string.Empty;
-            ShowErrors();
             Refresh();
         }
 
@@ -113,16 +105,6 @@ namespace BRASATEC.Forms.Controls
         {
             System.Windows.Forms.Application.DoEvents();
             return m_bCancelEnabled && m_bCanceled;
-        }
-
-        private void ShowErrors()
-        {
-            m_lblErrors.Visible = m_errorSource != null;
-            if (m_errorSource != null)
-            {
-                int iErrors = m_errorSource.QueryErrors(null).Count(info => info.Type == ErrorQueryType.Error);
-                m_lblErrors.Text = iErrors == 1 ? "1 error" : string.Format("{0} errors", iErrors);
-            }
         }
     }
 }

@@ -17,7 +17,6 @@ namespace BRASATEC.Forms.Controls
         public enum ColumnType
         {
             STRING,
-            NUMBER,
             DATETIME
         }
 
@@ -86,10 +85,6 @@ namespace BRASATEC.Forms.Controls
             int iResult;
             switch (this[m_iSortColumn])
             {
-                case ColumnType.NUMBER:
-                    double dX, dY;
-                    iResult = (double.TryParse(strX, out dX) ? dX : double.MinValue).CompareTo(double.TryParse(strY, out dY) ? dY : double.MinValue);
-                    break;
                 case ColumnType.DATETIME:
                     DateTime dtX, dtY;
                     iResult = (DateTime.TryParse(strX, out dtX) ? dtX : DateTime.MinValue).CompareTo(DateTime.TryParse(strY, out dtY) ? dtY : DateTime.MinValue);

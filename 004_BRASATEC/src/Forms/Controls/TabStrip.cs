@@ -43,13 +43,6 @@ namespace BRASATEC.Forms.Controls
                 base.InsertItem(index, item);
                 m_owner.OnItemAdded(item);
             }
-
-            protected override void RemoveItem(int index)
-            {
-                TabStripItem item = this[index];
-                base.RemoveItem(index);
-                m_owner.OnItemRemoved(item);
-            }
         }
 
         private const int TabRowHeight = 21;
@@ -57,7 +50,6 @@ namespace BRASATEC.Forms.Controls
         private readonly TabStripItemCollection m_items;
         private TabStripItem m_selected;
         private Color m_crTabBack = SystemColors.Window;
-        private bool m_bInitializing;
 
         public event EventHandler SelectedItemChanged;
 
@@ -102,14 +94,15 @@ namespace BRASATEC.Forms.Controls
             }
         }
 
+        /// <summary>
+        /// The forms add the pages between BeginInit and EndInit.
+        /// </summary>
         void ISupportInitialize.BeginInit()
         {
-            m_bInitializing = true;
         }
 
         void ISupportInitialize.EndInit()
         {
-            m_bInitializing = false;
             if (m_selected == null && m_items.Count > 0)
                 SelectedItem = m_items[0];
         }
@@ -118,17 +111,7 @@ namespace BRASATEC.Forms.Controls
         {
             item.Visible = false;
             Controls.Add(item);
-            if (m_selected == null && !m_bInitializing)
-                SelectedItem = item;
             PerformLayout();
-            Invalidate();
-        }
-
-        private void OnItemRemoved(TabStripItem item)
-        {
-            Controls.Remove(item);
-            if (item == m_selected)
-                SelectedItem = m_items.Count > 0 ? m_items[0] : null;
             Invalidate();
         }
 

@@ -372,7 +372,7 @@ namespace BRASATEC.Data.Simulation.MBC
                             {
                                 string tempMeanFile = Path.GetTempFileName();
                                 archive.ExtractFile("meanbeta.csv", tempMeanFile, str => true);
-                                dblMeanUtilities = CSVAggregateUtilityProvider.Open(tempMeanFile, System.Globalization.CultureInfo.InvariantCulture, null).Utilities;
+                                dblMeanUtilities = CSVAggregateUtilityProvider.Open(tempMeanFile, System.Globalization.CultureInfo.InvariantCulture).Utilities;
                                 try { File.Delete(tempMeanFile); }
                                 catch { }
                             }

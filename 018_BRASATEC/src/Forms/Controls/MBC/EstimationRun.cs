@@ -98,7 +98,7 @@ namespace BRASATEC.Forms.Controls.MBC
         {
             lock (m_lock)
             {
-                if (m_state == RunState.Queued || m_state == RunState.Running)
+                if (IsEstimating)
                     return false;
 
                 m_state = RunState.Queued;
