@@ -126,16 +126,18 @@ namespace BRASATEC.Tests
         }
 
         [Fact]
-        public void ALaterDependentVariableIsListedAndItsRunFailsWithTheEstimationError()
+        public void ALaterDependentVariableIsListedAndRunsOfInvalidModelsFailWithTheModelsErrors()
         {
             p.VariableInfo.SetVariableType(Study.Size, VariableType.Dependent);
             Assert.Equal(4, queue.Items.Count);
             int idx = Enumerable.Range(0, 4).Single(i => Run(i).Variable == Study.Size && Run(i).Type == EstimationType.Logit);
             Assert.Equal("Size", Run(idx).Model);
 
-            // Size has no model: the workspace's handler throws.
-            Assert.Equal("Failed: The model could not be found.", Study.Estimate(view, Study.Size, EstimationType.Logit).Status);
-            Assert.Contains("Error: The model could not be found.", queue.GetReport(idx).LogitReport);
+            // Size has no model; Choice's HB settings have no draws.
+            Assert.StartsWith("Failed: No independent variables have been specified", Study.Estimate(view, Study.Size, EstimationType.Logit).Status);
+            Assert.Contains("Error: No independent variables", queue.GetReport(idx).LogitReport);
+            model.HBSettings.SavedDraws = 0;
+            Assert.Equal("Failed: Model 'Choice': The 'Number of draws to be used for each respondent' is invalid.", Study.Estimate(view, Study.Choice, EstimationType.HB).Status);
             Assert.Empty(p.UtilityManager.ArchiveList);
         }
 

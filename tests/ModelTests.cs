@@ -23,6 +23,12 @@ namespace BRASATEC.Tests
         readonly IVariableInfo vars;
         readonly IModel model;
 
+        /// <summary>A licence for two respondents.</summary>
+        class TwoRespondents : BRASATEC.Application.Licensing.ILicense
+        {
+            public int GetLimit(string strLimit) { return 2; }
+        }
+
         public ModelTests()
         {
             p = Study.Create(strFolder, settings);
@@ -185,13 +191,13 @@ namespace BRASATEC.Tests
         }
 
         [Fact]
-        public void ThePreviewSkipsFilteredRespondentsAndPagesForward()
+        public void ThePreviewSkipsFilteredRespondentsAndPagesForwardUpToTheLicensedCount()
         {
             // Gender 2: respondents 1002, 1004, ...
             p.RespondentFilterInfo.AddRespondentFilter(1, RespondentFilterComparator.Equal, 2);
             p.RespondentFilterInfo.Enabled = true;
             var form = new BuildPreviewForm();
-            Assert.True(form.Initialize(license, model, p.DataInfo, vars, p.DemographicData, p.TaskListInfo, p.RespondentFilterInfo, p.RespondentWeightInfo));
+            Assert.True(form.Initialize(new TwoRespondents(), model, p.DataInfo, vars, p.DemographicData, p.TaskListInfo, p.RespondentFilterInfo, p.RespondentWeightInfo));
             ToolStripLabel label = Study.Item<ToolStripLabel>(form, "tslRespondent");
             Assert.Equal("Respondent: 1002", label.Text);
             FarPoint.Win.Spread.SheetView sheet = Study.Find<FarPoint.Win.Spread.FpSpread>(form).Sheets[0];
@@ -200,6 +206,28 @@ namespace BRASATEC.Tests
 
             Study.Item<ToolStripButton>(form, "tsbtNext").PerformClick();
             Assert.Equal("Respondent: 1004", label.Text);
+
+            // The third is past the licence: refused, and the second stays shown.
+            Assert.Equal(new[] { "Build Preview" }, Study.Answering(Study.Item<ToolStripButton>(form, "tsbtNext").PerformClick, f => null));
+            Assert.Equal("Respondent: 1004", label.Text);
+        }
+
+        [Fact]
+        public void UpAndDownMoveTheClickedRowOnePlaceAClick()
+        {
+            model.AddVariableSpec(Study.Addon, AttributeCodingMethod.PartWorth, new[] { 1 });
+            var grid = new SubModelGrid();
+            grid.Initialize(model, vars, settings);
+            // A click on the Addon row's first cell.
+            Study.Find<FarPoint.Win.Spread.FpSpread>(grid).Sheets[0].SetActiveCell(2, 0, true);
+
+            Func<int[]> order = () => Enumerable.Range(0, 3).Select(model.GetVariableSpecVariable).ToArray();
+            Study.Item<ToolStripButton>(grid, "tsbtUp").PerformClick();
+            Study.Item<ToolStripButton>(grid, "tsbtUp").PerformClick();
+            Assert.Equal(new[] { Study.Addon, Size, Price }, order());
+            Study.Item<ToolStripButton>(grid, "tsbtDown").PerformClick();
+            Study.Item<ToolStripButton>(grid, "tsbtDown").PerformClick();
+            Assert.Equal(new[] { Size, Price, Study.Addon }, order());
         }
     }
 }

@@ -196,7 +196,8 @@ namespace FarPoint.Win.Spread
             for (int i = 0; i < Sheets.Count; i++)
             {
                 SheetView sheet = Sheets[i];
-                ToolStripButton button = new ToolStripButton(string.IsNullOrEmpty(sheet.SheetName) ? "Sheet" + (i + 1) : sheet.SheetName);
+                // "&&" draws the name's "&" as it is, not as a shortcut marker.
+                ToolStripButton button = new ToolStripButton(string.IsNullOrEmpty(sheet.SheetName) ? "Sheet" + (i + 1) : sheet.SheetName.Replace("&", "&&"));
                 button.Checked = sheet == m_activeSheet;
                 button.Click += (s, e) => ActiveSheet = sheet;
                 m_tabs.Items.Add(button);

@@ -247,11 +247,14 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>
-        /// Adds a selected block; a column of -1 selects whole rows.
+        /// Adds a selected block; a column of -1 selects whole rows. Blocks inside it are dropped,
+        /// so no cell is listed twice.
         /// </summary>
         public void AddSelection(int row, int column, int rowCount, int columnCount)
         {
-            m_lstSelections.Add(new CellRange(row, column, rowCount, columnCount));
+            CellRange range = new CellRange(row, column, rowCount, columnCount);
+            m_lstSelections.RemoveAll(r => range.Contains(r.Row, r.Column) && range.Contains(r.Row + r.RowCount - 1, r.Column + r.ColumnCount - 1));
+            m_lstSelections.Add(range);
             OnChanged();
         }
 

@@ -219,9 +219,9 @@ namespace BRASATEC.Forms.MBC
             }
             else
             {
-                // New respondents are read only while the cached count is at most the licensed
+                // New respondents are read only while the cached count is below the licensed
                 // limit.
-                if (dicRespIDs.Count <= iNumLicensedRespondents)
+                if (dicRespIDs.Count < iNumLicensedRespondents)
                 {
                     try
                     {

@@ -19,16 +19,27 @@ namespace BRASATEC.Forms.Controls.MBC
             this.viewEstimation.LogitEstimationItemClicked += (dv, progress) =>
             {
                 IMBCProject p = this.oProject;
-                IModel m = p.ModelManager.GetModel(dv, p.VariableInfo, true);
+                IModel m = GetValidModel(p, dv);
                 LogitModelEstimation.Estimate(m, p, p.UtilityManager, License, this.EstimateBuildSize(p, m, null, new LogitProgressAdapter(progress)), progress);
             };
             this.viewEstimation.HBEstimationItemClicked += (dv, progress) =>
             {
                 IMBCProject p = this.oProject;
-                IModel m = p.ModelManager.GetModel(dv, p.VariableInfo, true);
+                IModel m = GetValidModel(p, dv);
                 long lBuildSize = this.EstimateBuildSize(p, m, m.HBSettings.AlphaMatrixInfo, new HBProgressAdapter(progress));
                 HBModelEstimation.Estimate(m, p, p.UtilityManager, License, Settings, new Dictionary<string, long> { { "build", lBuildSize } }, progress);
             };
+        }
+
+        /// <summary>
+        /// A copy of the dependent variable's model; an invalid model fails the run with its errors.
+        /// </summary>
+        private static IModel GetValidModel(IMBCProject p, int dv)
+        {
+            string[] astrErrors = null;
+            if (!p.ModelManager.IsModelValid(dv, p.VariableInfo, ref astrErrors))
+                throw new System.Exception(string.Join(" ", astrErrors));
+            return p.ModelManager.GetModel(dv, p.VariableInfo, true);
         }
 
         private long EstimateBuildSize(IMBCProject p, IModel m, BRASATEC.Data.HB.IAlphaMatrixInfo alpha, BRASATEC.Application.IProgressMeter progress)
