@@ -491,12 +491,14 @@ namespace BRASATEC.Analysis.ACBC
                 // A zero offset means the file has no engine section.
                 if (this.uiEngineDataOffset == 0) { return null; }
 
-                // Engine data ends at the respondent data, or earlier at the respondent offset
-                // section when that lies between them.
-                UInt32 uiEndOffset = this.uiRespondentDataOffset;
+                // Engine data ends at the nearest later section start, or at the end of the file.
+                ulong ulEndOffset = this.ulFileLength;
 
-                if ((this.uiRespOffsetOffset < uiEndOffset) && (this.uiRespOffsetOffset > this.uiEngineDataOffset)) { uiEndOffset = this.uiRespOffsetOffset; }
-                UInt32 uiLength = uiEndOffset - this.uiEngineDataOffset;
+                if ((this.uiRespondentDataOffset > this.uiEngineDataOffset) && (this.uiRespondentDataOffset < ulEndOffset)) { ulEndOffset = this.uiRespondentDataOffset; }
+                if ((this.uiRespOffsetOffset > this.uiEngineDataOffset) && (this.uiRespOffsetOffset < ulEndOffset)) { ulEndOffset = this.uiRespOffsetOffset; }
+                if ((this.uiRespIDOffset > this.uiEngineDataOffset) && (this.uiRespIDOffset < ulEndOffset)) { ulEndOffset = this.uiRespIDOffset; }
+                if ((this.uiProjectDataOffset > this.uiEngineDataOffset) && (this.uiProjectDataOffset < ulEndOffset)) { ulEndOffset = this.uiProjectDataOffset; }
+                UInt32 uiLength = Convert.ToUInt32(ulEndOffset - this.uiEngineDataOffset);
 
                 using (MemoryMappedViewAccessor accessor = this.mmf.CreateViewAccessor(this.uiEngineDataOffset, uiLength))
                 {
