@@ -437,7 +437,7 @@ namespace BRASATEC.Analysis.ACBC
                             }
 
                             // clip value when the resulting sum falls below the lowest level value of the summed attribute
-                            if ((xBs + minx) < AttributeInfo.GetAttributeLevelValue(iSummedAttribute, 0, false))
+                            if ((dValueOffset + minx) < AttributeInfo.GetAttributeLevelValue(iSummedAttribute, 0, false))
                                 dValueOffset += AttributeInfo.GetAttributeLevelValue(iSummedAttribute, 0, false) - (dValueOffset + minx);
                         }
                     }
@@ -593,9 +593,9 @@ namespace BRASATEC.Analysis.ACBC
 
                         if (i == att)
                         {
-                            // This passes a 0-based index to a routine that treats its argument as
-                            // 1-based and maps 0 to 0.
-                            lst.Add(CodeLinearLevel(i, level));
+                            // The 0-based index is made 1-based, as the routine treats its
+                            // argument as 1-based and maps 0 to 0.
+                            lst.Add(CodeLinearLevel(i, level + 1));
                         }
                         else if (i == iSummedAttribute)
                         {
@@ -616,7 +616,7 @@ namespace BRASATEC.Analysis.ACBC
 
                         if (i == att)
                         {
-                            lst.Add(CodeLogLinearLevel(i, level));
+                            lst.Add(CodeLogLinearLevel(i, level + 1));
                         }
                         else if (i == iSummedAttribute)
                         {
@@ -701,7 +701,7 @@ namespace BRASATEC.Analysis.ACBC
 
                         if (firstatt == att)
                         {
-                            data1 = new double[] { CodeLinearLevel(firstatt, level) };
+                            data1 = new double[] { CodeLinearLevel(firstatt, level + 1) };
                         }
                         else if (firstatt == iSummedAttribute)
                         {
@@ -720,7 +720,7 @@ namespace BRASATEC.Analysis.ACBC
 
                         if (firstatt == att)
                         {
-                            data1 = new double[] { CodeLogLinearLevel(firstatt, level) };
+                            data1 = new double[] { CodeLogLinearLevel(firstatt, level + 1) };
                         }
                         else if (firstatt == iSummedAttribute)
                         {
@@ -767,7 +767,7 @@ namespace BRASATEC.Analysis.ACBC
 
                         if (secondatt == att)
                         {
-                            data2 = new double[] { CodeLinearLevel(secondatt, level) };
+                            data2 = new double[] { CodeLinearLevel(secondatt, level + 1) };
                         }
                         else if (secondatt == iSummedAttribute)
                         {
@@ -786,7 +786,7 @@ namespace BRASATEC.Analysis.ACBC
 
                         if (secondatt == att)
                         {
-                            data2 = new double[] { CodeLogLinearLevel(secondatt, level) };
+                            data2 = new double[] { CodeLogLinearLevel(secondatt, level + 1) };
                         }
                         else if (secondatt == iSummedAttribute)
                         {
@@ -881,9 +881,8 @@ namespace BRASATEC.Analysis.ACBC
 
             // create boundary equation data (all zeros except for screener boundary position)
             double[] bnd = new double[iParameterCount];
-            // The screener term is the last column. Screener rows always append it, so this
-            // matches the other rows only when bIncludeScreener is set.
-            bnd[iParameterCount - 1] = 1;
+            // The screener term is the last column and exists only when bIncludeScreener is set.
+            if (bIncludeScreener) bnd[iParameterCount - 1] = 1;
 
             for (int i = 0; i < task.NumConcepts; i++)
             {
@@ -1012,7 +1011,7 @@ namespace BRASATEC.Analysis.ACBC
                 }
 
                 // add the screener parameter
-                lstData.Add(0.0);
+                if (bIncludeScreener) lstData.Add(0.0);
 
                 double[] arrResp = new double[2];
 
