@@ -29,8 +29,8 @@ namespace BRASATEC.Analysis.ACBC
 
         /// <summary>
         /// Deep copy: arrays, constraints and tasks are duplicated so the clone can be changed
-        /// independently. Demographics, IncludedLevels, Constraints and Tasks must all be non-null,
-        /// because Clone and Select are called on each of them.
+        /// independently. A null Demographics, IncludedLevels, Constraints or Tasks array stays
+        /// null in the clone.
         /// </summary>
         public BuildRespondent Clone()
         {
@@ -38,10 +38,10 @@ namespace BRASATEC.Analysis.ACBC
             {
                 ID = ID.Copy(),
                 Weight = Weight,
-                Demographics = (double[])Demographics.Clone(),
-                IncludedLevels = (bool[])IncludedLevels.Clone(),
-                Constraints = Constraints.Select(c => c.Clone()).ToArray(),
-                Tasks = Tasks.Select(t => t.Clone()).ToArray()
+                Demographics = (double[])Demographics?.Clone(),
+                IncludedLevels = (bool[])IncludedLevels?.Clone(),
+                Constraints = Constraints?.Select(c => c.Clone()).ToArray(),
+                Tasks = Tasks?.Select(t => t.Clone()).ToArray()
             };
         }
             
