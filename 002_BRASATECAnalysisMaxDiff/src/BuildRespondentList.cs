@@ -112,6 +112,9 @@ namespace BRASATEC.Analysis.MaxDiff
          {
             Dispose();
          }
+         lstOffsets.Clear();
+         lstLengths.Clear();
+         cache = new Cache<int, BuildRespondent>(Threshold);
          strFileName = Path.GetTempFileName();
          return 
             new RespondentListWriter()
