@@ -255,6 +255,7 @@ namespace BRASATEC.Analysis.MaxDiff
                         // Reset to the null log-likelihood for each replication, so the first
                         // iteration's gain is measured against the null model.
                         dLogLikelihood = dNullLogLikelihood;
+                        dLL = dNullLogLikelihood;
                         for (iter = 0; iter < Settings.MaxIterations && !bCanceled; iter++)
                         {
                             // Estimate a solution for each group
