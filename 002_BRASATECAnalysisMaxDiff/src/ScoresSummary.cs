@@ -75,9 +75,9 @@ namespace BRASATEC.Analysis.MaxDiff
           for (int i = 0; i < ItemCount; i++) squaredDeviations[i] = System.Math.Sqrt(squaredDeviations[i] / (lstScores.Count - 1.0));
           for (int i = 0; i < ItemCount; i++)
           {
-            squaredDeviations[i] /= System.Math.Sqrt((lstScores.Count - 1.0));
-            // 1.96 is the two-sided z-value for 95%, e.g. sd 2 with 5 sets gives 2/sqrt(4)*1.96 =
-            // 1.96 on each side.
+            squaredDeviations[i] /= System.Math.Sqrt((double)lstScores.Count);
+            // 1.96 is the two-sided z-value for 95%, e.g. sd 2 with 5 sets gives 2/sqrt(5)*1.96 =
+            // about 1.75 on each side.
             squaredDeviations[i] *= 1.96;
           }
           for (int i = 0; i < ItemCount; i++)
