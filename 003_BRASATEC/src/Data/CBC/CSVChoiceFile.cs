@@ -33,6 +33,9 @@ namespace BRASATEC.Data.CBC
             /// columns and a response leave room for at least one attribute.
             /// </summary>
             public static CSVChoiceFileLine Create(string[] astrTokens)
+            { return Create(astrTokens, null); }
+
+            public static CSVChoiceFileLine Create(string[] astrTokens, IFormatProvider locale)
             {
                 // Skip any empty lines
                 if (astrTokens == null)
@@ -64,12 +67,12 @@ namespace BRASATEC.Data.CBC
                         // A blank attribute cell is kept as 0 and does not throw. A blank response
                         // cell likewise leaves Response at 0.
                         if(!string.IsNullOrWhiteSpace(astrTokens[iCurToken]))
-                        { line.Attributes[j] = Convert.ToDouble(astrTokens[iCurToken]); }
+                        { line.Attributes[j] = Convert.ToDouble(astrTokens[iCurToken], locale); }
                         iCurToken++;
                     }
 
                     if(!string.IsNullOrWhiteSpace(astrTokens[iCurToken]))
-                    { line.Response = Convert.ToDouble(astrTokens[iCurToken]); }
+                    { line.Response = Convert.ToDouble(astrTokens[iCurToken], locale); }
                     iCurToken++;
 
                     // Left as a guard on the token count. With the arithmetic above, the index
@@ -87,6 +90,7 @@ namespace BRASATEC.Data.CBC
         // Instance members
         private CSVFileReader filData = null;
         private string strFileName = string.Empty;
+        private System.Globalization.CultureInfo cultLocale = null;
         /// <summary>
         /// Holds the line that ended the previous respondent. That line belongs to the next
         /// respondent, so ReadNextRespondent has to replay it first.
@@ -108,6 +112,7 @@ namespace BRASATEC.Data.CBC
         {
             CSVChoiceFile datThis = new CSVChoiceFile();
             datThis.strFileName = strFileName;
+            datThis.cultLocale = locale;
 
             // Open the file
             datThis.filData = CSVFileReader.Open(strFileName, locale);
@@ -131,12 +136,14 @@ namespace BRASATEC.Data.CBC
         }
 
         /// <summary>
-        /// Does not clear astrLastLine or reread the header. After a seek, a stale carried-over
-        /// line or the header row can show up as data.
+        /// Clears astrLastLine and rereads the header, so reading starts again at the first
+        /// respondent.
         /// </summary>
         public void SeekToBegin()
         {
             filData.SeekToBegin();
+            astrLastLine = null;
+            ReadHeader();
         }
 
         /// <summary>
@@ -158,7 +165,7 @@ namespace BRASATEC.Data.CBC
 
                 // Add the previously read line (if there was one)
                 if (astrLastLine != null && astrLastLine.Length > 0)
-                { lstLines.Add(CSVChoiceFileLine.Create(astrLastLine)); }
+                { lstLines.Add(CSVChoiceFileLine.Create(astrLastLine, cultLocale)); }
 
                 // Read all the lines for the respondent
                 while (true)
@@ -171,7 +178,7 @@ namespace BRASATEC.Data.CBC
                     if (astrLastLine == null || astrLastLine.Length == 0)
                     { break; }
 
-                    CSVChoiceFileLine line = CSVChoiceFileLine.Create(astrLastLine);
+                    CSVChoiceFileLine line = CSVChoiceFileLine.Create(astrLastLine, cultLocale);
 
                     // Done reading the respondent when we've reached a new respondent
                     if (lstLines.Count >= 1 && lstLines[0].Respondent != line.Respondent)
@@ -327,6 +334,7 @@ namespace BRASATEC.Data.CBC
                     using (CSVChoiceFile f = new CSVChoiceFile())
                     {
                         f.strFileName = strFile;
+                        f.cultLocale = locale;
 
                         // Open the file
                         f.filData = CSVFileReader.Open(strFile, locale);

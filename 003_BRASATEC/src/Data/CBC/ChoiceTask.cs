@@ -338,9 +338,7 @@ namespace BRASATEC.Data.CBC
                     foreach (string strHeader in strHeaders)
                     {
                         double d = 0; 
-                        // This parse uses the current thread culture, not the locale passed in,
-                        // unlike the reader.
-                        if (!double.TryParse(strHeader, out d))
+                        if (!double.TryParse(strHeader, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, locale, out d))
                         {
                             bValidHeaders = true;
                             break;
@@ -372,7 +370,7 @@ namespace BRASATEC.Data.CBC
                                 // A blank field becomes 0, so an empty cell cannot be told apart
                                 // from a zero allocation.
                                 if (strLine[iCol].Trim().Length>0)
-                                    dats[i] = double.Parse(strLine[iCol]);
+                                    dats[i] = double.Parse(strLine[iCol], locale);
                             }
                             catch (FormatException)
                             {

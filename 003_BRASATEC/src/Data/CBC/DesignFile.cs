@@ -27,7 +27,7 @@ namespace BRASATEC.Data.CBC
             /// there is no response column, and a blank attribute cell throws instead of becoming
             /// 0.
             /// </summary>
-            public static DesignFileLine Create(string[] astrTokens)
+            public static DesignFileLine Create(string[] astrTokens, IFormatProvider locale)
             {
                 // Skip any empty lines
                 if (astrTokens == null)
@@ -55,7 +55,7 @@ namespace BRASATEC.Data.CBC
                     line.Attributes = new double[astrTokens.Length - 3];
                     for (int j = 0; j < line.Attributes.Length; j++)
                     {
-                        line.Attributes[j] = Convert.ToDouble(astrTokens[iCurToken++]);
+                        line.Attributes[j] = Convert.ToDouble(astrTokens[iCurToken++], locale);
                     }
 
                     if (iCurToken != astrTokens.Length)
@@ -82,6 +82,7 @@ namespace BRASATEC.Data.CBC
             get { return lstAttributeLabels.ToArray(); }
         }
         private string strFileName = string.Empty;
+        private System.Globalization.CultureInfo cultLocale = null;
         private List<ConjointTask> lstFixedDesign = new List<ConjointTask>();
         private string[] astrLastLine = null;
         private List<string> lstAttributeLabels = new List<string>();
@@ -99,6 +100,7 @@ namespace BRASATEC.Data.CBC
         {
             DesignFile datThis = new DesignFile();
             datThis.strFileName = strFileName;
+            datThis.cultLocale = locale;
 
             // Open the file
             datThis.filData = CSVFileReader.Open(strFileName, locale);
@@ -139,7 +141,7 @@ namespace BRASATEC.Data.CBC
 
                 // Add the previously read line (if there was one)
                 if (astrLastLine != null && astrLastLine.Length > 0)
-                { lstLines.Add(DesignFileLine.Create(astrLastLine)); }
+                { lstLines.Add(DesignFileLine.Create(astrLastLine, cultLocale)); }
 
                 // Read all the lines for the version
                 while (true)
@@ -150,7 +152,7 @@ namespace BRASATEC.Data.CBC
                     if (astrLastLine == null || astrLastLine.Length == 0)
                     { break; }
 
-                    DesignFileLine line = DesignFileLine.Create(astrLastLine);
+                    DesignFileLine line = DesignFileLine.Create(astrLastLine, cultLocale);
 
                     // Done reading the version when we've reached a new version
                     if (lstLines.Count >= 1 && lstLines[0].Version != line.Version)
@@ -255,7 +257,7 @@ namespace BRASATEC.Data.CBC
 
                 // Add the previously read line (if there was one)
                 if (astrLastLine != null && astrLastLine.Length > 0)
-                { lstLines.Add(DesignFileLine.Create(astrLastLine)); }
+                { lstLines.Add(DesignFileLine.Create(astrLastLine, cultLocale)); }
 
                 // Read all the lines for the version
                 while (true)
@@ -266,7 +268,7 @@ namespace BRASATEC.Data.CBC
                     if (astrLastLine == null || astrLastLine.Length == 0)
                     { break; }
 
-                    DesignFileLine line = DesignFileLine.Create(astrLastLine);
+                    DesignFileLine line = DesignFileLine.Create(astrLastLine, cultLocale);
 
                     // Done reading the version when we've reached a new version
                     if (line.Version != 0)

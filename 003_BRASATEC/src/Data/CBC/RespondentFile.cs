@@ -19,6 +19,7 @@ namespace BRASATEC.Data.CBC
         /// Used only to name the file in read error messages.
         /// </summary>
         private string strFileName = string.Empty;
+        private CultureInfo locale = null;
         #endregion
 
         #region Constructor / Destructor logic
@@ -50,6 +51,7 @@ namespace BRASATEC.Data.CBC
         {
             RespondentFile file = new RespondentFile();
             file.strFileName = strFileName;
+            file.locale = locale;
             file.filData = CSVFileReader.Open(strFileName, locale);
             // The header is consumed here, so the first ReadNextRespondent returns the first
             // respondent rather than the header row.
@@ -107,7 +109,7 @@ namespace BRASATEC.Data.CBC
                 for (int i = 0; i < adResponses.Length; i++, iField++) {
                     adResponses[i] = 0.0;
                     if (astrFields[iField].Trim().Length > 0) {
-                        adResponses[i] = double.Parse(astrFields[iField]);
+                        adResponses[i] = double.Parse(astrFields[iField], locale);
                     }
                 }
                 if (iField != astrFields.Length) {
