@@ -256,9 +256,11 @@ namespace BRASATEC.Forms.Controls.CBC
 
         private void browserResponseFile_FileNameChanged(string strFileName)
         {
-            // No DataFileChanged event is raised for the response file. Listeners learn of it only
-            // through the respondentFile argument of the next data file change.
+            // DataFileChanged is raised for the response file too, after the new path is stored.
             DataInfo.SetRespondentFile(strFileName);
+
+            if (DataFileChanged != null)
+                DataFileChanged(DataInfo.GetFileType(), DataInfo.GetDataFile(), strFileName);
 
             menuResponseEdit.Enabled = browserResponseFile.IsValid;
         }
