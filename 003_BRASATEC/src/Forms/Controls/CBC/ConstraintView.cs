@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 
 using BRASATEC.Data.Conjoint;
@@ -11,6 +12,7 @@ namespace BRASATEC.Forms.Controls.CBC
     {
         private IAttributeInfo   AttributeInfo;
         private IConstraintInfo  ConstraintInfo;
+        private List<int>        ConstraintIndices = new List<int>();
 
         public ConstraintView()
         {
@@ -117,7 +119,7 @@ namespace BRASATEC.Forms.Controls.CBC
                 // 3 is removed first and 1 still names the same constraint.
                 for (int i = (this.lbConstraints.SelectedIndices.Count - 1); i >= 0; i--)
                 {
-                    this.ConstraintInfo.RemoveConstraint(this.lbConstraints.SelectedIndices[i]);
+                    this.ConstraintInfo.RemoveConstraint(this.ConstraintIndices[this.lbConstraints.SelectedIndices[i]]);
                 }
 
                 //repopulate constraint list
@@ -245,6 +247,7 @@ namespace BRASATEC.Forms.Controls.CBC
         {
             //clear out view
             lbConstraints.Items.Clear();
+            ConstraintIndices.Clear();
 
             // query for constraint count
             int iCount = this.ConstraintInfo.ConstraintCount;
@@ -290,6 +293,7 @@ namespace BRASATEC.Forms.Controls.CBC
                     {
                         //add item to list
                         lbConstraints.Items.Add( strLabel );
+                        ConstraintIndices.Add( i );
                     }
                 }
             }
