@@ -36,9 +36,9 @@ namespace BRASATEC.Data
 
         public int NextInt32(int iMax = int.MaxValue)
         {
-            // Reduced modulo 32768. The default int.MaxValue becomes 32767, so results run from 0
+            // Capped at 32767. The default int.MaxValue becomes 32767, so results run from 0
             // to 32766.
-            iMax %= (short.MaxValue + 1); //cap it at 32767
+            iMax = Math.Min(iMax, (int)short.MaxValue); //cap it at 32767
 
             // Overflow wraps in the default unchecked context. The shift and mask below keep 15
             // bits, so the result is never negative.
