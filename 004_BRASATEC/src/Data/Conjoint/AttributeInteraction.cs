@@ -31,6 +31,8 @@ namespace BRASATEC.Data.Conjoint
 
         public static bool operator ==(AttributeInteraction ai1, AttributeInteraction ai2)
         {
+            if (ReferenceEquals(ai1, ai2)) return true;
+            if (ReferenceEquals(ai1, null) || ReferenceEquals(ai2, null)) return false;
             return (ai1.Attribute1 == ai2.Attribute1) && (ai1.Attribute2 == ai2.Attribute2);
         }
 
