@@ -12,9 +12,10 @@ namespace BRASATEC.Data.Conjoint
             // A null value leaves the list empty, which means no coding is available.
             set
             {
+                var lstNew = value != null ? value.ToList() : null;
                 this.lstAvailableCodings.Clear();
                 if (value != null)
-                    this.lstAvailableCodings = value.ToList();
+                    this.lstAvailableCodings = lstNew;
             }
         }
 
