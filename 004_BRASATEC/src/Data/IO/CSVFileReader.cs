@@ -42,11 +42,10 @@ namespace BRASATEC.Data.IO
                 // check for BOM
                 using (FileStream stream = new FileStream(strFile, FileMode.Open, FileAccess.Read, FileShare.Read))
                 {
-                    byte[] bom = new byte[3];
-                    stream.Read(bom, 0, 3);
+                    byte[] bom = new byte[4];
+                    stream.Read(bom, 0, 4);
                     // Each preamble is compared with the first bytes read; only the preamble's own
-                    // length is checked, so the 4-byte UTF-32 mark is compared against its first
-                    // three bytes.
+                    // length is checked, so enough bytes are read for the 4-byte UTF-32 mark.
                     bHasBOM |= !Encoding.UTF8.GetPreamble().Where((c, i) => c != bom[i]).Any();
                     bHasBOM |= !Encoding.Unicode.GetPreamble().Where((c, i) => c != bom[i]).Any();
                     bHasBOM |= !Encoding.UTF32.GetPreamble().Where((c, i) => c != bom[i]).Any();
@@ -55,6 +54,7 @@ namespace BRASATEC.Data.IO
                 this.reader = new StreamReader(new FileStream(strFile, FileMode.Open, FileAccess.Read, FileShare.Read));
                 // CurrentEncoding reflects the reader's own detection, and SeekToBegin relies on
                 // it to skip the right number of mark bytes.
+                reader.Peek();
                 this.Encoding = reader.CurrentEncoding;
             }
             catch (IOException ex)
@@ -170,18 +170,26 @@ namespace BRASATEC.Data.IO
         }
 
         /// <summary>
-        /// Reads the first row and restores the stream position, so this call does not disturb
+        /// Reads the first row through a separate reader, so this call does not disturb
         /// sequential reading.
         /// </summary>
         public string[] GetFirstRow()
         {
-            long location = this.reader.BaseStream.Position;
-            SeekToBegin();
-            string[] data = ReadLine();
-            reader.BaseStream.Seek(location, SeekOrigin.Begin);
-            reader.DiscardBufferedData();
+            StreamReader current = this.reader;
+            Int32 line = this.Line;
+            this.reader = new StreamReader(new FileStream(FileName, FileMode.Open, FileAccess.Read, FileShare.Read));
+            try
+            {
+                string[] data = ReadLine();
 
-            return data;
+                return data;
+            }
+            finally
+            {
+                this.reader.Close();
+                this.reader = current;
+                this.Line = line;
+            }
         }
 
         public static string[] GetFirstRow(string strFile, CultureInfo locale)
