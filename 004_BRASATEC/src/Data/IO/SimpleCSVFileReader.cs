@@ -44,8 +44,8 @@ namespace BRASATEC.Data.IO
             bool bhasBOM = false;
             using (FileStream stream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
-                byte[] bom = new byte[3];
-                stream.Read(bom, 0, 3);
+                byte[] bom = new byte[4];
+                stream.Read(bom, 0, 4);
                 bhasBOM |= !Encoding.UTF8.GetPreamble().Where((c, i) => c != bom[i]).Any();
                 bhasBOM |= !Encoding.Unicode.GetPreamble().Where((c, i) => c != bom[i]).Any();
                 bhasBOM |= !Encoding.UTF32.GetPreamble().Where((c, i) => c != bom[i]).Any();
@@ -178,7 +178,7 @@ namespace BRASATEC.Data.IO
                                     // scanning skips both and stays in the quoted field.
                                     if (text[position + 1] == '"') // ...escaped
                                     {
-                                        position += 2; // advance quotes
+                                        position++; // advance to the second quote; the loop advances past it
                                     }
                                     else
                                     {
