@@ -122,9 +122,8 @@ namespace BRASATEC.Data.IO
                 c = ReadChar();
             }
 
-            // The closing quote must not be the last byte of the file, or this throws even though
-            // the string was complete.
-            if (Peek() == -1) throw new IOException("Unexpected end of file.");
+            // Throws when the file ends before a closing quote is read.
+            if (c != '"') throw new IOException("Unexpected end of file.");
             
             return strRetVal;
         }
@@ -217,7 +216,8 @@ namespace BRASATEC.Data.IO
         /// </summary>
         public void Close()
         {
-            fs.Close();
+            if (fs != null)
+                fs.Close();
             fs = null;
         }
 
@@ -251,20 +251,21 @@ namespace BRASATEC.Data.IO
             Decoder decoder = encoding.GetDecoder();
 
             byte[] octets = new byte[1];
-            // ReadByte returns -1 at the end of the stream, which casts to 255, so 255 serves as
-            // the end marker. A genuine 0xFF data byte is therefore also taken as end of stream.
-            octets[0] = (byte)fs.ReadByte();
+            // ReadByte returns -1 at the end of the stream, which serves as the end marker.
+            int iByte = fs.ReadByte();
+            octets[0] = (byte)iByte;
 
-            char[] chars = new char[1];
+            char[] chars = new char[2];
 
             // Feeds one byte at a time until the decoder yields a char, e.g. two bytes per char
             // for UTF-16 and one to four for UTF-8.
-            while (octets[0] != byte.MaxValue && decoder.GetChars(octets, 0, 1, chars, 0) == 0)
+            while (iByte != -1 && decoder.GetChars(octets, 0, 1, chars, 0) == 0)
             {
-                octets[0] = (byte)fs.ReadByte();
+                iByte = fs.ReadByte();
+                octets[0] = (byte)iByte;
             }
 
-            if (octets[0] == byte.MaxValue)
+            if (iByte == -1)
             {
                 throw new Exception("Read beyond end of stream.");
             }
@@ -293,12 +294,12 @@ namespace BRASATEC.Data.IO
             while (!Char.IsWhiteSpace(c))
             {
                 strRetVal += c;
-                c = ReadChar();
 
-                // Stops at end of stream so the last char can be read without ReadChar throwing;
-                // the char read last here is not added.
+                // Stops at end of stream so ReadChar is not called past the last char.
                 if (Peek() == -1)
                     break;
+
+                c = ReadChar();
             }
 
             return strRetVal;
@@ -395,8 +396,7 @@ namespace BRASATEC.Data.IO
         /// </summary>
         public void Dispose()
         {
-            // Dispose calls Close, so it must not run twice; the second call finds the stream
-            // null.
+            // Dispose calls Close, which does nothing further once the stream is null.
             this.Close();
         }
 
