@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using System.Linq;
 using BRASATEC.Data.IO;
 
@@ -112,12 +113,13 @@ namespace BRASATEC.Data.Legacy
 
 							strToken = ftrInput.GetNextToken();
 
-							if (!strToken.IsNumber())
+							double dResponse;
+							if (!double.TryParse(strToken, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dResponse))
 							{
 								throw new Exception(string.Format("Error on line {0}: Response is not a number", ftrInput.Line));
 							}
 
-							ri.CalibrationInfo[i].Response = Convert.ToDouble(strToken);
+							ri.CalibrationInfo[i].Response = dResponse;
 
 							for (int j = 0; j < iNumAtt; j++)
 							{

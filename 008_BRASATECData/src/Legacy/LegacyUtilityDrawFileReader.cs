@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 using BRASATEC.Data.IO;
 using System.Collections.Generic;
 
@@ -71,8 +72,9 @@ namespace BRASATEC.Data.Legacy {
 		    List<double> listUtilities = new List<double>();
 		    for(int i = 0; i < iCountUtilities; i++) {
 		        strToken = filData.GetNextToken();
-		        if(!strToken.IsNumber()) throw new Exception(string.Format("The utility {0} on line {1}, position {2} is not valid.", strToken, filData.Line, filData.Token));
-		        listUtilities.Add(Convert.ToDouble(strToken));
+		        double dUtility;
+		        if(!double.TryParse(strToken, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dUtility)) throw new Exception(string.Format("The utility {0} on line {1}, position {2} is not valid.", strToken, filData.Line, filData.Token));
+		        listUtilities.Add(dUtility);
 		    }
 		    adUtilities = listUtilities.ToArray();
 			return true;

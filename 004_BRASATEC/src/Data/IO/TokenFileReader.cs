@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
+using System.Globalization;
 
 namespace BRASATEC.Data.IO
 {
@@ -210,11 +211,12 @@ namespace BRASATEC.Data.IO
             string strField = reader.GetNextToken();
             if (strField == null)
                 return Double.NaN;
-            if (!strField.IsNumber())
+            double dValue;
+            if (!double.TryParse(strField, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dValue))
                 throw new Exception(string.Format("The {3} ({0}) on line {1}, position {2} is not valid.",
                     strField, reader.Line, reader.Token, strErrorField));
             else
-                return Convert.ToDouble(strField);
+                return dValue;
         }
         
     }
