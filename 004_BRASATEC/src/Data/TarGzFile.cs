@@ -56,11 +56,12 @@ namespace BRASATEC.Data
                 {
                     foreach (string str in Directory.GetFileSystemEntries(strSourceFolder))
                     {
-                        // When subfolders are excluded, a top-level directory drops through to the
-                        // else branch and raises "not found". Excluding subfolders therefore only
-                        // works on a folder that holds files alone.
+                        // When subfolders are excluded, a top-level directory is skipped and is
+                        // not counted.
                         if (Directory.Exists(str) && bIncludeSubFolders == true)
                             AddDirectory(str, strSourceFolder, gzipstream);
+                        else if (Directory.Exists(str))
+                            continue;
                         else if (File.Exists(str))
                             AddFile(str, strSourceFolder, gzipstream);
                         else
@@ -213,9 +214,9 @@ namespace BRASATEC.Data
             using (GZipStream unzip = new GZipStream(File.Open(strArchive, FileMode.Open, FileAccess.Read), 
                 CompressionMode.Decompress))
             {
-                // A single Read on a GZipStream may return fewer bytes than asked for. The code
-                // assumes each call fills a whole 512-byte block.
-                while (unzip.Read(abytBuff, 0, abytBuff.Length) > 0)
+                // A single Read on a GZipStream may return fewer bytes than asked for, so each
+                // 512-byte block is read in full.
+                while (ReadFull(unzip, abytBuff, abytBuff.Length) > 0)
                 {
                     // The first all-zero block of the end marker has an empty name. The break
                     // below uses this to stop before the second zero block.
@@ -234,7 +235,7 @@ namespace BRASATEC.Data
                     // Skipping reads one block per call. For example, Size 1025 gives (1024 / 512)
                     // + 1 = 3 blocks.
                     for (int i = 0; i < iNumBytes; i++)
-                        unzip.Read (abytBuff, 0, abytBuff.Length); // No ouput stream, so just skip past
+                        ReadFull(unzip, abytBuff, abytBuff.Length); // No ouput stream, so just skip past
                 }
             }
             // An archive with only directories returns an empty list, not null.
@@ -272,7 +273,7 @@ namespace BRASATEC.Data
                 CompressionMode.Decompress))
             {
                 // Read the header block
-                while (unzip.Read(abytHeader, 0, abytHeader.Length) > 0)
+                while (ReadFull(unzip, abytHeader, abytHeader.Length) > 0)
                 {
                     // Every entry path goes through GetEntryPath before anything is created, so
                     // names that use ".." or rooted paths to leave the destination throw instead.
@@ -305,9 +306,9 @@ namespace BRASATEC.Data
                                 // Read all of the full buffers
                                 while (iNumBytes > ciBufferSize)
                                 {
-                                    // This assumes each Read fills the whole chunk. A short read
-                                    // would leave the stream off its block boundary.
-                                    unzip.Read (abytBuffer, 0, ciBufferSize);
+                                    // The whole chunk is read, so the stream stays on its block
+                                    // boundary.
+                                    ReadFull(unzip, abytBuffer, ciBufferSize);
                                     writer.Write (abytBuffer, 0, ciBufferSize);
                                     iNumBytes -= ciBufferSize;
                                 }
@@ -317,7 +318,7 @@ namespace BRASATEC.Data
                                     // Reading up to the next 512-byte boundary uses up the
                                     // padding. For example, 700 remaining bytes reads 1024 but
                                     // writes 700.
-                                    unzip.Read (abytBuffer, 0, CeilingMultiple((int) iNumBytes));
+                                    ReadFull(unzip, abytBuffer, CeilingMultiple((int) iNumBytes));
                                     writer.Write (abytBuffer, 0, (int) iNumBytes);
                                 }
                                 // Clean up
@@ -393,7 +394,7 @@ namespace BRASATEC.Data
                 CompressionMode.Decompress))
             {
                 // Read the header block
-                while (unzip.Read(abytHeader, 0, abytHeader.Length) > 0)
+                while (ReadFull(unzip, abytHeader, abytHeader.Length) > 0)
                 {
                     // Headers use the same end and checksum rules as the other readers.
                     FileHeader fhInfo = FileHeader.ToFileHeader(abytHeader);
@@ -424,9 +425,9 @@ namespace BRASATEC.Data
                                     // Read all of the full buffers
                                     while (iNumBytes > ciBufferSize)
                                     {
-                                        // As in ExtractToFolder, each Read is expected to return
-                                        // the full amount asked for.
-                                        unzip.Read(abytBuffer, 0, ciBufferSize);
+                                        // As in ExtractToFolder, the full amount asked for is
+                                        // read.
+                                        ReadFull(unzip, abytBuffer, ciBufferSize);
                                         writer.Write(abytBuffer, 0, ciBufferSize);
                                         iNumBytes -= ciBufferSize;
                                     }
@@ -435,7 +436,7 @@ namespace BRASATEC.Data
                                     {
                                         // Only the real length is written. The padding up to the
                                         // 512-byte boundary is read and thrown away.
-                                        unzip.Read(abytBuffer, 0, CeilingMultiple((int)iNumBytes));
+                                        ReadFull(unzip, abytBuffer, CeilingMultiple((int)iNumBytes));
                                         writer.Write(abytBuffer, 0, (int)iNumBytes);
                                     }
                                     // Clean up
@@ -460,14 +461,14 @@ namespace BRASATEC.Data
                                 while (iNumBytes > ciBufferSize)
                                 {
                                     // Skipping needs real reads, because a GZipStream cannot seek.
-                                    unzip.Read(abytBuffer, 0, ciBufferSize);
+                                    ReadFull(unzip, abytBuffer, ciBufferSize);
                                     iNumBytes -= ciBufferSize;
                                 }
                                 // Read the last buffer (files are always padded
                                 if (iNumBytes > 0)
                                 {
                                     // This uses up the last partial block with its padding.
-                                    unzip.Read(abytBuffer, 0, CeilingMultiple((int)iNumBytes));
+                                    ReadFull(unzip, abytBuffer, CeilingMultiple((int)iNumBytes));
                                 }
                             }
                             // After skipping, the next Read begins at the following header.
@@ -508,10 +509,11 @@ namespace BRASATEC.Data
             // GetFullPath collapses ".." segments. A rooted entry name makes Path.Combine discard
             // the base entirely, and the check below then rejects it.
             string strFull = Path.GetFullPath(Path.Combine(strBaseFolder, strName));
+            StringComparison cmpPath = Path.DirectorySeparatorChar == '\\' ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
             // The path must lie under the base folder. The second test allows an entry that
             // resolves to the base folder itself, such as ".".
-            if (!strFull.StartsWith(strBaseFolder, StringComparison.OrdinalIgnoreCase) &&
-                !string.Equals(strFull + Path.DirectorySeparatorChar, strBaseFolder, StringComparison.OrdinalIgnoreCase))
+            if (!strFull.StartsWith(strBaseFolder, cmpPath) &&
+                !string.Equals(strFull + Path.DirectorySeparatorChar, strBaseFolder, cmpPath))
                 throw new Exception(string.Format("The entry ({0}) lies outside the destination folder.", strName));
             // The full path is returned so that callers create exactly what was checked.
             return strFull;
@@ -535,6 +537,22 @@ namespace BRASATEC.Data
             // The result can reach up to 1 MB, which is the buffer size, because callers pass at
             // most ciBufferSize remaining bytes.
             return iMultipleCount * multiple;
+        }
+
+        /// <summary>
+        /// Read until count bytes are in the buffer or the stream ends
+        /// </summary>
+        private static int ReadFull(Stream stream, byte[] buffer, int count)
+        {
+            int iTotal = 0;
+            while (iTotal < count)
+            {
+                int iRead = stream.Read(buffer, iTotal, count - iTotal);
+                if (iRead <= 0)
+                    break;
+                iTotal += iRead;
+            }
+            return iTotal;
         }
 
         /// <summary>
