@@ -198,6 +198,7 @@ namespace BRASATEC.Data
                     // parameter counts.
                     return categarycount - 1;
                 case VariableCodingMethod.None:
+                    return 1;
                 case VariableCodingMethod.DummyFull:
                     return categarycount;
                 default:
