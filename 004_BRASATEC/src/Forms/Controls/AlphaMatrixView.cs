@@ -143,6 +143,8 @@ namespace BRASATEC.Forms.Controls
 
     private void rdpCustomPriorAlpha_CheckedChanged(object sender, EventArgs e)
     {
+      viewPriorAlphaMeans.Enabled = rdpCustomPriorAlpha.Checked;
+      viewPriorAlphaVariances.Enabled = rdpCustomPriorAlpha.Checked;
       if (rdpCustomPriorAlpha.Checked)
         AlphaMatrix.Type = AlphaMatrixType.CustomPrior;
     }
@@ -175,6 +177,7 @@ namespace BRASATEC.Forms.Controls
 
     private void rdpCovariates_CheckedChanged(object sender, EventArgs e)
     {
+      viewCovariates.Enabled = rdpCovariates.Checked;
       if (rdpCovariates.Checked)
         AlphaMatrix.Type = AlphaMatrixType.Covariates;
     }
@@ -204,8 +207,8 @@ namespace BRASATEC.Forms.Controls
             rdpCovariates.Checked = true;
             break;
         }
-        // The grids are enabled only for the selected option, and this runs once on load after the
-        // radio state is set.
+        // The grids are enabled only for the selected option; this sets them on load after the
+        // radio state is set, and the radio handlers keep them in step afterwards.
         viewPriorAlphaMeans.Enabled = rdpCustomPriorAlpha.Checked;
         viewPriorAlphaVariances.Enabled = rdpCustomPriorAlpha.Checked;
         viewCovariates.Enabled = rdpCovariates.Checked;
