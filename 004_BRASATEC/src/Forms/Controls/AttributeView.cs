@@ -119,7 +119,7 @@ namespace BRASATEC.Forms.Controls
                 AttributeInfo = attinfo;
             }
             // The row indexes are saved before reloading because the reload clears both grids; a
-            // saved row past the new row count will throw when it is selected again.
+            // saved row past the new row count is not selected again.
             int attSelect, levSelect;
             //get current cells and save them
             attSelect = gridAttributes.CurrentCellAddress.Y;
@@ -127,9 +127,9 @@ namespace BRASATEC.Forms.Controls
             LoadAttributeInformation();
             LoadInteractionInformation();
             //set the saved cells to the current cells
-            if (attSelect >= 0)
+            if (attSelect >= 0 && attSelect < gridAttributes.RowCount)
                 gridAttributes[0, attSelect].Selected	= true;
-            if (levSelect >= 0)
+            if (levSelect >= 0 && levSelect < gridLevels.RowCount)
                 gridLevels[0, levSelect].Selected		= true;
         }
 
@@ -374,7 +374,8 @@ namespace BRASATEC.Forms.Controls
                     case 1: // value
                         // The cast assumes the numeric column has stored a double; values pasted
                         // from the clipboard are always parsed to double first.
-                        AttributeInfo.SetAttributeLevelValue(iAtt, iLev, (double)gridLevels[1, iLev].Value);
+                        if (gridLevels[1, iLev].Value != null && gridLevels[1, iLev].Value != DBNull.Value)
+                            AttributeInfo.SetAttributeLevelValue(iAtt, iLev, (double)gridLevels[1, iLev].Value);
                         break;
                 }
             }
