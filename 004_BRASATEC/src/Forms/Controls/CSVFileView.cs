@@ -114,6 +114,8 @@ namespace BRASATEC.Forms.Controls
             // 37.
             browserDataFile.Top = lblDescription.Bottom + 3;
             this.Height = browserDataFile.Bottom + 1;
+
+            lblDescription.SizeChanged += lblDescription_SizeChanged;
         }
 
 
