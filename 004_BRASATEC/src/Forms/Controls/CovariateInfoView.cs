@@ -86,6 +86,12 @@ namespace BRASATEC.Forms.Controls {
                             gridCovariates[3, iCov].Style.SelectionBackColor = SystemColors.ControlDark;
                             gridCovariates[3, iCov].Style.SelectionForeColor = SystemColors.ControlDarkDark;
                             gridCovariates[3, iCov].ReadOnly = true;
+                        } else {
+                            gridCovariates[3, iCov].Style.BackColor = gridCovariates[1, iCov].Style.BackColor;
+                            gridCovariates[3, iCov].Style.ForeColor = gridCovariates[1, iCov].Style.ForeColor;
+                            gridCovariates[3, iCov].Style.SelectionBackColor = gridCovariates[1, iCov].Style.SelectionBackColor;
+                            gridCovariates[3, iCov].Style.SelectionForeColor = gridCovariates[1, iCov].Style.SelectionForeColor;
+                            gridCovariates[3, iCov].ReadOnly = false;
                         }
                     }
                     bLoading = false;
@@ -126,7 +132,7 @@ namespace BRASATEC.Forms.Controls {
 
             //dim the number of categories if type is numeric
             if(e.ColumnIndex == 2) {
-                if(iType == CovariateType.Continuous) {
+                if(!EnableCategoryEditing || iType == CovariateType.Continuous) {
                     gridCovariates[3, e.RowIndex].Style.BackColor = SystemColors.Control;
                     gridCovariates[3, e.RowIndex].Style.ForeColor = SystemColors.ControlDark;
                     gridCovariates[3, e.RowIndex].Style.SelectionBackColor = SystemColors.ControlDark;
