@@ -187,7 +187,9 @@ namespace BRASATEC.Forms.Controls {
 				for (int i=currentVisibleRows;i<Math.Min(this.gridMatrix.RowCount,newNumRows);i++) {
 					this.gridMatrix.Rows[i].Visible = true;
 				}
-				this.gridMatrix.RowCount = newNumRows;
+				if (this.gridMatrix.RowCount<newNumRows) {
+					this.gridMatrix.RowCount = newNumRows;
+				}
 				bRaiseMatrixDimensionsChanged = true;
 			}
 			
