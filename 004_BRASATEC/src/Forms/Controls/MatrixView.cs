@@ -161,6 +161,9 @@ namespace BRASATEC.Forms.Controls {
 			toolStripNumColumns.NumericUpDown.ValueChanged += new EventHandler(this.NumericUpDown_ValueChanged);
 			this.AllowDecimal = true;
 			this.AllowNegative = true;
+
+			// Build the grid to match the spin boxes' initial values.
+			this.Matrix = new double[this.NumRows, this.NumColumns];
 		}
 
 		/// <summary>

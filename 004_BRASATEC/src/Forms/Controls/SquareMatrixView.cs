@@ -215,6 +215,9 @@ namespace BRASATEC.Forms.Controls
             this.AllowDecimal = true;
             this.AllowNegative = true;
             this.IsSymmetric = false;
+
+            // Build the grid to match the spin box's initial value.
+            this.NumericUpDown_ValueChanged(this, EventArgs.Empty);
         }
 
         #endregion
