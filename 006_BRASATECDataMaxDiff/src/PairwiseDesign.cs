@@ -63,7 +63,7 @@ namespace BRASATEC.Data.MaxDiff
                         iIndetCount = 0;
                 }
 
-                // Sets are presented in a shuffled order. Key1 is reused here after
+                // Sets are presented in a shuffled order. Key1 is set here, after
                 // TwoWayComparisons.
                 oDesignData.Key1.Range();
                 oDesignData.Key1.Shuffle(oDesignData.Random);
@@ -248,14 +248,14 @@ namespace BRASATEC.Data.MaxDiff
             }
             else
             {
-                // Otherwise the order is a random permutation, and Key1 must hold at least
-                // m_iNumberOfChoices entries here.
-                oDesignData.Key1.Range();
-                oDesignData.Key1.Shuffle(oDesignData.Random);
+                // Otherwise the order is a random permutation of m_iNumberOfChoices entries.
+                ai = new int[m_iNumberOfChoices];
+                ai.Range();
+                ai.Shuffle(oDesignData.Random);
 
                 for (i = 0; i < m_iNumberOfChoices; i++)
                 {
-                    oDesignData.SelectedItems[oDesignData.Key1[i]] = i;
+                    oDesignData.SelectedItems[ai[i]] = i;
                 }
             }
 
