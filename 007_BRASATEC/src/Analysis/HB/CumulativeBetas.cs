@@ -205,11 +205,19 @@ namespace BRASATEC.Analysis.HB
             }
 
             /// <summary>
-            /// bInitialize has no effect here: the draw is always added to whatever the totals
-            /// already hold.
+            /// With bInitialize the totals are cleared first, so the record holds a single draw;
+            /// otherwise the draw is added to whatever the totals already hold.
             /// </summary>
             public void Add(int idx, double dFit, double[] adBeta, bool bInitialize = false)
             {
+                if (bInitialize)
+                {
+                    aiDrawCount[idx]    = 0;
+                    adFit[idx]          = 0;
+                    Array.Clear(aadBeta[idx], 0, iNumBetas);
+                    Array.Clear(aadBetaSquared[idx], 0, iNumBetas);
+                }
+
                 aiDrawCount[idx]++;
 
                 adFit[idx]          += dFit;
