@@ -237,7 +237,7 @@ namespace BRASATEC.Analysis.HB
             Rectangle rectGloss = new Rectangle(
                 rectGraphArea.X,
                 rectGraphArea.Y,
-                System.Convert.ToInt32((double)ConvergencePoint / (double)TotalIterations * rectGraphArea.Width),
+                TotalIterations == 0 ? 0 : System.Convert.ToInt32((double)ConvergencePoint / (double)TotalIterations * rectGraphArea.Width),
                 rectGraphArea.Height
                 );
             Rectangle rectYAxis = new Rectangle(
