@@ -26,12 +26,15 @@ namespace BRASATEC.Analysis
         /// <returns>File reader|writer.</returns>
         public RespondentListWriter GetWriter()
         {
-            // Asking for a new writer drops the previous mapping and temp file. The offsets and
-            // lengths already recorded are kept, so new offsets continue from the old ones.
+            // Asking for a new writer drops the previous mapping and temp file. The offsets,
+            // lengths and cached respondents are cleared too, so new offsets start from zero.
             if (File.Exists(strFileName))
             {
                 Dispose();
             }
+            lstOffsets.Clear();
+            lstLengths.Clear();
+            cache = new Cache<int, T>(CacheSize);
             strFileName = System.IO.Path.GetTempFileName();
 
             return new RespondentListWriter()
