@@ -135,7 +135,10 @@ namespace BRASATEC.Forms.Controls.HB
         {
             // Rebuilds every tile. All values start as zero in the current format, e.g. "0.00" at
             // precision 2.
+            var oldCells = Controls.Cast<Control>().ToArray();
             Controls.Clear();
+            foreach (var oldCell in oldCells)
+                oldCell.Dispose();
 
             // defaultify the values to 0
             string nullstr = 0.0d.ToString("F", nfi);
