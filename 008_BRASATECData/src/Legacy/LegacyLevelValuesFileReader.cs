@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using BRASATEC.Data.IO;
 using System.Linq;
@@ -31,13 +32,13 @@ namespace BRASATEC.Data.Legacy {
 			for(int iLine = 0; iLine < astrLines.Length; iLine += 2) {
 				listAttributeLabels.Add(astrLines[iLine]);
 				string[] astrNumbers = astrLines[iLine+1].Tokenize();
-				if(!Array.TrueForAll(astrNumbers, (string s) => s.IsNumber())) {
+				if(!Array.TrueForAll(astrNumbers, (string s) => double.TryParse(s, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _))) {
 				    // The reported line is 1-based and points to the values line, e.g. iLine 0
 				    // gives line 2.
 				    throw new Exception(string.Format("The level values on line {0} cannot be converted to numbers.", iLine+2));
 				}
 
-				listLevelValues.Add((from s in astrNumbers select Convert.ToDouble(s)).ToArray());
+				listLevelValues.Add((from s in astrNumbers select Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray());
 			}
 
 			return new LegacyLevelValuesFileReader() { AttributeLabels = listAttributeLabels.ToArray(), LevelValues = listLevelValues.ToArray() };
