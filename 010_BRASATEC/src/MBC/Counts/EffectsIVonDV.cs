@@ -218,7 +218,7 @@ namespace BRASATEC.MBC.Counts
                 }
 
                 // Respondent Filter
-                if (!respfilter.IsQualified(adDemographics))
+                if ((respfilter != null) && !respfilter.IsQualified(adDemographics))
                 {
                   continue;
                 }
