@@ -68,7 +68,7 @@ namespace BRASATEC.MBC.Counts
                                 throw new Exception(string.Format("A respondent ({0}) could not be located in the demographics file.", resp.RespondentID));
                             }
 
-                            if (!respfilter.IsQualified(adDemos))
+                            if (respfilter != null && !respfilter.IsQualified(adDemos))
                             {
                                 continue;
                             }
