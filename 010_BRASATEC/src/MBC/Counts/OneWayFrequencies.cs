@@ -141,7 +141,7 @@ namespace BRASATEC.MBC.Counts
 
                             // Check the filter on the respondent to see if they are supposed to be included or not.
                             // Skip respondents that don't match the filter.
-                            if (respfilter.IsQualified(demorow) == false)
+                            if (respfilter != null && respfilter.IsQualified(demorow) == false)
                                 continue;
 
                             // Get the weight for the respondent
