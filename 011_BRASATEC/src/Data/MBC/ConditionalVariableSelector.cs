@@ -103,8 +103,9 @@ namespace BRASATEC.Data.MBC {
             IEnumerable<VarInfo> matches = lstVarInfo.Where(i => i.VariableIndex == iVarIdx);
             if (matches.Count() == 0) {
                 // An unknown index falls back to "None" (-1). If Clear ran without inserting None,
-                // this call finds nothing again and recurses with no end.
-                SetSelectedVariable(-1, new bool[0]);
+                // nothing is selected.
+                if (iVarIdx != -1)
+                    SetSelectedVariable(-1, new bool[0]);
                 return;
             }
             VarInfo vi = matches.Single();
@@ -154,7 +155,7 @@ namespace BRASATEC.Data.MBC {
                 bounds.Height = this.ClientRectangle.Top + this.ClientRectangle.Height - e.Bounds.Top;
             e.Graphics.FillRectangle(new SolidBrush(this.BackColor), bounds);
 
-            Brush foreBrush = SystemBrushes.FromSystemColor(this.ForeColor);
+            Brush foreBrush = this.ForeColor.IsSystemColor ? SystemBrushes.FromSystemColor(this.ForeColor) : new SolidBrush(this.ForeColor);
             if ((e.State & DrawItemState.Disabled) == DrawItemState.Disabled || (e.State & DrawItemState.Grayed) == DrawItemState.Grayed)
                 foreBrush = SystemBrushes.GrayText;
 
