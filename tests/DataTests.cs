@@ -158,5 +158,17 @@ namespace BRASATEC.Tests
             p.DemographicData.SetDemographicFile(Write("part.csv", "Resp,Gender,Weight", "1001,1,1", "1003,1,3"));
             Assert.Contains("1002", Assert.ThrowsAny<Exception>(() => build()).Message);
         }
+
+        [Fact]
+        public void AHeaderOnlyDataFileIsSummedUpAndAUnicodeDemographicsFileGivesItsLabels()
+        {
+            string strSummary = DataFile.BuildSummary(Write("header.csv", Header), settings.CurrentCulture);
+            Assert.Contains("Number of variables: 0", strSummary);
+            Assert.Contains("Number of respondents: 0", strSummary);
+
+            string strDemo = Path.Combine(strFolder, "demo16.csv");
+            File.WriteAllText(strDemo, "Resp,Age,Income\r\n1,30,5\r\n2,40,6\r\n", System.Text.Encoding.Unicode);
+            Assert.Equal(new[] { "Age", "Income" }, BRASATEC.Data.IO.DemographicFile.GetVariableLabels(strDemo, CultureInfo.GetCultureInfo("en-US")));
+        }
     }
 }

@@ -81,7 +81,7 @@ namespace BRASATEC.MBC.Project
                     VariableType[] rgTypes = null;
                     string[] rgVariableLabels = null;
                     DataFile.BuildVariableTable(project.MBCData.DataFile, ISettings.CurrentCulture, ref rgNumCategories, ref rgTypes, ref rgVariableLabels);
-                    for (int i = 0; i < rgNumCategories.Length; i++)
+                    for (int i = 0; i < (rgNumCategories?.Length ?? 0); i++)
                     {
                         // Columns are named "Variable n" (numbered from 1) only when the data file
                         // has no label row. Each category starts with the value 0 and the

@@ -340,7 +340,7 @@ namespace BRASATEC.Data.MBC
 			StringBuilder builder = new StringBuilder();
 			builder.AppendLine("Summary of {0}:", strFile);
 			builder.AppendLine("Number of variables: {0}", iNumVars);
-			if (astrHeaders != null)
+			if (astrHeaders != null && aenumIsCont != null)
 				for (int j = 0; j < astrHeaders.Length; j++)
 				{
 					if (aenumIsCont[j] == VariableDataType.Categorical)

@@ -782,7 +782,7 @@ namespace BRASATEC.Data.MBC
 			// Dependencies, cleared just above, and variables are rebuilt from scratch, since old
 			// dependency indices would not match the new variables.
 			lstVariables.Clear();
-			for (int v = 0; v < aiNumberOfCategories.Length; v++)
+			for (int v = 0; v < (aiNumberOfCategories?.Length ?? 0); v++)
 			{
 				// Default labels are 1-based and used only when the file supplies no labels. The
 				// label and type arrays are indexed in step with the category counts.
