@@ -36,19 +36,30 @@ namespace BRASATEC.Data.MBC
 
 		public override int GetHashCode()
 		{
- 			// The hash comes from the object reference, so two instances that are Equal can have
- 			// different hash codes. Hashed collections will not treat them as the same key.
- 			return base.GetHashCode();
+ 			// The hash comes from the variable indices and the category values, so two instances
+ 			// that are Equal have the same hash code.
+ 			unchecked
+ 			{
+ 				int hash = this.Variable1 * 31 + this.Variable2;
+ 				if (this.Categories != null)
+ 					foreach (int c in this.Categories)
+ 						hash = hash * 31 + c;
+ 				return hash;
+ 			}
 		}
 
 		public static bool operator ==(VariableDependency vd1, VariableDependency vd2)
 		{
+			if (object.ReferenceEquals(vd1, vd2))
+				return true;
+			if (object.ReferenceEquals(vd1, null) || object.ReferenceEquals(vd2, null))
+				return false;
 			return VariableDependency.Equals(vd1, vd2);
 		}
 
 		public static bool operator !=(VariableDependency vd1, VariableDependency vd2)
 		{
-			return !VariableDependency.Equals(vd1, vd2);
+			return !(vd1 == vd2);
 		}
 
 		public VariableDependency() { }
