@@ -350,9 +350,15 @@ namespace BRASATEC.MBC.HB
             finally
             {
                 if (filAlp != null)
+                {
                     filAlp.Close();
+                    filAlp = null;
+                }
                 if (filLog != null)
+                {
                     filLog.Close();
+                    filLog = null;
+                }
             }
             return ret;
         }
