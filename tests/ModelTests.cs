@@ -229,5 +229,29 @@ namespace BRASATEC.Tests
             Study.Item<ToolStripButton>(grid, "tsbtDown").PerformClick();
             Assert.Equal(new[] { Size, Price, Study.Addon }, order());
         }
+
+        [Fact]
+        public void AGroupRowTicksItsCategorysColumnAndMovesAsOneSpec()
+        {
+            // Size predicts Buy (1), Addon None (0); grouped, they follow Price as spec 1, rows 1 and 2.
+            model.AddVariableSpec(Study.Addon, AttributeCodingMethod.PartWorth, new[] { 0 });
+            model.CollapseVariables(vars, "Extras", 0, 2);
+            vars.SetVariableCategoryOffstate(Choice, 0, true);
+            var grid = new SubModelGrid();
+            grid.Initialize(model, vars, settings);
+            FarPoint.Win.Spread.SheetView sheet = Study.Find<FarPoint.Win.Spread.FpSpread>(grid).Sheets[0];
+
+            // The one category column left is Buy: ticked on Size's row, not on Addon's.
+            Assert.Equal(true, sheet.Cells[1, 3].Value);
+            Assert.NotEqual(true, sheet.Cells[2, 3].Value);
+
+            // Up selects both of the group's rows; Down then moves the group back one place.
+            sheet.SetActiveCell(1, 0, true);
+            Study.Item<ToolStripButton>(grid, "tsbtUp").PerformClick();
+            Assert.True(model.IsGroup(0));
+            Study.Item<ToolStripButton>(grid, "tsbtDown").PerformClick();
+            Assert.True(model.IsGroup(1));
+            Assert.Equal(Price, model.GetVariableSpecVariable(0));
+        }
     }
 }

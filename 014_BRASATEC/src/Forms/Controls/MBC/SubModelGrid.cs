@@ -246,7 +246,11 @@ namespace BRASATEC.Forms.Controls.MBC
 						if(group == 0) {
 							sheetModel.Cells[sheetrow + group, CodingColumn].Value = coding.ToDescription();
 						}
-						sheetModel.Cells[sheetrow + group, FirstCategoryColumn + categories[group]].Value = true;
+						foreach(KeyValuePair<int, int> category in dicCategoryColumnIndexLookup) {
+							if(category.Value == categories[group]) {
+								sheetModel.Cells[sheetrow + group, FirstCategoryColumn + category.Key].Value = true;
+							}
+						}
 					}
 					// The link covers all the group's rows and carries the group name, which
 					// RemoveGroup later passes back to the model.
@@ -466,7 +470,7 @@ namespace BRASATEC.Forms.Controls.MBC
 			// Specs are swapped in ascending order so a block moves up as a whole. For example,
 			// with [2,3] selected, 2 swaps with 1, then 3 swaps into the freed slot 2. Descending
 			// order would swap 3 and 2 with each other first.
-			int[] selectedRows = SelectedRows.Select<int, int>(r => SpecIndices[r]).OrderBy<int, int>(x => x).ToArray();
+			int[] selectedRows = SelectedRows.Select<int, int>(r => SpecIndices[r]).Distinct().OrderBy<int, int>(x => x).ToArray();
 			// Nothing moves if a selected spec is already first or if every spec is selected.
 			if(selectedRows.Min() == 0 || Model.NumVariableSpecs == selectedRows.Length) {
 				return;
@@ -493,7 +497,7 @@ namespace BRASATEC.Forms.Controls.MBC
 
 			// This mirrors the Up case: descending order lets a selected block move down without
 			// its members swapping with each other.
-			int[] selectedRows = SelectedRows.Select<int, int>(r => SpecIndices[r]).OrderByDescending<int, int>(x => x).ToArray();
+			int[] selectedRows = SelectedRows.Select<int, int>(r => SpecIndices[r]).Distinct().OrderByDescending<int, int>(x => x).ToArray();
 			if(selectedRows.Max() == Model.NumVariableSpecs - 1 || Model.NumVariableSpecs == selectedRows.Length) {
 				return;
 			}
