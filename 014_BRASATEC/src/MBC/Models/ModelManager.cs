@@ -49,7 +49,7 @@ namespace BRASATEC.MBC.Models
                     foreach (Model newModel in value)
                     {
                         // catch changes in the model
-                        newModel.DirtyChanged += (sender, e) => { if (e.IsDirty) { SetDirty(); } };
+                        newModel.DirtyChanged += OnModelDirtyChanged;
                         
                         // map the dv with the model
                         dicModels.Add(newModel.DependentVariable, newModel);
@@ -126,10 +126,13 @@ namespace BRASATEC.MBC.Models
                     SetDirty();
                 }
 
-                // These handlers are added on every call, not only when the model is created.
-                model.DirtyChanged += (sender, e) => { if (e.IsDirty) { SetDirty(); } };
-                model.HBSettings.DirtyChanged += (sender, e) => { if (e.IsDirty) { SetDirty(); } };
-                model.LogitSettings.DirtyChanged += (sender, e) => { if (e.IsDirty) { SetDirty(); } };
+                // These handlers are detached before being attached, so repeated calls do not stack them.
+                model.DirtyChanged -= OnModelDirtyChanged;
+                model.DirtyChanged += OnModelDirtyChanged;
+                model.HBSettings.DirtyChanged -= OnModelDirtyChanged;
+                model.HBSettings.DirtyChanged += OnModelDirtyChanged;
+                model.LogitSettings.DirtyChanged -= OnModelDirtyChanged;
+                model.LogitSettings.DirtyChanged += OnModelDirtyChanged;
 
                 // Offstate and type changes in the variable info are routed to this model.
                 varinfo.VariableOffstateChanged += model.VariableOffstateChanged;
@@ -219,6 +222,14 @@ namespace BRASATEC.MBC.Models
         }
 
         #region ISupportDirtyEvents Members
+
+        /// <summary>
+        /// marks this manager dirty when a model or its settings become dirty
+        /// </summary>
+        private void OnModelDirtyChanged(object sender, DirtyEventArgs e)
+        {
+            if (e.IsDirty) { SetDirty(); }
+        }
 
         /// <summary>
         /// occurs when the state/status of a manager, class or module is set to dirty 
