@@ -56,7 +56,7 @@ namespace BRASATEC.MBC.Project
                                         // stays open.
                                         if (text[n + 1] == '"')
                                         {
-                                            n += 2;
+                                            n++;
                                         }
                                         else
                                         {
