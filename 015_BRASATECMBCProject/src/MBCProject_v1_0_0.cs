@@ -300,7 +300,7 @@ namespace BRASATEC.MBC.Project
                 xml.Load(this.strProjectFile);
 
                 // The file is read only when its last XML node is named after the parameters type.
-                // If it is not, Parameters stays null but the method still returns true.
+                // If it is not, Parameters stays null and the method returns false.
                 if (xml.LastChild.Name == typeof(MBCProjectParams_v1_0_0).Name)
                 {
                     this.Parameters = new MBCProjectParams_v1_0_0();
@@ -308,6 +308,8 @@ namespace BRASATEC.MBC.Project
 
                     ClearDirty();
                 }
+                else
+                    return false;
             }
             catch (System.Exception)
             {
