@@ -631,7 +631,8 @@ namespace BRASATEC.Data.Simulation.MBC
                     double dConditional = dicModels[iConditionalVariable].Get(respID, j).Where((d, idx) => aiConditionalCategories.Contains(idx)).Sum();
                     for (int c = 0; c < adShares.Length; ++c)
                     {
-                        adProbAvg[c] += (adShares[c] * dConditional);
+                        adShares[c] *= dConditional;
+                        adProbAvg[c] += adShares[c];
                     }
                 }
                 for (int j = 0; j < adProbAvg.Length; j++) { adProbAvg[j] /= utils.DrawCount; }

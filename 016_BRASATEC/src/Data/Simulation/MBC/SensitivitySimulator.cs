@@ -784,8 +784,8 @@ namespace BRASATEC.Data.Simulation.MBC
                         utilities = this.dicMeanUtilities[model.DependentVariable];
                     }
                     double[] code = (Math.Normalize(Math.Exp(Math.Multiply(MatrixMath.Multiply(probabilities, utilities), this.Scenario.Settings.Exponent))));
-                    // Stored before the scaling, and the scaling is not done in place here, so the
-                    // stored draws keep the unconditional probabilities.
+                    // Stored before the scaling below, which is applied in place. Because Set keeps
+                    // the reference, the stored draws end up holding the joint values.
                     result.Set(respondent, iDraw, code);
 
                     // Conditional results must hold this draw index for the respondent. An
@@ -795,7 +795,8 @@ namespace BRASATEC.Data.Simulation.MBC
 
                     for (int j = 0; j < code.Length; j++)
                     {
-                        adDrawAverage[j] += (code[j] * dConditionalProbability);
+                        code[j] *= dConditionalProbability;
+                        adDrawAverage[j] += code[j];
                     }
                 }
                 for (int j = 0; j < adDrawAverage.Length; j++)
