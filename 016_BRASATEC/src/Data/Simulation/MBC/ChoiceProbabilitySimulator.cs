@@ -779,7 +779,7 @@ namespace BRASATEC.Data.Simulation.MBC
             if (bHBRuns)
             {
                 IRespondentFilterInfo rfSettings = Scenario.Settings.RespondentFilterInfo;
-                if (rfSettings.Enabled && demoinfo.IsDemographicDataAvailable)
+                if (rfSettings != null && rfSettings.Enabled && demoinfo.IsDemographicDataAvailable)
                 {
                     reportgrid.Write(rfSettings.GetFilterSummary(false, demoinfo), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed();

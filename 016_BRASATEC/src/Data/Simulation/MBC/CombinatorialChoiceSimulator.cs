@@ -384,7 +384,7 @@ namespace BRASATEC.Data.Simulation.MBC
                 reportgrid.LineFeed(1);
 
                 reportgrid.Write("Respondent Filters:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
-                if (scenario.Settings.RespondentFilterInfo.Enabled && demoinfo.IsDemographicDataAvailable)
+                if (scenario.Settings.RespondentFilterInfo != null && scenario.Settings.RespondentFilterInfo.Enabled && demoinfo.IsDemographicDataAvailable)
                 {
                     reportgrid.Write(Scenario.Settings.RespondentFilterInfo.GetFilterSummary(false, demoinfo), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed(1);

@@ -965,7 +965,7 @@ namespace BRASATEC.Data.Simulation.MBC
             reportgrid.Write("Respondent Filters:", StringAlignment.Far, FontStyle.Regular, ReportGridCellStyles.None);
             if (bHBRuns)
             {
-                if (this.Scenario.Settings.RespondentFilterInfo.Enabled && demoinfo.IsDemographicDataAvailable)
+                if (this.Scenario.Settings.RespondentFilterInfo != null && this.Scenario.Settings.RespondentFilterInfo.Enabled && demoinfo.IsDemographicDataAvailable)
                 {
                     reportgrid.Write(this.Scenario.Settings.RespondentFilterInfo.GetFilterSummary(false, demoinfo), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                     reportgrid.LineFeed(1);

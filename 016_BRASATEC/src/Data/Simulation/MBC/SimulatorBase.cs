@@ -89,7 +89,7 @@ namespace BRASATEC.Data.Simulation.MBC
                             throw new Exception(string.Format("A respondent ({0}) could not be located in the demographics file.", resp.RespondentID));
                         }
 
-                        if (scenario.Settings.RespondentFilterInfo.IsQualified(adDemographics))
+                        if (scenario.Settings.RespondentFilterInfo == null || scenario.Settings.RespondentFilterInfo.IsQualified(adDemographics))
                         {
                             lstIDs.Add(resp.RespondentID);
                             lstWeights.Add(scenario.Settings.RespondentWeightInfo.GetRespondentWeight(adDemographics));
