@@ -137,7 +137,10 @@ namespace BRASATEC.Forms.Controls.MBC
                     // The list holds options in index order, so the selected row is the option
                     // index.
                     double value = Provider.GetOptionValue(v, lvLevelValues.SelectedIndices[0]);
-                    gridOptions[1, v].Value = value;
+                    if (Provider.GetVariableType(v) == VariableDataType.Categorical)
+                        gridOptions[1, v].Value = Provider.GetOptionLabels(v).ElementAt(lvLevelValues.SelectedIndices[0]);
+                    else
+                        gridOptions[1, v].Value = value;
                     if (ValueChanged != null)
                         ValueChanged(v, value);
                 }
