@@ -186,5 +186,25 @@ namespace BRASATEC.Tests
             Assert.Equal(new[] { "Second" }, um.ArchiveList);
             Assert.Equal(new[] { "Second" }, listed());
         }
+
+        [Fact]
+        public void ARunLabelKeepsClearOfOtherProjectsRunsAndARunsInfoGoesWithIt()
+        {
+            Study.Estimate(view, Study.Choice, EstimationType.Logit);
+            IUtilityManager um = p.UtilityManager;
+            string strRun = um.ArchiveList.Single();
+
+            // A second project beside this one shares the Utilities folder but not its runs.
+            var other = new UtilityManager("other", strFolder, p.VariableInfo);
+            Assert.Empty(other.ArchiveList);
+            Assert.NotEqual(strRun, other.RequestUniqueArchiveLabel(strRun));
+
+            // Renamed, then deleted: no info is left under either label.
+            Assert.Equal(Study.Choice, um.GetArchiveInfo(strRun).DependentVariable);
+            Assert.True(um.RenameArchive(strRun, "Second"));
+            Assert.Null(um.GetArchiveInfo(strRun));
+            um.RemoveArchive("Second");
+            Assert.Null(um.GetArchiveInfo("Second"));
+        }
     }
 }

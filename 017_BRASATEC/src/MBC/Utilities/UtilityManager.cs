@@ -18,8 +18,8 @@ namespace BRASATEC.MBC.Utilities
 	{
 		private string strProject = string.Empty;
 		/// <summary>
-		/// Keyed by full file path. Entries are never removed, so each path's info is read only
-		/// once per manager.
+		/// Keyed by full file path. Entries are dropped when an archive is created, removed or
+		/// renamed through this manager; otherwise each path's info is read only once.
 		/// </summary>
 		private Dictionary<string, UtilityArchiveInfo> dicInfoCache = new Dictionary<string, UtilityArchiveInfo>();
 
@@ -113,13 +113,15 @@ namespace BRASATEC.MBC.Utilities
         public string RequestUniqueArchiveLabel(string strCandidate)
         {
             UniqueLabelManager label = new UniqueLabelManager() { OnlyHandleSuffixes = true };
-            label.AddRange(ArchiveList, true);
+            CreateUtilityFolder();
+            label.AddRange(Directory.GetFiles(WorkingFolder, this.UtilityFileFilter).Select(f => Path.GetFileNameWithoutExtension(f)), true);
             return label.Uniqueify(strCandidate, false);
         }
 
         public BRASATECArchive CreateArchive(string strArchive)
         {
             CreateUtilityFolder();
+            dicInfoCache.Remove(GetFileName(strArchive));
             return BRASATECArchive.Create(GetFileName(strArchive));
         }
 
@@ -154,6 +156,7 @@ namespace BRASATEC.MBC.Utilities
                 File.Delete(strFileName);
             }
             catch { }
+            dicInfoCache.Remove(strFileName);
 
 			if (UtilitiesChanged != null)
 			{
@@ -176,12 +179,14 @@ namespace BRASATEC.MBC.Utilities
 			// Copy then delete. If the delete fails, both files remain and the rename still
 			// reports success.
 			File.Copy(strOldArchive, strNewArchive, true);
+			dicInfoCache.Remove(strNewArchive);
 			
             try
             {
                 File.Delete(strOldArchive);
             }
             catch { }
+            dicInfoCache.Remove(strOldArchive);
 
 			if (UtilitiesChanged != null)
 			{
