@@ -220,24 +220,24 @@ namespace BRASATEC.Analysis.ACBC
         {
             if (!this.dicOffsets.ContainsKey(idx))
             {
-                RespondentOffsetInfo rmi = new RespondentOffsetInfo();
+                RespondentOffsetInfo roi = new RespondentOffsetInfo();
 
                 if (idx == 0)
                 {
                     // The first record follows the 16-byte section preamble. With the section at
                     // 1000, respondent 0 starts at 1016.
-                    rmi.Offset = this.uiRespondentDataOffset + /* Header */ 8 + /* Data Bytes */ 4 + /* Resp count */ 4;
+                    roi.Offset = this.uiRespondentDataOffset + /* Header */ 8 + /* Data Bytes */ 4 + /* Resp count */ 4;
                 }
                 else
                 {
                     // The previous index must already be in the map, or the indexer throws
                     // KeyNotFoundException. Its Length must also be known; otherwise this offset
                     // equals the previous one.
-                    rmi.Offset = this.dicOffsets[idx - 1].Offset + this.dicOffsets[idx - 1].Length;
+                    roi.Offset = this.dicOffsets[idx - 1].Offset + this.dicOffsets[idx - 1].Length;
                 }
-                rmi.Length = 0;
+                roi.Length = 0;
 
-                this.dicOffsets[idx] = rmi;
+                this.dicOffsets[idx] = roi;
             }
 
             // When Length is 0, the view reaches to the end of the file, so the first read of a
@@ -274,19 +274,19 @@ namespace BRASATEC.Analysis.ACBC
 
             if (!this.dicOffsets.ContainsKey(idx))
             {
-                RespondentOffsetInfo rmi = new RespondentOffsetInfo();
+                RespondentOffsetInfo roi = new RespondentOffsetInfo();
 
                 if (idx == 0)
                 {
-                    rmi.Offset = this.uiRespondentDataOffset + /* Header */ 8 + /* Data Bytes */ 4 + /* Resp count */ 4;
+                    roi.Offset = this.uiRespondentDataOffset + /* Header */ 8 + /* Data Bytes */ 4 + /* Resp count */ 4;
                 }
                 else
                 {
-                    rmi.Offset = this.dicOffsets[idx - 1].Offset + this.dicOffsets[idx - 1].Length;
+                    roi.Offset = this.dicOffsets[idx - 1].Offset + this.dicOffsets[idx - 1].Length;
                 }
-                rmi.Length = 0;
+                roi.Length = 0;
 
-                this.dicOffsets[idx] = rmi;
+                this.dicOffsets[idx] = roi;
             }
 
             String strID;
@@ -381,10 +381,10 @@ namespace BRASATEC.Analysis.ACBC
 
                 for (Int32 iIdx = 0; iIdx < iOffsetCount; iIdx++)
                 {
-                    RespondentOffsetInfo rmi = new RespondentOffsetInfo();
-                    rmi.Offset = accessor.ReadUInt32(uiOffset);
+                    RespondentOffsetInfo roi = new RespondentOffsetInfo();
+                    roi.Offset = accessor.ReadUInt32(uiOffset);
 
-                    this.dicOffsets[iIdx] = rmi;
+                    this.dicOffsets[iIdx] = roi;
 
                     uiOffset += 4;
                 }

@@ -428,7 +428,6 @@ namespace BRASATEC.Analysis.ACBC
                         // until even the smallest increment stays at or above that level.
                         if (AttributeInfo.GetAttributeCodingMethod(iSummedAttribute) == AttributeCodingMethod.LogLinear || AttributeInfo.GetAttributeCodingMethod(iSummedAttribute) == AttributeCodingMethod.Piecewise)
                         {
-                            double xBs = task[0, iSummedAttribute];
                             double minx = aadIncrementalLevelValues[att][0];
 
                             for (int i = 1; i < AttributeInfo.GetAttributeLevelCount(att); i++)

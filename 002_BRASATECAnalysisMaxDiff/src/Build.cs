@@ -262,27 +262,27 @@ namespace BRASATEC.Analysis.MaxDiff
 				grid.Write( "Anchored Scaling (Dual-Response Indirect Method) Responses", StringAlignment.Near, FontStyle.Bold, ReportGridCellStyles.BottomBorder );
 				grid.LineFeed();
 
-				string dicKeyText;
+				string strKeyText;
 				
 				// If a text dictionary is supplied, it must hold every key that is shown, or the
 				// indexer throws.
-				dicKeyText = (dicDualAnchorText != null ? dicDualAnchorText[DualAnchorResponse.AllAreImportant] : "All are important");
-				grid.Write( dicKeyText );
+				strKeyText = (dicDualAnchorText != null ? dicDualAnchorText[DualAnchorResponse.AllAreImportant] : "All are important");
+				grid.Write( strKeyText );
 				grid.Write( dicDualAnchorCounts[DualAnchorResponse.AllAreImportant], StringAlignment.Far );
 				grid.LineFeed();
-				dicKeyText = (dicDualAnchorText != null ? dicDualAnchorText[DualAnchorResponse.SomeAreImportant] : "Some are important");
-				grid.Write( dicKeyText );
+				strKeyText = (dicDualAnchorText != null ? dicDualAnchorText[DualAnchorResponse.SomeAreImportant] : "Some are important");
+				grid.Write( strKeyText );
 				grid.Write( dicDualAnchorCounts[DualAnchorResponse.SomeAreImportant], StringAlignment.Far );
 				grid.LineFeed();
-				dicKeyText = (dicDualAnchorText != null ? dicDualAnchorText[DualAnchorResponse.NoneAreImportant] : "None are important");
-				grid.Write( dicKeyText );
+				strKeyText = (dicDualAnchorText != null ? dicDualAnchorText[DualAnchorResponse.NoneAreImportant] : "None are important");
+				grid.Write( strKeyText );
 				grid.Write( dicDualAnchorCounts[DualAnchorResponse.NoneAreImportant], StringAlignment.Far );
 				grid.LineFeed();
 				// The Missing row is shown only when it occurred.
 				if( dicDualAnchorCounts[DualAnchorResponse.Missing] > 0 )
 				{
-					dicKeyText = (dicDualAnchorText != null ? dicDualAnchorText[DualAnchorResponse.Missing] : "Missing");
-					grid.Write( dicKeyText );
+					strKeyText = (dicDualAnchorText != null ? dicDualAnchorText[DualAnchorResponse.Missing] : "Missing");
+					grid.Write( strKeyText );
 					grid.Write( dicDualAnchorCounts[DualAnchorResponse.Missing], StringAlignment.Far );
 					grid.LineFeed();
 				}

@@ -310,12 +310,12 @@ namespace BRASATEC.Data.MaxDiff
                             if (k >= iSpread) { k -= iSpread; }
                             for (i = 0; i < iSpread; i++)
                             {
-                                int klmt = _oContrastItemOrder[iTmp + i] + jtmp;
+                                int iPartner = _oContrastItemOrder[iTmp + i] + jtmp;
 
-                                if (klmt >= m_iNumberOfChoices)
-                                    klmt -= m_iNumberOfChoices;
+                                if (iPartner >= m_iNumberOfChoices)
+                                    iPartner -= m_iNumberOfChoices;
 
-                                if (_oContrastItemOrder[iTmp + i] == k || klmt == k)
+                                if (_oContrastItemOrder[iTmp + i] == k || iPartner == k)
                                 {
                                     j3 = i;
                                     break;

@@ -632,7 +632,7 @@ namespace BRASATEC.MBC.Build
             // Alternative specific constant labels (MNL model only)
             if (model.IncludeAlternativeSpecificConstant)
             {
-                string[] aiCategoryNames = varinfo.GetVariableCategoryLabels(iDependentVariable).ToArray();
+                string[] astrCategoryNames = varinfo.GetVariableCategoryLabels(iDependentVariable).ToArray();
                 int iOffstate = -1;
                 // Stops at the first offstate category. Open and Code keep the last one instead.
                 for (int i = 0; i < iNumDependentCategories; i++)
@@ -643,7 +643,7 @@ namespace BRASATEC.MBC.Build
                         break;
                     }
                 }
-                labelList.AddRange(AlternativeSpecificConstant.CreateVariableList(iNumDependentCategories, iOffstate, aiCategoryNames));
+                labelList.AddRange(AlternativeSpecificConstant.CreateVariableList(iNumDependentCategories, iOffstate, astrCategoryNames));
             }
 
             for (int sp = 0; sp < model.NumVariableSpecs; sp++)
@@ -1034,13 +1034,13 @@ namespace BRASATEC.MBC.Build
                         case AttributeCodingMethod.PartWorth:
                             // Blank values skip the minus 1, so the coder receives double.Epsilon
                             // rather than a shifted category.
-                            double[] aiPartWorthCode = IndependentVariableCoder.PartWorth(varinfo, iVariable, (adTask[iVariable] == double.Epsilon) ? double.Epsilon : adTask[iVariable] - 1);
-                            double[,] adPartWorthCode = new double[iNumDependentCategories, aiPartWorthCode.Length];
+                            double[] adPartWorthValues = IndependentVariableCoder.PartWorth(varinfo, iVariable, (adTask[iVariable] == double.Epsilon) ? double.Epsilon : adTask[iVariable] - 1);
+                            double[,] adPartWorthCode = new double[iNumDependentCategories, adPartWorthValues.Length];
                             for (int i = 0; i < aiDependentVariableOrder.Length; i++)
                             {
-                                for (int j = 0; j < aiPartWorthCode.Length; j++)
+                                for (int j = 0; j < adPartWorthValues.Length; j++)
                                 {
-                                    adPartWorthCode[aiDependentVariableOrder[i], j] = aiPartWorthCode[j];
+                                    adPartWorthCode[aiDependentVariableOrder[i], j] = adPartWorthValues[j];
                                 }
                             }
                             adXvars = adXvars.ConcatColumns(adPartWorthCode);

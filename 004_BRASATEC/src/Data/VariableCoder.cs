@@ -23,18 +23,18 @@ namespace BRASATEC.Data
                 throw new ArgumentOutOfRangeException("The variable is not in the proper range.");
 
             // One column fewer than the category count; the last category is the reference.
-            int[] adRetVal = new int[iNumVariables - 1];
+            int[] aiRetVal = new int[iNumVariables - 1];
 
             // Example with 4 categories: 0 gives [1,0,0], 2 gives [0,0,1], and 3 (the reference)
             // gives [-1,-1,-1].
             if (iVar < iNumVariables - 1)
-                adRetVal[iVar] = 1;
+                aiRetVal[iVar] = 1;
             else
             {
                 for (int i = 0; i < iNumVariables - 1; ++i)
-                    adRetVal[i] = -1;
+                    aiRetVal[i] = -1;
             }
-            return adRetVal;
+            return aiRetVal;
         }
 
         /// <summary>
@@ -50,12 +50,12 @@ namespace BRASATEC.Data
 
             // The last category is the reference and is all zeroes, e.g. 4 categories with index 3
             // give [0,0,0].
-            int[] adRetVal = new int[iNumVariables - 1];
+            int[] aiRetVal = new int[iNumVariables - 1];
 
             if (iVar < iNumVariables - 1)
-                adRetVal[iVar] = 1;
+                aiRetVal[iVar] = 1;
 
-            return adRetVal;
+            return aiRetVal;
         }
 
         /// <summary>
@@ -69,14 +69,14 @@ namespace BRASATEC.Data
             if (iVar < 0 || iVar >= iNumVariables)
                 throw new ArgumentOutOfRangeException("The variable is not in the proper range.");
 
-            int[] adRetVal = new int[iNumVariables - 1];
+            int[] aiRetVal = new int[iNumVariables - 1];
 
             // The first category is the reference and is all zeroes; the others shift down one
             // column, e.g. 4 categories with index 2 give [0,1,0].
             if (iVar > 0)
-                adRetVal[iVar - 1] = 1;
+                aiRetVal[iVar - 1] = 1;
 
-            return adRetVal;
+            return aiRetVal;
         }
 
         /// <summary>
@@ -92,10 +92,10 @@ namespace BRASATEC.Data
 
             // One column per category, with no reference level, e.g. 3 categories with index 1
             // give [0,1,0].
-            int[] adRetVal = new int[iNumVariables];
-            adRetVal[iVar] = 1;
+            int[] aiRetVal = new int[iNumVariables];
+            aiRetVal[iVar] = 1;
 
-            return adRetVal;
+            return aiRetVal;
         }
 
         /// <summary>

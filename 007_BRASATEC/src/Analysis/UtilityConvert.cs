@@ -467,7 +467,7 @@ namespace BRASATEC.Analysis
 
             // STEP 2: Now, let's calculate the GRU
             double dGRU = 0;
-            double iImportanceCount = 0;
+            double dImportanceCount = 0;
             int utilIter = 0;
             for (int attIter = 0; attIter < AttributeInfo.AttributeCount; attIter++)
             {
@@ -482,14 +482,14 @@ namespace BRASATEC.Analysis
                 // For Normalization
                 if (AttributeInfo.GetAttributeCodingMethod(attIter) != AttributeCodingMethod.Excluded)
                 {
-                    iImportanceCount++;
+                    dImportanceCount++;
                 }
             }
 
             // STEP 3: Calculate the Scale Factor
             double dScaleFactor = 0;
             // A zero GRU leaves the factor at 0, which turns every utility into 0.
-            if (dGRU != 0) dScaleFactor = (100.0 * iImportanceCount) / dGRU;
+            if (dGRU != 0) dScaleFactor = (100.0 * dImportanceCount) / dGRU;
 
             // Now, we just apply that ratio to all utilities
             for (int uIndex = 0; uIndex < iVariableCount; uIndex++)
@@ -509,7 +509,7 @@ namespace BRASATEC.Analysis
 
             // STEP 2: Now, let's calculate the GRU
             double dGRU = 0;
-            double iImportanceCount = 0;
+            double dImportanceCount = 0;
             int utilIter = 0;
             for (int attIter = 0; attIter < AttributeInfo.AttributeCount; attIter++)
             {
@@ -542,13 +542,13 @@ namespace BRASATEC.Analysis
                 // For Normalization
                 if (AttributeInfo.GetAttributeCodingMethod(attIter) != AttributeCodingMethod.Excluded)
                 {
-                    iImportanceCount++;
+                    dImportanceCount++;
                 }
             }
 
             // STEP 3: Calculate the Scale Factor
             double dScaleFactor = 0;
-            if (dGRU != 0) dScaleFactor = (100.0 * iImportanceCount) / dGRU;
+            if (dGRU != 0) dScaleFactor = (100.0 * dImportanceCount) / dGRU;
 
             // Now, we just apply that ratio to all utilities
             for (int uIndex = 0; uIndex < iVariableCount; uIndex++)
@@ -567,7 +567,7 @@ namespace BRASATEC.Analysis
 
             // STEP 2: Now, let's calculate the GRU
             double dGRU = 0;
-            double iImportanceCount = 0;
+            double dImportanceCount = 0;
             int utilIter = 0;
             for (int attIter = 0; attIter < AttributeInfo.AttributeCount; attIter++)
             {
@@ -600,13 +600,13 @@ namespace BRASATEC.Analysis
                 // For Normalization
                 if (AttributeInfo.GetAttributeCodingMethod(attIter) != AttributeCodingMethod.Excluded)
                 {
-                    iImportanceCount++;
+                    dImportanceCount++;
                 }
             }
 
             // STEP 3: Calculate the Scale Factor
             double dScaleFactor = 0;
-            if (dGRU != 0) dScaleFactor = (100.0 * iImportanceCount) / dGRU;
+            if (dGRU != 0) dScaleFactor = (100.0 * dImportanceCount) / dGRU;
 
             // Now, we just apply that ratio to all utilities
             for (int uIndex = 0; uIndex < iVariableCount; uIndex++)

@@ -116,14 +116,13 @@ namespace BRASATEC.Data.Legacy {
 			int iFit = -1;
 			// The fit is stored as an integer times 1000, e.g. 0.6234 becomes 623; a negative fit
 			// is written as -1.
-			if(dFit >= 0) iFit = Convert.ToInt32(((dFit * (double)1000)));
+			if(dFit >= 0) iFit = Convert.ToInt32(dFit * 1000);
 			// Record layout: ID, fit, a constant 0, utility count, then -1 if bNone is set or 0
 			// otherwise, followed by the utilities.
 			filData.Write("{0} {1} 0 {2} {3}", iRespID, iFit , adUtilities.Length, bNone ? -1 : 0);
 
 			foreach(double dUtl in adUtilities) {
-				double dUtilityAdjusted = (double)dUtl;
-				filData.Write(" {0}", dUtilityAdjusted);
+				filData.Write(" {0}", dUtl);
 			}
 			filData.WriteLine();
 		}

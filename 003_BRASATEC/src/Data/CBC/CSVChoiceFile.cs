@@ -32,9 +32,6 @@ namespace BRASATEC.Data.CBC
             /// Returns null for a null token array. Fewer than five tokens throws, because three ID
             /// columns and a response leave room for at least one attribute.
             /// </summary>
-            public static CSVChoiceFileLine Create(string[] astrTokens)
-            { return Create(astrTokens, null); }
-
             public static CSVChoiceFileLine Create(string[] astrTokens, IFormatProvider locale)
             {
                 // Skip any empty lines

@@ -334,9 +334,9 @@ namespace BRASATEC.Forms.Controls
 
         private void btPasteAttLabels_Click(object sender, EventArgs e)
         {
-            IDataObject iData = Clipboard.GetDataObject();
+            IDataObject objData = Clipboard.GetDataObject();
             // get the data, source, a string of values
-            string str = iData.GetData(DataFormats.UnicodeText) as string;
+            string str = objData.GetData(DataFormats.UnicodeText) as string;
             if (str == null)
                 return;
             // Both CR and LF count as separators and empty entries are dropped, so "A\r\nB" gives
@@ -403,9 +403,9 @@ namespace BRASATEC.Forms.Controls
 
         private void menuPasteLevelLabels_Click(object sender, EventArgs e)
         {
-            IDataObject iData = Clipboard.GetDataObject();
+            IDataObject objData = Clipboard.GetDataObject();
             // get the data, source, a string of values
-            string str = iData.GetData(DataFormats.UnicodeText) as string;
+            string str = objData.GetData(DataFormats.UnicodeText) as string;
             if (str == null)
                 return;
             string[] items = str.Split(new char[]{'\r','\n'}, StringSplitOptions.RemoveEmptyEntries);
@@ -416,9 +416,9 @@ namespace BRASATEC.Forms.Controls
 
         private void menuPasteLevelValues_Click(object sender, EventArgs e)
         {
-            IDataObject iData = Clipboard.GetDataObject();
+            IDataObject objData = Clipboard.GetDataObject();
             // get the data, source, a string of values
-            string str = iData.GetData(DataFormats.UnicodeText) as string;
+            string str = objData.GetData(DataFormats.UnicodeText) as string;
             if (str == null)
                 return;
             string[] items = str.Split(new char[]{'\r','\n'}, StringSplitOptions.RemoveEmptyEntries);

@@ -261,27 +261,27 @@ namespace BRASATEC.Analysis.HB
             // Title
             format.LineAlignment = StringAlignment.Center;
             format.Alignment = StringAlignment.Center;
-            graphics.DrawString(this.Title, new Font("Arial", (float)fFontSize, FontStyle.Bold), Brushes.Black, rectTitle, format);
+            graphics.DrawString(this.Title, new Font("Arial", fFontSize, FontStyle.Bold), Brushes.Black, rectTitle, format);
 
             // X Axis
             format.LineAlignment = StringAlignment.Far;
             format.Alignment = StringAlignment.Center;
-            graphics.DrawString(this.HorizontalAxis, new Font("Arial", (float)fFontSize), Brushes.Black, rectXAxis, format);
+            graphics.DrawString(this.HorizontalAxis, new Font("Arial", fFontSize), Brushes.Black, rectXAxis, format);
 
             format.Alignment = StringAlignment.Near;
-            graphics.DrawString("0", new Font("Arial", (float)fFontSize), Brushes.Black, rectXAxis, format);
+            graphics.DrawString("0", new Font("Arial", fFontSize), Brushes.Black, rectXAxis, format);
             format.Alignment = StringAlignment.Far;
-            graphics.DrawString(TotalIterations.ToString(), new Font("Arial", (float)fFontSize), Brushes.Black, rectXAxis, format);
+            graphics.DrawString(TotalIterations.ToString(), new Font("Arial", fFontSize), Brushes.Black, rectXAxis, format);
             // Ten ticks mark each tenth of the axis. Tick 10 falls on the right edge.
             for (int iterTickIter = 1; iterTickIter <= 10; iterTickIter++)
             {
-                int iLoc = Convert.ToInt32((double)rectXAxis.Width / (double)10 * iterTickIter);
+                int iLoc = Convert.ToInt32((double)rectXAxis.Width / 10 * iterTickIter);
                 graphics.DrawLine(Pens.Black, rectXAxis.Left + iLoc, rectXAxis.Top, rectXAxis.Left + iLoc, rectXAxis.Top + 4);
             }
 
             // Y Axis
-            SizeF zamount = graphics.MeasureString("0", new Font("Arial", (float)fFontSize));
-            graphics.DrawString("0", new Font("Arial", (float)fFontSize), Brushes.Black, rectGraphArea.Left - zamount.Height - 3, this.ConvertYValue(0) - zamount.Width / (float)2, new StringFormat(StringFormatFlags.DirectionVertical));
+            SizeF szZero = graphics.MeasureString("0", new Font("Arial", fFontSize));
+            graphics.DrawString("0", new Font("Arial", fFontSize), Brushes.Black, rectGraphArea.Left - szZero.Height - 3, this.ConvertYValue(0) - szZero.Width / 2, new StringFormat(StringFormatFlags.DirectionVertical));
 
             format = new StringFormat(StringFormatFlags.DirectionVertical);
             format.LineAlignment = StringAlignment.Far;
@@ -291,7 +291,7 @@ namespace BRASATEC.Analysis.HB
             graphics.TranslateTransform(rectYAxis.Left + rectYAxis.Width + 1,
                 rectYAxis.Top * 2 + rectYAxis.Height);
             graphics.RotateTransform(180);
-            graphics.DrawString(this.VerticalAxis, new Font("Arial", (float)fFontSize), Brushes.Black, rectYAxis, format);
+            graphics.DrawString(this.VerticalAxis, new Font("Arial", fFontSize), Brushes.Black, rectYAxis, format);
             // The transform is reset so the rest of the drawing uses plain pixel coordinates
             // again.
             graphics.ResetTransform();

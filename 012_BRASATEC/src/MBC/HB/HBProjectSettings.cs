@@ -207,24 +207,24 @@ namespace BRASATEC.MBC.HB
 		public IEnumerable<ErrorQueryInfo> QueryErrors(Object obj = null)
 		{
 			String strModel = (String)obj;
-			ErrorQueryList ebs = new ErrorQueryList();
+			ErrorQueryList errors = new ErrorQueryList();
 
-			if (!this.iNumBurnInIterations.IsValid) ebs.Add("Model '{0}': The 'Number of iterations before using results' is invalid.", strModel);
-			if (!this.iNumSavedDraws.IsValid) ebs.Add("Model '{0}': The 'Number of draws to be used for each respondent' is invalid.", strModel);
-			if (!this.iSkipDraw.IsValid) ebs.Add("Model '{0}': The 'Skip factor for saving random draws' is invalid.", strModel);
-			if (!this.iSkipGraph.IsValid) ebs.Add("Model '{0}': The 'Skip factor for displaying in graph' is invalid.", strModel);
-			if (!this.iSkipLog.IsValid) ebs.Add("Model '{0}': The 'Skip factor for printing in log file' is invalid.", strModel);
-			if (!this.iPriorDegreesOfFreedom.IsValid) ebs.Add("Model '{0}': The 'Prior degrees of freedom' is invalid.", strModel);
-			if (!this.dPriorVariance.IsValid) ebs.Add("Model '{0}': The 'Prior variance' is invalid.", strModel);
-			if (!this.dTargetAcceptance.IsValid) ebs.Add("Model '{0}': The 'Target acceptance' is invalid.", strModel);
-			if (!this.iRandomSeed.IsValid) ebs.Add("Model '{0}': The 'Starting seed' is invalid.", strModel);
+			if (!this.iNumBurnInIterations.IsValid) errors.Add("Model '{0}': The 'Number of iterations before using results' is invalid.", strModel);
+			if (!this.iNumSavedDraws.IsValid) errors.Add("Model '{0}': The 'Number of draws to be used for each respondent' is invalid.", strModel);
+			if (!this.iSkipDraw.IsValid) errors.Add("Model '{0}': The 'Skip factor for saving random draws' is invalid.", strModel);
+			if (!this.iSkipGraph.IsValid) errors.Add("Model '{0}': The 'Skip factor for displaying in graph' is invalid.", strModel);
+			if (!this.iSkipLog.IsValid) errors.Add("Model '{0}': The 'Skip factor for printing in log file' is invalid.", strModel);
+			if (!this.iPriorDegreesOfFreedom.IsValid) errors.Add("Model '{0}': The 'Prior degrees of freedom' is invalid.", strModel);
+			if (!this.dPriorVariance.IsValid) errors.Add("Model '{0}': The 'Prior variance' is invalid.", strModel);
+			if (!this.dTargetAcceptance.IsValid) errors.Add("Model '{0}': The 'Target acceptance' is invalid.", strModel);
+			if (!this.iRandomSeed.IsValid) errors.Add("Model '{0}': The 'Starting seed' is invalid.", strModel);
 			// Alpha matrix errors are folded into this list under the same model prefix.
-			foreach (ErrorQueryInfo ebAM in ((ISupportErrorQueries)this.oAlphaMatrix).QueryErrors(null))
+			foreach (ErrorQueryInfo alphaError in ((ISupportErrorQueries)this.oAlphaMatrix).QueryErrors(null))
 			{
-				ebs.Add("Model '{0}': {1}", strModel, ebAM.Text);
+				errors.Add("Model '{0}': {1}", strModel, alphaError.Text);
 			}
 
-			return ebs;
+			return errors;
 		}
 
 		#endregion

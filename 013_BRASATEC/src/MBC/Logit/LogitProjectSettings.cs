@@ -52,7 +52,7 @@ namespace BRASATEC.MBC.Logit
 		public bool UseRespondentWeights
 		{
 			set { if (bUseRespondentWeights.Value != value) { bUseRespondentWeights.Value = value; SetDirty(); } }
-			get { return (bool)bUseRespondentWeights; }
+			get { return bUseRespondentWeights.Value; }
 		}
 		public bool UseRespondentWeightsDefault
 		{

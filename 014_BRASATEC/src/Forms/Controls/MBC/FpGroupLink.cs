@@ -233,13 +233,13 @@ namespace BRASATEC.Forms.Controls.MBC
         /// <param name="handler">the delete handler</param>
         public static void AddLink(SheetView sheet, int iFirstRow, int iLastRow, string strLabel, EventHandler handler)
         {
-            float dTotal = 0;
+            float fTotal = 0;
 
             // Sums row heights inclusively. For example, three 20-pixel rows give 60. A last row
             // before the first row gives a height of 0.
             for (int r = iFirstRow; r <= iLastRow; r++)
             {
-                dTotal += sheet.Rows[r].Height;
+                fTotal += sheet.Rows[r].Height;
             }
 
             FpGroupLink groupLink = new FpGroupLink();
@@ -247,7 +247,7 @@ namespace BRASATEC.Forms.Controls.MBC
             groupLink.Text = strLabel;
             groupLink.CloseClicked += handler;
             // The height is set before AddControl so the control spans the whole row range.
-            groupLink.Height = Convert.ToInt32(dTotal);
+            groupLink.Height = Convert.ToInt32(fTotal);
 
             // The control goes in the last column at iFirstRow and takes that column's width.
             int iCol = sheet.ColumnCount;

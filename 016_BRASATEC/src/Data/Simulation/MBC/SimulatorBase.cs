@@ -144,7 +144,7 @@ namespace BRASATEC.Data.Simulation.MBC
 
             IUtilityDataProvider res = null;
 
-            using (BRASATECArchive db = utilinfo.OpenArchive(strArchive))
+            using (BRASATECArchive archive = utilinfo.OpenArchive(strArchive))
             {
                 string strTempUtilFile = Path.GetTempFileName();
 
@@ -153,7 +153,7 @@ namespace BRASATEC.Data.Simulation.MBC
                 if (info.Generator == "Logit")
                 {
                     // aggregate logit archive: build aggregate provider from aggregate file in archive
-                    db.ExtractFile(utilinfo.DefaultUtilitiesFile, strTempUtilFile, str => true);
+                    archive.ExtractFile(utilinfo.DefaultUtilitiesFile, strTempUtilFile, str => true);
                     CSVAggregateUtilityProvider point_provider = CSVAggregateUtilityProvider.Open(strTempUtilFile, CultureInfo.InvariantCulture);
                     adMeanUtilities = point_provider.Utilities;
                     res = point_provider;
@@ -166,7 +166,7 @@ namespace BRASATEC.Data.Simulation.MBC
                     try
                     {
                         string strTempMeanFile = Path.GetTempFileName();
-                        db.ExtractFile("meanbeta.csv", strTempMeanFile, str => true);
+                        archive.ExtractFile("meanbeta.csv", strTempMeanFile, str => true);
                         using (CSVAggregateUtilityProvider mean_provider = CSVAggregateUtilityProvider.Open(strTempMeanFile, CultureInfo.InvariantCulture))
                         {
                             adMeanUtilities = mean_provider.Utilities;
@@ -188,12 +188,12 @@ namespace BRASATEC.Data.Simulation.MBC
                     #region Read the individual utilities
                     if (enumType == UtilityType.Individual)
                     {
-                        db.ExtractFile("points.csv", strTempUtilFile, str => true);
+                        archive.ExtractFile("points.csv", strTempUtilFile, str => true);
                         res = RandomCSVUtilityProvider.Open(strTempUtilFile, CultureInfo.InvariantCulture, null);
                     }
                     else if (enumType == UtilityType.Draws)
                     {
-                        db.ExtractFile(utilinfo.DefaultUtilitiesFile, strTempUtilFile, str => true);
+                        archive.ExtractFile(utilinfo.DefaultUtilitiesFile, strTempUtilFile, str => true);
                         res = RandomCSVDrawUtilityProvider.Open(strTempUtilFile, CultureInfo.InvariantCulture, null);
                     }
                     #endregion
@@ -225,12 +225,11 @@ namespace BRASATEC.Data.Simulation.MBC
             UtilityArchiveInfo info = utilinfo.GetArchiveInfo(strArchive);
             if (info == null) throw new Exception("The utility run does not contain type information.");
 
-            using (BRASATECArchive db = utilinfo.OpenArchive(strArchive))
+            using (BRASATECArchive archive = utilinfo.OpenArchive(strArchive))
             {
-                string strTempModel = db.ExtractFile(utilinfo.DefaultSettingsFile);
+                string strTempModel = archive.ExtractFile(utilinfo.DefaultSettingsFile);
                 // The model is read back from the run's settings XML.
-                var settings = XmlSerializer<Model>.ReadFromString(strTempModel, "");
-                return settings;
+                return XmlSerializer<Model>.ReadFromString(strTempModel, "");
             }
         }
 
