@@ -1,21 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Text;
-using System.Xml.Serialization;
-using System.ComponentModel;
-using System.IO;
 using System.Globalization;
-using System.Windows.Forms;
 
-using LumenWorks.Framework.IO.Csv;
 using BRASATEC.Data.IO;
-
-using BRASATEC.Forms;
-using BRASATEC.Forms.Controls;
-
-using BRASATEC.Application;
-using System.Collections;
 
 namespace BRASATEC.Data
 {
