@@ -260,7 +260,7 @@ namespace BRASATEC.Tests
         }
 
         [Fact]
-        public void ANetOfAConditionalDrawModelTakesItsJointShare()
+        public void ANetOfAConditionalDrawModelTakesItsJointShareInTheSimulatorAndTheSensitivityTables()
         {
             // Addon is asked only of buyers; a net of Addon: Yes alone.
             p.VariableInfo.SetDependency(Addon, Choice, new[] { 1 });
@@ -275,23 +275,9 @@ namespace BRASATEC.Tests
             // Yes 0.9 or 0.1 times Buy 0.8 or 0.2: (5 * 0.72 + 5 * 0.18 + 10 * 0.08 + 10 * 0.02) / 30.
             Assert.Equal(5.5 / 30, grid.Share("Yes"), 9);
             Assert.Equal(grid.Share("Yes"), grid.Share("Net 1"), 9);
-        }
 
-        [Fact]
-        public void ASensitivityNetOfAConditionalDrawModelTakesItsJointShare()
-        {
-            // Addon is asked only of buyers; a net of Addon: Yes alone.
-            p.VariableInfo.SetDependency(Addon, Choice, new[] { 1 });
-            Study.ShowTab(view, "Nets");
-            var nets = Study.Find<NettedVariableView>(view);
-            Study.Click(Study.Find<Button>(nets, "btAdd"));
-            Study.Find<CheckedListBox>(nets, "clbCategories").SetItemChecked(3, true);
-
-            MBCScenario sc = NewScenario("10", strHBChoice, strHBAddon);
-            sc.Settings.UsePointEstimates = false;
+            // The sensitivity tables: Yes on Price, then Net 1 on Price.
             Study.Find<CheckBox>(view, "ckSensitivity").Checked = true;
-
-            // Yes on Price, then Net 1 on Price.
             var form = new SensitivitySpecForm();
             form.Initialize(sc.Settings.SensitivityTables.Clone(), p.VariableInfo, p.NettedVariableManager, App.AppSettings);
             Study.Find<ComboBox>(form, "cbDependent").SelectedIndex = 1;
@@ -304,7 +290,7 @@ namespace BRASATEC.Tests
             Study.Click(Study.Find<Button>(form, "btOK"));
             sc.Settings.SensitivityTables = form.Tables;
 
-            Grid grid = Run(sc);
+            grid = Run(sc);
             int iRow = grid.Rows.FindIndex(r => r.Count > 0 && Equals(r[0], "Table 1"));
             List<List<object>> rows = grid.Rows.Skip(iRow + 2).Take(6).ToList();
             // At price 10: (5 * 0.72 + 5 * 0.18 + 10 * 0.08 + 10 * 0.02) / 30.
