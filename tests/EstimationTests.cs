@@ -133,9 +133,15 @@ namespace BRASATEC.Tests
             int idx = Enumerable.Range(0, 4).Single(i => Run(i).Variable == Study.Size && Run(i).Type == EstimationType.Logit);
             Assert.Equal("Size", Run(idx).Model);
 
-            // Size has no model; Choice's HB settings have no draws.
+            // Size has no model.
             Assert.StartsWith("Failed: No independent variables have been specified", Study.Estimate(view, Study.Size, EstimationType.Logit).Status);
             Assert.Contains("Error: No independent variables", queue.GetReport(idx).LogitReport);
+            // Price coded linear before its values are set: the build's check fails and lets go of
+            // the data file.
+            model.SetVariableSpecCoding(0, AttributeCodingMethod.Linear);
+            Assert.StartsWith("Failed: The category values for Price are uninitialized", Study.Estimate(view, Study.Choice, EstimationType.Logit).Status);
+            File.Open(((MBCData)p.DataInfo).DataFile, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+            // Choice's HB settings have no draws.
             model.HBSettings.SavedDraws = 0;
             Assert.Equal("Failed: Model 'Choice': The 'Number of draws to be used for each respondent' is invalid.", Study.Estimate(view, Study.Choice, EstimationType.HB).Status);
             Assert.Empty(p.UtilityManager.ArchiveList);

@@ -257,6 +257,23 @@ namespace BRASATEC.Tests
             Assert.InRange(adBuy[2], 0.18, 0.22);
             Assert.Equal(11.0 / 30, (double)rows[3][3], 9);
             Assert.Equal(new object[] { "N/A", "N/A" }, rows.Skip(4).Select(r => r[3]).ToArray());
+
+            // Rows labelled with labels: Price, made continuous (a run with its raw value coded),
+            // at the value 3 shows that value.
+            p.VariableInfo.SetVariableType(Price, VariableType.IndependentContinuous);
+            sc = NewScenario("2", WriteHBRun(p.ModelManager.GetModel(Choice, p.VariableInfo, false), r => new[] { 0.0, 0.0, 0.0 }));
+            Study.Find<CheckBox>(view, "ckSensitivity").Checked = true;
+            form.Initialize(sc.Settings.SensitivityTables.Clone(), p.VariableInfo, p.NettedVariableManager, App.AppSettings);
+            Study.Find<ComboBox>(form, "cbRowLabels").SelectedIndex = 1;
+            Study.Find<ComboBox>(form, "cbDependent").SelectedIndex = 0;
+            Study.Find<CheckedListBox>(form, "clbCategories").SetItemChecked(1, true);
+            Study.Find<ComboBox>(form, "cbIndependent").SelectedIndex = 0;
+            Study.Find<ComboBox>(form, "cbSteps").SelectedIndex = (int)SensitivityTableItem.InterpolationSteps.Custom;
+            Study.Find<TextBox>(form, "txtCustomSteps").Text = "3";
+            Study.Click(Study.Find<Button>(form, "btAdd"));
+            Study.Click(Study.Find<Button>(form, "btOK"));
+            sc.Settings.SensitivityTables = form.Tables;
+            Assert.Equal(3.0, Run(sc).Rows.Last(r => r.Count > 1 && Equals(r[0], "Price"))[1]);
         }
 
         [Fact]

@@ -58,7 +58,7 @@ namespace BRASATEC.Analysis {
                             Attribute att = new Attribute();
                             // A linear attribute's single label becomes the attribute label, and
                             // its levels are numbered 1..n.
-                            att.Label = astrLabels[iToken];
+                            att.Label = astrLabels[iToken++];
                             att.CodingMethod = AttributeCodingMethod.Linear;
                             att.RankOrder = AttributeRankOrder.BestToWorst;
                             for (int j = 0; j < aiNumLevels[i]; j++) {

@@ -86,8 +86,8 @@ namespace BRASATEC.Analysis
             {
                 adImportances[attIter] = 0;
 
-                // Piecewise
-                if (attinfo.GetAttributeCodingMethod(attIter) == AttributeCodingMethod.Piecewise)
+                // Piecewise or part-worth: one slot per level
+                if (attinfo.GetAttributeCodingMethod(attIter) == AttributeCodingMethod.Piecewise || attinfo.GetAttributeCodingMethod(attIter) == AttributeCodingMethod.PartWorth)
                 {
                     // Seeding min and max from the first level keeps a single-level attribute at a
                     // range of 0.
@@ -215,7 +215,7 @@ namespace BRASATEC.Analysis
             // Calculate the stats
             adAvgUtilities = new double[iUtilCount];
             adStdDeviations = new double[iUtilCount];
-            if (lstUtilities.Count > 1)
+            if (lstUtilities.Count >= 1)
             {
                 for (int iUtil = 0; iUtil < iUtilCount; iUtil++)
                 {
@@ -255,8 +255,8 @@ namespace BRASATEC.Analysis
                 {
                     adLocalImportances[attIter] = 0;
 
-                    // Piecewise
-                    if (AttributeInfo.GetAttributeCodingMethod(attIter) == AttributeCodingMethod.Piecewise)
+                    // Piecewise or part-worth: one slot per level
+                    if (AttributeInfo.GetAttributeCodingMethod(attIter) == AttributeCodingMethod.Piecewise || AttributeInfo.GetAttributeCodingMethod(attIter) == AttributeCodingMethod.PartWorth)
                     {
                         double dMin = adLocalUtilities[utilIter];
                         double dMax = adLocalUtilities[utilIter];
@@ -406,9 +406,10 @@ namespace BRASATEC.Analysis
                 switch (AttributeInfo.GetAttributeCodingMethod(attIter))
                 {
                     // No changes needed
-                    case AttributeCodingMethod.UserSpecified:
-                    case AttributeCodingMethod.PartWorth:
                     case AttributeCodingMethod.Excluded:
+                        break;
+                    case AttributeCodingMethod.PartWorth:
+                        utilIter += AttributeInfo.GetAttributeLevelCount(attIter);
                         break;
 
                     // Piecewise, we subtract the minimum for all levels to be zero
@@ -430,6 +431,7 @@ namespace BRASATEC.Analysis
 
                     case AttributeCodingMethod.Linear:
                     case AttributeCodingMethod.LogLinear:
+                    case AttributeCodingMethod.UserSpecified:
                         utilIter++;
                         break;
                 }
@@ -479,6 +481,11 @@ namespace BRASATEC.Analysis
                         dGRU += adUtilities[utilIter++];
                     }
                 }
+                // Other codings only move past their slots: a level per part-worth level, else one
+                else if (AttributeInfo.GetAttributeCodingMethod(attIter) != AttributeCodingMethod.Excluded)
+                {
+                    utilIter += AttributeInfo.GetAttributeCodingMethod(attIter) == AttributeCodingMethod.PartWorth ? AttributeInfo.GetAttributeLevelCount(attIter) : 1;
+                }
                 // For Normalization
                 if (AttributeInfo.GetAttributeCodingMethod(attIter) != AttributeCodingMethod.Excluded)
                 {
@@ -513,8 +520,8 @@ namespace BRASATEC.Analysis
             int utilIter = 0;
             for (int attIter = 0; attIter < AttributeInfo.AttributeCount; attIter++)
             {
-                // Piecewise
-                if (AttributeInfo.GetAttributeCodingMethod(attIter) == AttributeCodingMethod.Piecewise)
+                // Piecewise or part-worth: one slot per level
+                if (AttributeInfo.GetAttributeCodingMethod(attIter) == AttributeCodingMethod.Piecewise || AttributeInfo.GetAttributeCodingMethod(attIter) == AttributeCodingMethod.PartWorth)
                 {
                     double dMin = adUtilities[utilIter];
                     double dMax = adUtilities[utilIter];
@@ -571,8 +578,8 @@ namespace BRASATEC.Analysis
             int utilIter = 0;
             for (int attIter = 0; attIter < AttributeInfo.AttributeCount; attIter++)
             {
-                // Piecewise
-                if (AttributeInfo.GetAttributeCodingMethod(attIter) == AttributeCodingMethod.Piecewise)
+                // Piecewise or part-worth: one slot per level
+                if (AttributeInfo.GetAttributeCodingMethod(attIter) == AttributeCodingMethod.Piecewise || AttributeInfo.GetAttributeCodingMethod(attIter) == AttributeCodingMethod.PartWorth)
                 {
                     double dMin = adUtilities[utilIter];
                     double dMax = adUtilities[utilIter];

@@ -63,9 +63,8 @@ namespace BRASATEC.Data
             /* the generator Line 25 of Table 1 in          */
             /* [KNUTH 1981, The Art of Computer Programming */
             /*    Vol. 2 (2nd Ed.), pp102]                  */
-            mt[0] = Convert.ToUInt32(iSeed) & 0xffffffff;
-            // The seed must be non-negative, because Convert.ToUInt32 throws OverflowException for
-            // a negative int.
+            // A negative seed keeps its 32 bits, as the unsigned value with the same bits.
+            mt[0] = unchecked((uint)iSeed) & 0xffffffff;
             mti = 1;
             while (mti < N)
             {

@@ -624,14 +624,15 @@ namespace BRASATEC.Data
             /// </summary>
             public string Name
             {
-                // For ustar headers the prefix is joined directly to the name with no separator,
-                // which mirrors how the setter split long names.
+                // For the writer's "ustar " headers the prefix is joined directly to the name,
+                // which mirrors how the setter split long names. A standard "ustar\0" header
+                // splits at a '/' and leaves it out, so it is put back between the two.
                 get
                 {
-                    // Writers here set magic to "ustar " with a trailing space. Trim makes both
-                    // that and the standard "ustar\0" match.
-                    if ((magic[0] != 0) && (System.Text.Encoding.ASCII.GetString(magic).Trim() == "ustar"))
-                        return TrimNull(System.Text.Encoding.ASCII.GetString(prefix)) + TrimNull(System.Text.Encoding.ASCII.GetString(name));
+                    // Writers here set magic to "ustar " with a trailing space. TrimNull makes
+                    // both that and the standard "ustar\0" match.
+                    if ((magic[0] != 0) && (TrimNull(System.Text.Encoding.ASCII.GetString(magic)) == "ustar"))
+                        return TrimNull(System.Text.Encoding.ASCII.GetString(prefix)) + (magic[5] == 0 && prefix[0] != 0 ? "/" : "") + TrimNull(System.Text.Encoding.ASCII.GetString(name));
                     else
                         return TrimNull(System.Text.Encoding.ASCII.GetString(name));
                 }

@@ -35,10 +35,9 @@ namespace BRASATEC.MBC.Build
         /// </summary>
         public static Build Open(BRASATEC.Data.MBC.IData data, IDemographicData demographics, ITaskListInfo tasklist, IRespondentFilterInfo respfilters, IRespondentWeightInfo respweights, IAlphaMatrixInfo alphamatrix, IVariableInfo varinfo, IBuildModelInfoProvider model, IProgressMeter progress)
         {
+            Build build = new Build();
             try
             {
-                Build build = new Build();
-
                 // initialize data if necessary
                 build.Data = data.OpenDataFile();
 
@@ -144,6 +143,8 @@ namespace BRASATEC.MBC.Build
             }
             catch (Exception)
             {
+                // A failed check closes the data file that was just opened.
+                build.Dispose();
                 throw;
             }
         }
@@ -829,8 +830,8 @@ namespace BRASATEC.MBC.Build
                 // Next, the variables themselves
                 for (int sp = 0; sp < model.NumVariableSpecs; sp++)
                 {
-                    // Starts as PartWorth so a spec is listed unless GetVariableSpec reports it as
-                    // Excluded.
+                    // Starts as PartWorth so a spec is listed unless it has no variable or
+                    // GetVariableSpec reports it as Excluded.
                     AttributeCodingMethod eMethod = AttributeCodingMethod.PartWorth;
 
                     if (!model.IsGroup(sp))
@@ -838,6 +839,8 @@ namespace BRASATEC.MBC.Build
                         int iVariable = -1;
                         int[] aiDependentVariableOrder = null;
                         model.GetVariableSpec(sp, ref iVariable, ref eMethod, ref aiDependentVariableOrder);
+                        // A spec with no variable has no block in the group list either.
+                        if (iVariable == -1) continue;
                     }
                     else
                     {

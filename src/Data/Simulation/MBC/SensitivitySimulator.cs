@@ -1213,10 +1213,11 @@ namespace BRASATEC.Data.Simulation.MBC
                             {
                                 reportgrid.Write();
                             }
-                            // Whole-number steps can show the level label. Fractional steps show
-                            // the interpolated attribute value instead. % 1 == 0 depends on the
-                            // rounding having produced an exact integer.
-                            if ((dItem % 1 == 0) && (this.Scenario.Settings.SensitivityTables.RowLabel == SensitivityTableSet.RowLabels.Labels))
+                            // Whole-number steps of a categorical variable can show the level
+                            // label. Fractional steps show the interpolated attribute value instead,
+                            // and a continuous variable's steps are its raw values. % 1 == 0 depends
+                            // on the rounding having produced an exact integer.
+                            if ((dItem % 1 == 0) && VariableInfo.GetVariableType(ivinfo.Variable) == VariableType.Independent && (this.Scenario.Settings.SensitivityTables.RowLabel == SensitivityTableSet.RowLabels.Labels))
                             {
                                 reportgrid.Write(VariableInfo.GetVariableCategoryLabel(ivinfo.Variable, Convert.ToInt32(dItem) - 1), StringAlignment.Near, FontStyle.Regular, ReportGridCellStyles.None);
                             }
