@@ -481,10 +481,10 @@ namespace BRASATEC.Analysis
                         dGRU += adUtilities[utilIter++];
                     }
                 }
-                // Other codings only move past their slots: a level per part-worth level, else one
-                else if (AttributeInfo.GetAttributeCodingMethod(attIter) != AttributeCodingMethod.Excluded)
+                // Other codings only move past their slots, as many as Create counted for them
+                else
                 {
-                    utilIter += AttributeInfo.GetAttributeCodingMethod(attIter) == AttributeCodingMethod.PartWorth ? AttributeInfo.GetAttributeLevelCount(attIter) : 1;
+                    utilIter += AttributeInfo.GetCodedParameterCount(attIter, VariableCodingMethod.Effects, true);
                 }
                 // For Normalization
                 if (AttributeInfo.GetAttributeCodingMethod(attIter) != AttributeCodingMethod.Excluded)
